@@ -1,0 +1,6 @@
+using ni.events;
+
+namespace ni.leveleditor.meshanimator
+{
+  public class EditorUpdateKeyFrameEvent : AbstractEvent { }
+}

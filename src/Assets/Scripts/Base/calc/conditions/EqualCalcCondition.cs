@@ -1,0 +1,29 @@
+using System;
+using UnityEngine;
+using ni.utils.math;
+using ni.game.logic;
+
+namespace ni.utils.calc
+{
+	public class EqualCalcCondition : BinaryCalcCondition
+	{
+		public EqualCalcCondition (LogicManager logicManager, CalcVarBase var, IComparable value) : base(logicManager, var, value, "=")
+		{
+			
+		}
+		
+		public EqualCalcCondition (LogicManager logicManager) : base (logicManager, "=")
+		{
+			
+		}
+		
+		public override  bool check ()
+		{
+			float val = TypeConvert.asFloat (getValue());
+			float myVal = TypeConvert.asFloat (getCalcVar().getValue());
+			
+			return val.CompareTo(myVal) == 0;
+		}
+		
+	}
+}

@@ -1,0 +1,415 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+// Purposes:
+// (1) BasicCollections prefers iteration, we want access to entries also
+// we're combining these two classes (HashMap&HashSet) to create the
+// HashMap for keys & values;
+// (2) Trim from 3.3 -> 2.0 .NET compatibility
+
+namespace ni.algo.collection {
+
+	//---------------------------------------------------------------------------------------
+	internal class HashTableParams {
+		public static readonly int MaxMeanValuesPerIndex = 2;			// 2 elements per table entry on average
+		
+		// The higher the number of elements in the table, the higher the
+		//  probability that 2 keys will hash to the same value.
+		// Since keys are unknown in advance, having extra table entries
+		//  helps reduce the probability of collision.
+		public static readonly int[] TableSizes = new int[] {
+			5,
+			11,
+			23,
+			47,
+			101,
+			199,
+			397,
+			797,
+			1597,
+			3191,
+			6397,
+			12799,
+			25589,
+			51199,
+			102397,
+			204793,
+			409579,
+			819157,
+			2295859,
+			4591721,
+			9183457,
+			18366923,
+			36733847,
+			73467739,
+			146935499,
+			293871013,
+			587742049,
+			1175484103,
+		};
+	} // HashTableParams
+	
+	
+	//---------------------------------------------------------------------------------------
+	public class HashFunctions {
+		//---------------------------------------------------------------------------------------
+		//	* Purpose: a very fast hash function when Key is an int < iHashTableSize
+		//	* This fast look-up works only because we use arrays containg linked lists!
+		//	* The simplistic points being that all keys which are X away from each other
+		//	* will be next to each other in the array.
+		//---------------------------------------------------------------------------------------
+		public static int IntHF(object Key, int iHashTableSize) {
+			int iResult = (int)Key;
+		    if (iResult < 0)    iResult = -iResult;
+			
+		    return iResult % iHashTableSize;
+			
+		} // IntHF()
+		
+		//---------------------------------------------------------------------------------------
+		public static int LongHF(object Key, int iHashTableSize) {
+			long iResult = (long)Key;
+		    if (iResult < 0)    iResult = -iResult;
+			
+		    return (int)(iResult % iHashTableSize);
+			
+		} // LongHF()
+		
+		//---------------------------------------------------------------------------------------
+		public static int ObjectHF(object Key, int iHashTableSize) {
+			int Result = Key.GetHashCode();
+		    if (Result < 0)    Result = -Result;
+			
+		    return Result % iHashTableSize;
+			
+		} // ObjectHF()
+	} //HashFunctions
+	
+	
+	//---------------------------------------------------------------------------------------
+	/// <summary>
+	/// HashMap is a Hash Table collection of the Key-Value tuple.
+	/// 
+	/// Key is TKey. Value is TValue.
+	/// 
+	/// Using efficient, compact Array + linked list style
+	/// </summary>
+	public class HashMap<TKey, TValue> : ICollection {
+		//---------------------------------------------------------------------------------------
+		protected internal Entry[] m_HashTable;
+		protected internal int		m_iCount;
+		protected internal int		m_iMaxCountBeforeResize;
+
+		
+		//---------------------------------------------------------------------------------------
+		public HashMap() {
+			Clear();			
+		} // constructor
+
+		//---------------------------------------------------------------------------------------
+		public HashMap(int InitialSize) {
+			m_iCount = 0;
+			Resize(InitialSize);			
+		} // constructor
+
+		
+		//---------------------------------------------------------------------------------------
+		public Entry GetEntry(TKey Key) {
+			int iArrayIndex;
+			return SearchCollisionList(Key, out iArrayIndex);
+		}
+
+		
+		//---------------------------------------------------------------------------------------
+		public bool Contains(TKey Key) {
+			int iArrayIndex;
+			return SearchCollisionList(Key, out iArrayIndex) != null;
+			
+		} // Contains
+
+		
+		//-----------------------------------------------------
+		// Property
+		//
+		//	USAGE:     htBooks["niceday"] = "Happiness is the way";
+		//	PURPOSE:   "key" can be anything derived from System.Object
+		//-----------------------------------------------------
+		public TValue this[TKey Key] {
+			get {
+				int iArrayIndex;
+				Entry entry = SearchCollisionList(Key, out iArrayIndex);
+
+				return entry == null ? default(TValue) : entry.Value;
+			}
+			set {
+				Add(Key, value);
+			}
+		} // this[]
+
+
+		//-----------------------------------------------------
+		// ADD
+		//-----------------------------------------------------
+		public virtual void Add(TKey Key, TValue Value) {
+			int iArrayIndex;
+			Entry entry = SearchCollisionList(Key, out iArrayIndex);
+
+			if (entry != null) {
+				entry.Value = Value;
+			} else {
+				entry = new Entry(Key, Value);
+				entry.Next = m_HashTable[iArrayIndex];
+
+				m_HashTable[iArrayIndex] = entry;
+
+				if (++m_iCount > m_iMaxCountBeforeResize){
+					Resize(m_HashTable.Length+1);
+				}
+			}
+		}	// Add
+
+		
+		//-----------------------------------------------------
+		// Remove
+		//		Deletes the entry whose key matches the passed-in key
+		//		Updates List if first item needs removal
+		//		Deletes link if removal is from within list
+		//		Reduces size of hash table if count becomes zero
+		//-----------------------------------------------------
+		public void Remove(TKey Key) {
+			int iArrayIndex = Key.GetHashCode() % m_HashTable.Length;
+			if (iArrayIndex < 0)    iArrayIndex = -iArrayIndex;
+		    
+		    Entry pPrev = null;
+		    
+		    for (Entry pEntry = m_HashTable[iArrayIndex];  pEntry != null;  pEntry = pEntry.Next) {
+		    	if (Key.Equals(pEntry.Key)) {
+		    		if (pPrev != null) {
+		    			pPrev.Next = pEntry.Next;
+		    		} else {
+		    			m_HashTable[iArrayIndex] = pEntry.Next;
+		    		}
+		    		
+		    		if (--m_iCount == 0)    Resize(0);
+		    		
+		    		return;
+		    	}
+		    	
+		    	pPrev = pEntry;
+		    } // for
+		    
+		} // Remove
+
+		
+		//-----------------------------------------------------
+		// Clear
+		//		Empties the collection
+		//-----------------------------------------------------
+		public void Clear() {
+			m_iCount      = 0;
+			m_HashTable   = null;
+			
+			Resize(0);
+		} // Clear
+
+		
+		//-----------------------------------------------------
+		// Properties
+		//-----------------------------------------------------
+		public int Count {
+			get{ return m_iCount; }
+		}
+		
+		public bool IsSynchronized {
+			get{ return false; }
+		}
+		
+		public object SyncRoot {
+			get{ return this; }
+		}
+
+
+		//-----------------------------------------------------
+		// CopyTo
+		//-----------------------------------------------------
+		public void CopyTo(Array anArray, int index) {
+			if (anArray == null)    throw new ArgumentNullException("HashMap.CopyTo()'s first parameter is null");
+
+			if (index < 0 || index + m_iCount > anArray.Length) {
+				throw new ArgumentOutOfRangeException("Array passed to HashMap.CopyTo() has invalid range");
+			}
+
+			foreach (Entry Entry in this) {
+				anArray.SetValue(Entry, index++);
+			}
+		}	// CopyTo
+
+
+		//-----------------------------------------------------
+		// GetEnumerator
+		//		Allows easy enumaeration
+		//-----------------------------------------------------
+		public virtual IEnumerator GetEnumerator() {
+			return new HashMapEnumerator(m_HashTable, m_iCount);
+		}	// GetEnumerator
+
+
+		
+		////////////////////////////////////////////////////////
+		//
+		//                    Protected
+		//
+		////////////////////////////////////////////////////////
+		//-----------------------------------------------------
+		// Resize
+		//		The part that makes this class a little different
+		//		Uses above HashTableParams with table size arrays
+		//-----------------------------------------------------
+		protected internal void Resize(int iDesiredSize) {
+			// Get new array size
+		    int iArraySizeIndex = 0;
+		    while (iDesiredSize > HashTableParams.TableSizes[iArraySizeIndex])		++iArraySizeIndex;
+		    int iArraySize = HashTableParams.TableSizes[iArraySizeIndex];
+
+		    // Calculate when I need to resize next
+		    m_iMaxCountBeforeResize = (HashTableParams.MaxMeanValuesPerIndex * iArraySize) + 8;
+
+		    // If no elements in table, NOP
+		    if (0 == m_iCount) {
+				// No need to create array if existing array is appropriate
+				if (null != m_HashTable && iArraySize == m_HashTable.Length)    return;
+
+				// New array		    
+		    	m_HashTable = new Entry[iArraySize];
+		    } else {
+		    	// Create an array of existing Entry objects in the old table
+		    	Entry[] ppEntries = new Entry[m_iCount];
+		    	
+	     		// Put everything into array
+	     		CopyTo(ppEntries, 0);
+	     		
+		    	// Create table with new array size
+		    	m_HashTable = new Entry[iArraySize];
+		    	
+		    	// Iterate through the entries and assign each to proper place in the new table
+		    	int iArrayIndex;
+		    	for (iArrayIndex = 0;  iArrayIndex < m_iCount;  ++iArrayIndex) {
+		    		Entry entry = ppEntries[iArrayIndex];
+
+					int iTableIndex = entry.Key.GetHashCode() % iArraySize;
+					if (iTableIndex < 0)    iTableIndex = -iTableIndex;
+					
+					// Note: the entry being moved may be the head of an existing list
+					entry.Next = m_HashTable[iTableIndex];
+
+					// Place entry at head of list
+					m_HashTable[iTableIndex] = entry;
+		    	}
+
+		    	m_iCount = iArrayIndex;
+		    }
+		} // Resize
+
+
+		//-----------------------------------------------------
+		// SearchCollisionList
+		//-----------------------------------------------------
+		protected internal Entry SearchCollisionList(TKey Key, out int arrayIndex) {
+			arrayIndex = Key.GetHashCode() % m_HashTable.Length;
+		    if (arrayIndex < 0)    arrayIndex = -arrayIndex;
+		    
+		    Entry entry = m_HashTable[arrayIndex];
+		    while (entry != null) {
+		    	if (Key.Equals(entry.Key))	break;
+		    	entry = entry.Next;
+		    }
+
+		    return entry;
+		} // SearchCollisionList
+
+
+		//---------------------------------------------------------------------------------------
+		public class Entry {
+			//-----------------------------------------------------
+			// data
+			//-----------------------------------------------------
+			public TKey     Key;
+			public TValue   Value;
+			public Entry    Next;	// in case of collisions, simple linked list
+			
+			//-----------------------------------------------------
+			// constructors
+			//-----------------------------------------------------
+			public Entry(Entry Next) {
+				this.Next = Next;
+			}
+
+			public Entry(TKey Key, TValue Value) {
+				this.Key = Key;	
+				this.Value = Value;
+			}
+		} // Entry
+
+
+		//-------------------------------------------------------
+		// HashMapEnumerator
+		//
+		//		Another enumerator to allow Hash Table enumerating
+		//-------------------------------------------------------
+		protected internal class HashMapEnumerator : IEnumerator {
+			//-----------------------------------------------------
+			// data
+			//-----------------------------------------------------
+			private HashMap<TKey, TValue>.Entry[] m_HashTable;
+			private int                           m_iCount, m_iReturned, m_iCurrentIndex;
+			private HashMap<TKey, TValue>.Entry   m_Current;
+			
+			//-----------------------------------------------------
+			// Constructor(Hashtable data, current count)
+			//-----------------------------------------------------
+			public HashMapEnumerator(HashMap<TKey, TValue>.Entry[] HashTable, int iCount) {
+				m_HashTable = HashTable;
+				m_iCount    = iCount;
+
+				Reset();
+			} // constructor
+
+			
+			//-----------------------------------------------------
+			// Properties
+			//-----------------------------------------------------
+			public Object Current {
+				get { return m_Current; }
+			} // Current
+			
+			//-----------------------------------------------------
+			// MoveNext
+			//-----------------------------------------------------
+			public virtual bool MoveNext() {
+				if (m_iReturned == m_iCount)    return false;
+				
+				// First, get the next entry in the current list
+				m_Current = m_Current.Next;
+				
+				// If no next entry, go to the next list and get its first entry
+				while (m_Current == null)    m_Current = m_HashTable[++m_iCurrentIndex];
+
+				++m_iReturned;
+				return true;
+			} // MoveNext
+			
+			//-----------------------------------------------------
+			// Reset
+			//-----------------------------------------------------
+			public void Reset() {
+				m_iReturned     = 0;
+				m_iCurrentIndex = 0;
+
+				m_Current = new HashMap<TKey, TValue>.Entry(m_HashTable[0]);  // We need to get the first item ready
+			} // Reset
+		} // HashMapEnumerator
+
+	} // class HashMap
+
+} // ni.algo.collection

@@ -1,0 +1,11 @@
+using ni.events;
+using ni.utils.str;
+namespace dracula.ui
+{
+	public class HideCraftPopupEvent : AbstractEvent
+	{
+		public HideCraftPopupEvent()
+		{
+		}
+	}
+}

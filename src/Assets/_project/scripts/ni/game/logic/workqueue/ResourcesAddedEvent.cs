@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using ni.events;
+using ni.utils.calc;
+using ni.utils.str;
+using UnityEngine;
+
+namespace ni.game.logic.workqueue {
+    public class ResourcesAddedEvent : AbstractEvent {
+        public List<CalcVarBase> RESOURCES;
+        public Vector3 POSITION;
+        
+        public ResourcesAddedEvent(List<CalcVarBase> resources, Vector3 position) {
+            this.RESOURCES = resources;
+            this.POSITION = position;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using ni.game.based;
+using ni.logic;
+using ni.utils;
+
+namespace dracula {
+    public static class DraculaUnitsManager {
+        public static void initialize() { }
+    }
+}

@@ -1,0 +1,8 @@
+namespace dracula
+{
+	using ni.events;
+
+	public class HouseBuildReadyEvent : AbstractEvent
+	{
+	}
+}

@@ -1,0 +1,6 @@
+using ni.utils.array;
+
+namespace ni.async {
+    public class DelegateUtils {
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using ni.ui;
+
+namespace ni.game.based.ui
+{
+    public class ControlTemplate : UIWindowBaseObject
+    {
+
+    }
+}

@@ -1,0 +1,6 @@
+namespace ni.utils.log {
+    
+    public interface ILogger {
+        void log(LogMessage logInfo);
+    }
+}

@@ -1,0 +1,8 @@
+namespace ni.utils.log {
+    
+    public enum LogSeverity {
+        Message,
+        Warning,
+        Error
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using ni.utils.math;
+using ni.game.logic;
+
+namespace ni.utils.calc
+{
+	public class LessCalcCondition : BinaryCalcCondition
+	{
+		public LessCalcCondition (LogicManager logicManager, CalcVarBase var, IComparable value) : base(logicManager, var, value, ">")
+		{
+			
+		}
+		
+		public LessCalcCondition (LogicManager logicManager) : base (logicManager, ">")
+		{
+			
+		}
+		
+		public override  bool check ()
+		{
+			float val = TypeConvert.asFloat (getValue());
+			float myVal = TypeConvert.asFloat (getCalcVar().getValue());
+			
+			return val.CompareTo(myVal) > 0;
+		}
+ 	}
+}

@@ -1,0 +1,6 @@
+namespace ni.utils.calc {
+    public interface ICalcVarExpression {
+        void calculate();
+        CalcVarBase getResult();
+    }
+}
