@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace ni.async
+{
+	public delegate void VoidDelegateColorParam(Color color);
+}

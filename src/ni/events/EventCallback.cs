@@ -1,0 +1,4 @@
+namespace ni.events
+{
+	public delegate void EventCallback<TEvent>(TEvent evt) where TEvent : AbstractEvent;
+}

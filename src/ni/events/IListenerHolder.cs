@@ -1,0 +1,7 @@
+namespace ni.events
+{
+	public interface IListenerHolder
+	{
+		void unlisten();
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace ni.exceptions
+{
+	public class IllegalArgumentException : Exception
+	{
+		public IllegalArgumentException(string message)
+			: base(message)
+		{
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace ni.exceptions
+{
+	public class IllegalStateException : Exception
+	{
+		public IllegalStateException(string message)
+			: base(message)
+		{
+		}
+	}
+}

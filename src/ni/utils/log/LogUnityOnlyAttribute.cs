@@ -1,0 +1,9 @@
+using System;
+
+namespace ni.utils.log
+{
+	[AttributeUsage(AttributeTargets.Method, Inherited = false)]
+	public class LogUnityOnlyAttribute : Attribute
+	{
+	}
+}

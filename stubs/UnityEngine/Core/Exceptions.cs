@@ -1,0 +1,33 @@
+// Stand-in for Unity's exception types.
+using System;
+
+namespace UnityEngine
+{
+    public class UnityException : Exception
+    {
+        public UnityException() : base("A Unity Runtime error occurred!") { }
+        public UnityException(string message) : base(message) { }
+        public UnityException(string message, Exception innerException) : base(message, innerException) { }
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException() : base("A Unity Runtime error occurred!") { }
+        public MissingReferenceException(string message) : base(message) { }
+        public MissingReferenceException(string message, Exception innerException) : base(message, innerException) { }
+    }
+
+    public class MissingComponentException : Exception
+    {
+        public MissingComponentException() : base("A Unity Runtime error occurred!") { }
+        public MissingComponentException(string message) : base(message) { }
+        public MissingComponentException(string message, Exception innerException) : base(message, innerException) { }
+    }
+
+    public class UnassignedReferenceException : Exception
+    {
+        public UnassignedReferenceException() : base("A Unity Runtime error occurred!") { }
+        public UnassignedReferenceException(string message) : base(message) { }
+        public UnassignedReferenceException(string message, Exception innerException) : base(message, innerException) { }
+    }
+}

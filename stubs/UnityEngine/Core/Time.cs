@@ -1,0 +1,88 @@
+// Stand-in for Unity's UnityEngine.Time: simulated time, advanced by PlayerLoop.frame() in fixed steps.
+using System;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        private static float ourFixedDeltaTime = 0.02f;
+        private static float ourTimeScale = 1f;
+
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float smoothDeltaTime { get { return deltaTime; } }
+        public static float time { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float fixedTime { get; private set; }
+        public static float fixedUnscaledTime { get; private set; }
+        public static float fixedUnscaledDeltaTime { get { return ourFixedDeltaTime; } }
+        public static float timeSinceLevelLoad { get { return time - ourLevelLoadTime; } }
+        public static int frameCount { get; private set; }
+        public static float maximumDeltaTime { get; set; } = 0.3333333f;
+        public static int captureFramerate { get; set; }
+        public static bool inFixedTimeStep { get; private set; }
+
+        /// <summary>Simulated: the unscaled time of the player's frames (so runs are reproducible).</summary>
+        public static float realtimeSinceStartup { get { return unscaledTime; } }
+        public static double realtimeSinceStartupAsDouble { get { return unscaledTime; } }
+        public static double timeAsDouble { get { return time; } }
+
+        private static float ourLevelLoadTime;
+
+        public static float fixedDeltaTime
+        {
+            get { return ourFixedDeltaTime; }
+            set { ourFixedDeltaTime = Math.Max(0.0001f, value); }
+        }
+
+        public static float timeScale
+        {
+            get { return ourTimeScale; }
+            set
+            {
+                if (value < 0f || float.IsNaN(value)) throw new ArgumentException("Time.timeScale is out of range. Needs to be between 0 and 100.");
+                ourTimeScale = value;
+            }
+        }
+
+        /// <summary>The unscaled length of one player frame: fixedDeltaTime at the start, as the stand-in's frames are fixed steps.</summary>
+        internal static float frameStep = 0.02f;
+
+        /// <summary>Starts a new frame: frameCount and the clocks move on by one step.</summary>
+        internal static void beginFrame()
+        {
+            frameCount++;
+            unscaledDeltaTime = frameStep;
+            float dt = Math.Min(frameStep, maximumDeltaTime);
+            deltaTime = dt * ourTimeScale;
+            unscaledTime += frameStep;
+            time += deltaTime;
+        }
+
+        /// <summary>True while one more FixedUpdate step fits before the current time; advances fixedTime.</summary>
+        internal static bool nextFixedStep()
+        {
+            float step = ourFixedDeltaTime;
+            if (ourTimeScale <= 0f) return false;
+            if (fixedTime + step > time + 1e-5f) return false;
+            fixedTime += step;
+            fixedUnscaledTime += step / ourTimeScale;
+            return true;
+        }
+
+        internal static void enterFixed(bool value)
+        {
+            inFixedTimeStep = value;
+            if (value)
+            {
+                savedDeltaTime = deltaTime;
+                deltaTime = ourFixedDeltaTime;
+            }
+            else deltaTime = savedDeltaTime;
+        }
+
+        private static float savedDeltaTime;
+
+        internal static void levelLoaded() { ourLevelLoadTime = time; }
+    }
+}

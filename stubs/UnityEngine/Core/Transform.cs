@@ -1,0 +1,367 @@
+// Stand-in for Unity's UnityEngine.Transform: the hierarchy, and local and world position, rotation and scale through the parent chain.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum Space
+    {
+        World = 0,
+        Self = 1
+    }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform myParent;
+        internal readonly List<Transform> myChildren = new List<Transform>();
+        private Vector3 myLocalPosition = Vector3.zero;
+        private Quaternion myLocalRotation = Quaternion.identity;
+        private Vector3 myLocalScale = Vector3.one;
+
+        public bool hasChanged { get; set; }
+
+        // ---- hierarchy ----
+
+        public Transform parent
+        {
+            get { return myParent; }
+            set { SetParent(value, true); }
+        }
+
+        public Transform root
+        {
+            get
+            {
+                Transform t = this;
+                while (t.myParent != null) t = t.myParent;
+                return t;
+            }
+        }
+
+        public int childCount { get { return myChildren.Count; } }
+
+        public Transform GetChild(int index)
+        {
+            if (index < 0 || index >= myChildren.Count) throw new UnityException("Transform child out of bounds");
+            return myChildren[index];
+        }
+
+        public void SetParent(Transform p)
+        {
+            SetParent(p, true);
+        }
+
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (p == myParent) return;
+            for (Transform t = p; t != null; t = t.myParent)
+                if (t == this) { Debug.LogError("Cannot make a transform a child of itself"); return; }
+
+            Vector3 worldPos = position;
+            Quaternion worldRot = rotation;
+            Vector3 worldScale = lossyScale;
+            bool wasActive = myGameObject != null && myGameObject.activeInHierarchy;
+
+            int oldScene = myGameObject != null ? myGameObject.sceneHandle : 0;
+            if (myParent != null) myParent.myChildren.Remove(this);
+            myParent = p;
+            if (p != null) p.myChildren.Add(this);
+            else if (myGameObject != null) myGameObject.mySceneHandle = oldScene;
+
+            if (worldPositionStays)
+            {
+                rotation = worldRot;
+                position = worldPos;
+                Vector3 ps = p != null ? p.lossyScale : Vector3.one;
+                myLocalScale = new Vector3(div(worldScale.x, ps.x), div(worldScale.y, ps.y), div(worldScale.z, ps.z));
+            }
+            hasChanged = true;
+
+            bool isActive = myGameObject != null && myGameObject.activeInHierarchy;
+            if (myGameObject != null && wasActive != isActive) StandInRuntime.onHierarchyActiveChanged(myGameObject, isActive);
+        }
+
+        private static float div(float a, float b) { return b == 0f ? 0f : a / b; }
+
+        public void DetachChildren()
+        {
+            foreach (Transform child in myChildren.ToArray()) child.SetParent(null, true);
+        }
+
+        public int GetSiblingIndex()
+        {
+            if (myParent != null) return myParent.myChildren.IndexOf(this);
+            return StandInRuntime.rootSiblingIndex(this);
+        }
+
+        public void SetSiblingIndex(int index)
+        {
+            if (myParent == null) return;
+            List<Transform> list = myParent.myChildren;
+            list.Remove(this);
+            if (index < 0) index = 0;
+            if (index > list.Count) index = list.Count;
+            list.Insert(index, this);
+        }
+
+        public void SetAsFirstSibling() { SetSiblingIndex(0); }
+
+        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+
+        public bool IsChildOf(Transform p)
+        {
+            for (Transform t = this; t != null; t = t.myParent) if (t == p) return true;
+            return false;
+        }
+
+        /// <summary>Finds a direct child by name, or a descendant by a path of names separated by '/'.</summary>
+        public Transform Find(string n)
+        {
+            if (n == null) return null;
+            string[] parts = n.Split('/');
+            Transform current = this;
+            foreach (string part in parts)
+            {
+                if (part.Length == 0) continue;
+                Transform next = null;
+                foreach (Transform child in current.myChildren)
+                    if (child.myGameObject != null && child.myGameObject.name == part) { next = child; break; }
+                if (next == null) return null;
+                current = next;
+            }
+            return current;
+        }
+
+        public Transform FindChild(string n) { return Find(n); }
+
+        public IEnumerator GetEnumerator()
+        {
+            return myChildren.ToArray().GetEnumerator();
+        }
+
+        // ---- local values ----
+
+        public Vector3 localPosition
+        {
+            get { return myLocalPosition; }
+            set { myLocalPosition = value; hasChanged = true; }
+        }
+
+        public Quaternion localRotation
+        {
+            get { return myLocalRotation; }
+            set { myLocalRotation = value; hasChanged = true; }
+        }
+
+        public Vector3 localScale
+        {
+            get { return myLocalScale; }
+            set { myLocalScale = value; hasChanged = true; }
+        }
+
+        public Vector3 localEulerAngles
+        {
+            get { return myLocalRotation.eulerAngles; }
+            set { myLocalRotation = Quaternion.Euler(value); hasChanged = true; }
+        }
+
+        // ---- world values ----
+
+        public Vector3 position
+        {
+            get { return myParent != null ? myParent.TransformPoint(myLocalPosition) : myLocalPosition; }
+            set
+            {
+                myLocalPosition = myParent != null ? myParent.InverseTransformPoint(value) : value;
+                hasChanged = true;
+            }
+        }
+
+        public Quaternion rotation
+        {
+            get { return myParent != null ? myParent.rotation * myLocalRotation : myLocalRotation; }
+            set
+            {
+                myLocalRotation = myParent != null ? Quaternion.Inverse(myParent.rotation) * value : value;
+                hasChanged = true;
+            }
+        }
+
+        public Vector3 eulerAngles
+        {
+            get { return rotation.eulerAngles; }
+            set { rotation = Quaternion.Euler(value); }
+        }
+
+        public Vector3 lossyScale
+        {
+            get
+            {
+                if (myParent == null) return myLocalScale;
+                Vector3 ps = myParent.lossyScale;
+                return new Vector3(ps.x * myLocalScale.x, ps.y * myLocalScale.y, ps.z * myLocalScale.z);
+            }
+        }
+
+        public Vector3 right
+        {
+            get { return rotation * Vector3.right; }
+            set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
+        }
+
+        public Vector3 up
+        {
+            get { return rotation * Vector3.up; }
+            set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
+        }
+
+        public Vector3 forward
+        {
+            get { return rotation * Vector3.forward; }
+            set { rotation = Quaternion.LookRotation(value); }
+        }
+
+        public Matrix4x4 localToWorldMatrix
+        {
+            get
+            {
+                Matrix4x4 local = Matrix4x4.TRS(myLocalPosition, myLocalRotation, myLocalScale);
+                return myParent != null ? myParent.localToWorldMatrix * local : local;
+            }
+        }
+
+        public Matrix4x4 worldToLocalMatrix
+        {
+            get { return localToWorldMatrix.inverse; }
+        }
+
+        // ---- conversions ----
+
+        private static Vector3 scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
+
+        private static Vector3 unscale(Vector3 a, Vector3 b) { return new Vector3(div(a.x, b.x), div(a.y, b.y), div(a.z, b.z)); }
+
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            Vector3 inParent = myLocalPosition + myLocalRotation * scale(myLocalScale, p);
+            return myParent != null ? myParent.TransformPoint(inParent) : inParent;
+        }
+
+        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
+
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 inParent = myParent != null ? myParent.InverseTransformPoint(p) : p;
+            return unscale(Quaternion.Inverse(myLocalRotation) * (inParent - myLocalPosition), myLocalScale);
+        }
+
+        public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
+
+        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+
+        public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
+
+        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+
+        public Vector3 TransformVector(Vector3 v)
+        {
+            Vector3 inParent = myLocalRotation * scale(myLocalScale, v);
+            return myParent != null ? myParent.TransformVector(inParent) : inParent;
+        }
+
+        public Vector3 InverseTransformVector(Vector3 v)
+        {
+            Vector3 inParent = myParent != null ? myParent.InverseTransformVector(v) : v;
+            return unscale(Quaternion.Inverse(myLocalRotation) * inParent, myLocalScale);
+        }
+
+        // ---- moves ----
+
+        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
+
+        public void Translate(Vector3 translation, Space relativeTo)
+        {
+            if (relativeTo == Space.World) position = position + translation;
+            else position = position + TransformDirection(translation);
+        }
+
+        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
+
+        public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
+
+        public void Translate(Vector3 translation, Transform relativeTo)
+        {
+            if (relativeTo != null) position = position + relativeTo.TransformDirection(translation);
+            else position = position + translation;
+        }
+
+        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
+
+        public void Rotate(Vector3 eulers, Space relativeTo)
+        {
+            Quaternion q = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self) localRotation = localRotation * q;
+            else rotation = q * rotation;
+        }
+
+        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
+
+        public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
+
+        public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
+
+        public void Rotate(Vector3 axis, float angle, Space relativeTo)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            if (relativeTo == Space.Self) localRotation = localRotation * q;
+            else rotation = q * rotation;
+        }
+
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+
+        public void LookAt(Transform target) { if (target != null) LookAt(target.position, Vector3.up); }
+
+        public void LookAt(Transform target, Vector3 worldUp) { if (target != null) LookAt(target.position, worldUp); }
+
+        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
+
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        {
+            Vector3 dir = worldPosition - position;
+            if (dir.sqrMagnitude < 1e-12f) return;
+            rotation = Quaternion.LookRotation(dir, worldUp);
+        }
+
+        public void SetPositionAndRotation(Vector3 pos, Quaternion rot)
+        {
+            rotation = rot;
+            position = pos;
+        }
+
+        public void SetLocalPositionAndRotation(Vector3 pos, Quaternion rot)
+        {
+            localPosition = pos;
+            localRotation = rot;
+        }
+
+        public void GetPositionAndRotation(out Vector3 pos, out Quaternion rot)
+        {
+            pos = position;
+            rot = rotation;
+        }
+
+        /// <summary>Copies the local values of another transform (used when a Transform is replaced by a RectTransform).</summary>
+        internal void copyLocalFrom(Transform other)
+        {
+            myLocalPosition = other.myLocalPosition;
+            myLocalRotation = other.myLocalRotation;
+            myLocalScale = other.myLocalScale;
+        }
+    }
+}

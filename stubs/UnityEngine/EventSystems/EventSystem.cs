@@ -1,0 +1,321 @@
+// Stand-in for Unity's UnityEngine.EventSystems: nothing raycasts the UI, so the pointer is over no UI object unless the player says so;
+// the player clicks a UI object with EventSystem.standInClick(gameObject), which runs its IPointerClickHandler components as Unity would.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    public interface IEventSystemHandler { }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
+    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
+    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
+
+    public class UIBehaviour : MonoBehaviour
+    {
+        public virtual bool IsActive()
+        {
+            return enabled && gameObject != null && gameObject.activeInHierarchy;
+        }
+    }
+
+    public abstract class AbstractEventData
+    {
+        protected bool m_Used;
+
+        public virtual bool used { get { return m_Used; } }
+
+        public virtual void Use() { m_Used = true; }
+
+        public virtual void Reset() { m_Used = false; }
+    }
+
+    public class BaseEventData : AbstractEventData
+    {
+        private readonly EventSystem myEventSystem;
+
+        public BaseEventData(EventSystem eventSystem)
+        {
+            myEventSystem = eventSystem;
+        }
+
+        public BaseInputModule currentInputModule { get { return null; } }
+
+        public GameObject selectedObject
+        {
+            get { return myEventSystem != null ? myEventSystem.currentSelectedGameObject : null; }
+            set { if (myEventSystem != null) myEventSystem.SetSelectedGameObject(value, this); }
+        }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton
+        {
+            Left = 0,
+            Right = 1,
+            Middle = 2
+        }
+
+        public enum FramePressState
+        {
+            Pressed = 0,
+            Released = 1,
+            PressedAndReleased = 2,
+            NotChanged = 3
+        }
+
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+        {
+            eligibleForClick = false;
+            pointerId = -1;
+            button = InputButton.Left;
+            clickCount = 0;
+        }
+
+        public GameObject pointerEnter { get; set; }
+        public GameObject lastPress { get; set; }
+        public GameObject rawPointerPress { get; set; }
+        public GameObject pointerPress { get; set; }
+        public GameObject pointerDrag { get; set; }
+        public bool eligibleForClick { get; set; }
+        public int pointerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+        public Vector2 pressPosition { get; set; }
+        public float clickTime { get; set; }
+        public int clickCount { get; set; }
+        public Vector2 scrollDelta { get; set; }
+        public bool useDragThreshold { get; set; }
+        public bool dragging { get; set; }
+        public InputButton button { get; set; }
+
+        public bool IsPointerMoving() { return delta.sqrMagnitude > 0f; }
+        public bool IsScrolling() { return scrollDelta.sqrMagnitude > 0f; }
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        private static readonly List<EventSystem> ourSystems = new List<EventSystem>();
+        private GameObject mySelected;
+        private bool mySelecting;
+
+        // PUBLIC stand-in API: whether IsPointerOverGameObject answers true (nothing raycasts the UI in the stand-in).
+        public static bool standInPointerOverGameObject { get; set; }
+
+        public EventSystem()
+        {
+            ourSystems.Add(this);
+            sendNavigationEvents = true;
+            pixelDragThreshold = 10;
+        }
+
+        // The first EventSystem made (Unity: the first enabled one), until it is destroyed.
+        public static EventSystem current
+        {
+            get
+            {
+                for (int i = ourSystems.Count - 1; i >= 0; i--)
+                {
+                    if (ourSystems[i] == null) ourSystems.RemoveAt(i);
+                }
+                return ourSystems.Count > 0 ? ourSystems[0] : null;
+            }
+            set
+            {
+                if (value == null) return;
+                ourSystems.Remove(value);
+                ourSystems.Insert(0, value);
+            }
+        }
+
+        public bool sendNavigationEvents { get; set; }
+
+        public int pixelDragThreshold { get; set; }
+
+        public GameObject firstSelectedGameObject { get; set; }
+
+        public GameObject currentSelectedGameObject { get { return mySelected; } }
+
+        public bool alreadySelecting { get { return mySelecting; } }
+
+        public bool isFocused { get { return true; } }
+
+        public BaseInputModule currentInputModule { get { return null; } }
+
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            SetSelectedGameObject(selected, new BaseEventData(this));
+        }
+
+        // As Unity: the old selection gets OnDeselect, the new one OnSelect.
+        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
+        {
+            if (mySelecting)
+            {
+                Debug.LogError("Attempting to select " + selected + " while already selecting an object.");
+                return;
+            }
+            mySelecting = true;
+            try
+            {
+                if (selected == mySelected) return;
+                ExecuteEvents.Execute<IDeselectHandler>(mySelected, pointer, ExecuteEvents.deselectHandler);
+                mySelected = selected;
+                ExecuteEvents.Execute<ISelectHandler>(mySelected, pointer, ExecuteEvents.selectHandler);
+            }
+            finally
+            {
+                mySelecting = false;
+            }
+        }
+
+        public bool IsPointerOverGameObject()
+        {
+            return standInPointerOverGameObject;
+        }
+
+        public bool IsPointerOverGameObject(int pointerId)
+        {
+            return standInPointerOverGameObject;
+        }
+
+        // PUBLIC stand-in API: the player clicks a UI object: pointer down, up and click go to its handlers
+        // (or, as Unity's bubbling does, to the nearest parent that has one). Returns whether anything took the click.
+        public static bool standInClick(GameObject target)
+        {
+            if (target == null) return false;
+            EventSystem es = current;
+            PointerEventData data = new PointerEventData(es);
+            data.button = PointerEventData.InputButton.Left;
+            data.clickCount = 1;
+            data.eligibleForClick = true;
+            data.position = Input.mousePosition;
+            data.pressPosition = data.position;
+            ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(target, data, ExecuteEvents.pointerDownHandler);
+            GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
+            data.pointerPress = clickHandler;
+            data.rawPointerPress = target;
+            ExecuteEvents.ExecuteHierarchy<IPointerUpHandler>(target, data, ExecuteEvents.pointerUpHandler);
+            if (clickHandler == null) return false;
+            ExecuteEvents.Execute<IPointerClickHandler>(clickHandler, data, ExecuteEvents.pointerClickHandler);
+            return true;
+        }
+    }
+
+    public static class ExecuteEvents
+    {
+        public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
+
+        public static readonly EventFunction<IPointerClickHandler> pointerClickHandler = (h, d) => h.OnPointerClick((PointerEventData)d);
+        public static readonly EventFunction<IPointerDownHandler> pointerDownHandler = (h, d) => h.OnPointerDown((PointerEventData)d);
+        public static readonly EventFunction<IPointerUpHandler> pointerUpHandler = (h, d) => h.OnPointerUp((PointerEventData)d);
+        public static readonly EventFunction<IPointerEnterHandler> pointerEnterHandler = (h, d) => h.OnPointerEnter((PointerEventData)d);
+        public static readonly EventFunction<IPointerExitHandler> pointerExitHandler = (h, d) => h.OnPointerExit((PointerEventData)d);
+        public static readonly EventFunction<IBeginDragHandler> beginDragHandler = (h, d) => h.OnBeginDrag((PointerEventData)d);
+        public static readonly EventFunction<IDragHandler> dragHandler = (h, d) => h.OnDrag((PointerEventData)d);
+        public static readonly EventFunction<IEndDragHandler> endDragHandler = (h, d) => h.OnEndDrag((PointerEventData)d);
+        public static readonly EventFunction<IScrollHandler> scrollHandler = (h, d) => h.OnScroll((PointerEventData)d);
+        public static readonly EventFunction<ISelectHandler> selectHandler = (h, d) => h.OnSelect(d);
+        public static readonly EventFunction<IDeselectHandler> deselectHandler = (h, d) => h.OnDeselect(d);
+        public static readonly EventFunction<ISubmitHandler> submitHandler = (h, d) => h.OnSubmit(d);
+
+        // The components of target that handle T: enabled Behaviours, and any other component.
+        private static List<T> Handlers<T>(GameObject target) where T : IEventSystemHandler
+        {
+            List<T> res = new List<T>();
+            if (target == null || !target.activeInHierarchy) return res;
+            foreach (Component c in target.GetComponents<Component>())
+            {
+                if (!(c is T)) continue;
+                Behaviour b = c as Behaviour;
+                if (b != null && !b.enabled) continue;
+                res.Add((T)(object)c);
+            }
+            return res;
+        }
+
+        public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler
+        {
+            return Handlers<T>(go).Count > 0;
+        }
+
+        public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+        {
+            List<T> handlers = Handlers<T>(target);
+            foreach (T h in handlers)
+            {
+                functor(h, eventData);
+            }
+            return handlers.Count > 0;
+        }
+
+        public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
+        {
+            if (root == null) return null;
+            Transform t = root.transform;
+            while (t != null)
+            {
+                if (CanHandleEvent<T>(t.gameObject)) return t.gameObject;
+                t = t.parent;
+            }
+            return null;
+        }
+
+        public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
+        {
+            GameObject handler = GetEventHandler<T>(root);
+            if (handler != null) Execute(handler, eventData, callbackFunction);
+            return handler;
+        }
+    }
+
+    public abstract class BaseInputModule : UIBehaviour
+    {
+        public BaseInput input { get { return GetComponent<BaseInput>(); } }
+    }
+
+    public abstract class PointerInputModule : BaseInputModule
+    {
+    }
+
+    public class StandaloneInputModule : PointerInputModule
+    {
+        public string horizontalAxis { get; set; }
+        public string verticalAxis { get; set; }
+        public string submitButton { get; set; }
+        public string cancelButton { get; set; }
+        public bool forceModuleActive { get; set; }
+
+        public StandaloneInputModule()
+        {
+            horizontalAxis = "Horizontal";
+            verticalAxis = "Vertical";
+            submitButton = "Submit";
+            cancelButton = "Cancel";
+        }
+    }
+
+    // Reads Input as Unity's BaseInput does.
+    public class BaseInput : UIBehaviour
+    {
+        public virtual string compositionString { get { return string.Empty; } }
+        public virtual Vector2 mousePosition { get { return Input.mousePosition; } }
+        public virtual bool mousePresent { get { return true; } }
+        public virtual bool GetMouseButtonDown(int button) { return Input.GetMouseButtonDown(button); }
+        public virtual bool GetMouseButtonUp(int button) { return Input.GetMouseButtonUp(button); }
+        public virtual bool GetMouseButton(int button) { return Input.GetMouseButton(button); }
+    }
+
+    public abstract class BaseRaycaster : UIBehaviour
+    {
+    }
+}

@@ -1,0 +1,474 @@
+// Stand-in for Unity's Matrix4x4: only the members this game and the other stand-ins call, with Unity's layout (mRowColumn, column-major index).
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Matrix4x4 : IEquatable<Matrix4x4>
+    {
+        public float m00;
+        public float m10;
+        public float m20;
+        public float m30;
+
+        public float m01;
+        public float m11;
+        public float m21;
+        public float m31;
+
+        public float m02;
+        public float m12;
+        public float m22;
+        public float m32;
+
+        public float m03;
+        public float m13;
+        public float m23;
+        public float m33;
+
+        public Matrix4x4(Vector4 column0, Vector4 column1, Vector4 column2, Vector4 column3)
+        {
+            m00 = column0.x; m01 = column1.x; m02 = column2.x; m03 = column3.x;
+            m10 = column0.y; m11 = column1.y; m12 = column2.y; m13 = column3.y;
+            m20 = column0.z; m21 = column1.z; m22 = column2.z; m23 = column3.z;
+            m30 = column0.w; m31 = column1.w; m32 = column2.w; m33 = column3.w;
+        }
+
+        public float this[int row, int column]
+        {
+            get { return this[row + column * 4]; }
+            set { this[row + column * 4] = value; }
+        }
+
+        public float this[int index]
+        {
+            get
+            {
+                switch (index)
+                {
+                    case 0: return m00;
+                    case 1: return m10;
+                    case 2: return m20;
+                    case 3: return m30;
+                    case 4: return m01;
+                    case 5: return m11;
+                    case 6: return m21;
+                    case 7: return m31;
+                    case 8: return m02;
+                    case 9: return m12;
+                    case 10: return m22;
+                    case 11: return m32;
+                    case 12: return m03;
+                    case 13: return m13;
+                    case 14: return m23;
+                    case 15: return m33;
+                    default: throw new IndexOutOfRangeException("Invalid matrix index!");
+                }
+            }
+            set
+            {
+                switch (index)
+                {
+                    case 0: m00 = value; break;
+                    case 1: m10 = value; break;
+                    case 2: m20 = value; break;
+                    case 3: m30 = value; break;
+                    case 4: m01 = value; break;
+                    case 5: m11 = value; break;
+                    case 6: m21 = value; break;
+                    case 7: m31 = value; break;
+                    case 8: m02 = value; break;
+                    case 9: m12 = value; break;
+                    case 10: m22 = value; break;
+                    case 11: m32 = value; break;
+                    case 12: m03 = value; break;
+                    case 13: m13 = value; break;
+                    case 14: m23 = value; break;
+                    case 15: m33 = value; break;
+                    default: throw new IndexOutOfRangeException("Invalid matrix index!");
+                }
+            }
+        }
+
+        public static Matrix4x4 zero
+        {
+            get { return new Matrix4x4(Vector4.zero, Vector4.zero, Vector4.zero, Vector4.zero); }
+        }
+
+        public static Matrix4x4 identity
+        {
+            get
+            {
+                return new Matrix4x4(
+                    new Vector4(1F, 0F, 0F, 0F),
+                    new Vector4(0F, 1F, 0F, 0F),
+                    new Vector4(0F, 0F, 1F, 0F),
+                    new Vector4(0F, 0F, 0F, 1F));
+            }
+        }
+
+        public bool isIdentity { get { return this == identity; } }
+
+        public Vector4 GetColumn(int index)
+        {
+            return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
+        }
+
+        public Vector4 GetRow(int index)
+        {
+            return new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
+        }
+
+        public void SetColumn(int index, Vector4 column)
+        {
+            this[0, index] = column.x;
+            this[1, index] = column.y;
+            this[2, index] = column.z;
+            this[3, index] = column.w;
+        }
+
+        public void SetRow(int index, Vector4 row)
+        {
+            this[index, 0] = row.x;
+            this[index, 1] = row.y;
+            this[index, 2] = row.z;
+            this[index, 3] = row.w;
+        }
+
+        public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)
+        {
+            Matrix4x4 res = zero;
+            for (int r = 0; r < 4; r++)
+            {
+                for (int c = 0; c < 4; c++)
+                {
+                    res[r, c] = lhs[r, 0] * rhs[0, c] + lhs[r, 1] * rhs[1, c] + lhs[r, 2] * rhs[2, c] + lhs[r, 3] * rhs[3, c];
+                }
+            }
+            return res;
+        }
+
+        public static Vector4 operator *(Matrix4x4 lhs, Vector4 vector)
+        {
+            Vector4 res;
+            res.x = lhs.m00 * vector.x + lhs.m01 * vector.y + lhs.m02 * vector.z + lhs.m03 * vector.w;
+            res.y = lhs.m10 * vector.x + lhs.m11 * vector.y + lhs.m12 * vector.z + lhs.m13 * vector.w;
+            res.z = lhs.m20 * vector.x + lhs.m21 * vector.y + lhs.m22 * vector.z + lhs.m23 * vector.w;
+            res.w = lhs.m30 * vector.x + lhs.m31 * vector.y + lhs.m32 * vector.z + lhs.m33 * vector.w;
+            return res;
+        }
+
+        public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs)
+        {
+            return lhs.GetColumn(0) == rhs.GetColumn(0)
+                && lhs.GetColumn(1) == rhs.GetColumn(1)
+                && lhs.GetColumn(2) == rhs.GetColumn(2)
+                && lhs.GetColumn(3) == rhs.GetColumn(3);
+        }
+
+        public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs)
+        {
+            return !(lhs == rhs);
+        }
+
+        public Vector3 MultiplyPoint(Vector3 point)
+        {
+            Vector3 res;
+            res.x = m00 * point.x + m01 * point.y + m02 * point.z + m03;
+            res.y = m10 * point.x + m11 * point.y + m12 * point.z + m13;
+            res.z = m20 * point.x + m21 * point.y + m22 * point.z + m23;
+            float w = m30 * point.x + m31 * point.y + m32 * point.z + m33;
+            w = 1F / w;
+            res.x *= w;
+            res.y *= w;
+            res.z *= w;
+            return res;
+        }
+
+        public Vector3 MultiplyPoint3x4(Vector3 point)
+        {
+            Vector3 res;
+            res.x = m00 * point.x + m01 * point.y + m02 * point.z + m03;
+            res.y = m10 * point.x + m11 * point.y + m12 * point.z + m13;
+            res.z = m20 * point.x + m21 * point.y + m22 * point.z + m23;
+            return res;
+        }
+
+        public Vector3 MultiplyVector(Vector3 vector)
+        {
+            Vector3 res;
+            res.x = m00 * vector.x + m01 * vector.y + m02 * vector.z;
+            res.y = m10 * vector.x + m11 * vector.y + m12 * vector.z;
+            res.z = m20 * vector.x + m21 * vector.y + m22 * vector.z;
+            return res;
+        }
+
+        public Matrix4x4 transpose { get { return Transpose(this); } }
+
+        public static Matrix4x4 Transpose(Matrix4x4 m)
+        {
+            Matrix4x4 res = zero;
+            for (int r = 0; r < 4; r++)
+            {
+                for (int c = 0; c < 4; c++)
+                {
+                    res[r, c] = m[c, r];
+                }
+            }
+            return res;
+        }
+
+        public Matrix4x4 inverse { get { return Inverse(this); } }
+
+        // Gauss-Jordan elimination with partial pivoting; a singular matrix gives the zero matrix, as in Unity.
+        public static Matrix4x4 Inverse(Matrix4x4 m)
+        {
+            double[,] a = new double[4, 8];
+            for (int r = 0; r < 4; r++)
+            {
+                for (int c = 0; c < 4; c++)
+                {
+                    a[r, c] = m[r, c];
+                    a[r, c + 4] = r == c ? 1.0 : 0.0;
+                }
+            }
+            for (int col = 0; col < 4; col++)
+            {
+                int pivot = col;
+                double best = Math.Abs(a[col, col]);
+                for (int r = col + 1; r < 4; r++)
+                {
+                    double v = Math.Abs(a[r, col]);
+                    if (v > best)
+                    {
+                        best = v;
+                        pivot = r;
+                    }
+                }
+                if (best < 1e-20)
+                {
+                    return zero;
+                }
+                if (pivot != col)
+                {
+                    for (int c = 0; c < 8; c++)
+                    {
+                        double tmp = a[col, c];
+                        a[col, c] = a[pivot, c];
+                        a[pivot, c] = tmp;
+                    }
+                }
+                double inv = 1.0 / a[col, col];
+                for (int c = 0; c < 8; c++)
+                {
+                    a[col, c] *= inv;
+                }
+                for (int r = 0; r < 4; r++)
+                {
+                    if (r == col)
+                    {
+                        continue;
+                    }
+                    double f = a[r, col];
+                    if (f == 0.0)
+                    {
+                        continue;
+                    }
+                    for (int c = 0; c < 8; c++)
+                    {
+                        a[r, c] -= f * a[col, c];
+                    }
+                }
+            }
+            Matrix4x4 res = zero;
+            for (int r = 0; r < 4; r++)
+            {
+                for (int c = 0; c < 4; c++)
+                {
+                    res[r, c] = (float)a[r, c + 4];
+                }
+            }
+            return res;
+        }
+
+        public float determinant { get { return Determinant(this); } }
+
+        public static float Determinant(Matrix4x4 m)
+        {
+            double[,] a = new double[4, 4];
+            for (int r = 0; r < 4; r++)
+            {
+                for (int c = 0; c < 4; c++)
+                {
+                    a[r, c] = m[r, c];
+                }
+            }
+            double det = 1.0;
+            for (int col = 0; col < 4; col++)
+            {
+                int pivot = col;
+                for (int r = col + 1; r < 4; r++)
+                {
+                    if (Math.Abs(a[r, col]) > Math.Abs(a[pivot, col]))
+                    {
+                        pivot = r;
+                    }
+                }
+                if (a[pivot, col] == 0.0)
+                {
+                    return 0F;
+                }
+                if (pivot != col)
+                {
+                    for (int c = 0; c < 4; c++)
+                    {
+                        double tmp = a[col, c];
+                        a[col, c] = a[pivot, c];
+                        a[pivot, c] = tmp;
+                    }
+                    det = -det;
+                }
+                det *= a[col, col];
+                for (int r = col + 1; r < 4; r++)
+                {
+                    double f = a[r, col] / a[col, col];
+                    for (int c = col; c < 4; c++)
+                    {
+                        a[r, c] -= f * a[col, c];
+                    }
+                }
+            }
+            return (float)det;
+        }
+
+        public static Matrix4x4 Translate(Vector3 vector)
+        {
+            Matrix4x4 m = identity;
+            m.m03 = vector.x;
+            m.m13 = vector.y;
+            m.m23 = vector.z;
+            return m;
+        }
+
+        public static Matrix4x4 Scale(Vector3 vector)
+        {
+            Matrix4x4 m = zero;
+            m.m00 = vector.x;
+            m.m11 = vector.y;
+            m.m22 = vector.z;
+            m.m33 = 1F;
+            return m;
+        }
+
+        public static Matrix4x4 Rotate(Quaternion q)
+        {
+            float x = q.x * 2.0F;
+            float y = q.y * 2.0F;
+            float z = q.z * 2.0F;
+            float xx = q.x * x;
+            float yy = q.y * y;
+            float zz = q.z * z;
+            float xy = q.x * y;
+            float xz = q.x * z;
+            float yz = q.y * z;
+            float wx = q.w * x;
+            float wy = q.w * y;
+            float wz = q.w * z;
+
+            Matrix4x4 m;
+            m.m00 = 1.0F - (yy + zz); m.m10 = xy + wz; m.m20 = xz - wy; m.m30 = 0.0F;
+            m.m01 = xy - wz; m.m11 = 1.0F - (xx + zz); m.m21 = yz + wx; m.m31 = 0.0F;
+            m.m02 = xz + wy; m.m12 = yz - wx; m.m22 = 1.0F - (xx + yy); m.m32 = 0.0F;
+            m.m03 = 0.0F; m.m13 = 0.0F; m.m23 = 0.0F; m.m33 = 1.0F;
+            return m;
+        }
+
+        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
+        {
+            Matrix4x4 m = Rotate(q);
+            m.m00 *= s.x; m.m10 *= s.x; m.m20 *= s.x;
+            m.m01 *= s.y; m.m11 *= s.y; m.m21 *= s.y;
+            m.m02 *= s.z; m.m12 *= s.z; m.m22 *= s.z;
+            m.m03 = pos.x;
+            m.m13 = pos.y;
+            m.m23 = pos.z;
+            return m;
+        }
+
+        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s)
+        {
+            this = TRS(pos, q, s);
+        }
+
+        public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
+        {
+            Matrix4x4 m = identity;
+            float deltax = right - left;
+            float deltay = top - bottom;
+            float deltaz = zFar - zNear;
+            m.m00 = 2.0F / deltax;
+            m.m03 = -(right + left) / deltax;
+            m.m11 = 2.0F / deltay;
+            m.m13 = -(top + bottom) / deltay;
+            m.m22 = -2.0F / deltaz;
+            m.m23 = -(zFar + zNear) / deltaz;
+            return m;
+        }
+
+        public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
+        {
+            float cotangent = 1.0F / (float)Math.Tan(fov * Mathf.Deg2Rad / 2.0F);
+            float deltaZ = zNear - zFar;
+            Matrix4x4 m = zero;
+            m.m00 = cotangent / aspect;
+            m.m11 = cotangent;
+            m.m22 = (zFar + zNear) / deltaZ;
+            m.m23 = 2.0F * zNear * zFar / deltaZ;
+            m.m32 = -1.0F;
+            return m;
+        }
+
+        public override bool Equals(object other)
+        {
+            if (!(other is Matrix4x4))
+            {
+                return false;
+            }
+            return Equals((Matrix4x4)other);
+        }
+
+        public bool Equals(Matrix4x4 other)
+        {
+            for (int i = 0; i < 16; i++)
+            {
+                if (!this[i].Equals(other[i]))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        public override int GetHashCode()
+        {
+            return GetColumn(0).GetHashCode() ^ (GetColumn(1).GetHashCode() << 2) ^ (GetColumn(2).GetHashCode() >> 2) ^ (GetColumn(3).GetHashCode() >> 1);
+        }
+
+        public override string ToString()
+        {
+            return ToString("F5");
+        }
+
+        public string ToString(string format)
+        {
+            CultureInfo c = CultureInfo.InvariantCulture;
+            string s = "";
+            for (int r = 0; r < 4; r++)
+            {
+                s += this[r, 0].ToString(format, c) + "\t" + this[r, 1].ToString(format, c) + "\t" + this[r, 2].ToString(format, c) + "\t" + this[r, 3].ToString(format, c) + "\n";
+            }
+            return s;
+        }
+    }
+}

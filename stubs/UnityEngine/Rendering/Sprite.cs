@@ -1,0 +1,126 @@
+// Stand-in for Unity's Sprite and Font: they hold their texture, rectangle and pivot, and sprites compute their bounds; nothing is drawn.
+using System;
+
+namespace UnityEngine
+{
+    public sealed class Sprite : Object
+    {
+        private Texture2D myTexture;
+        private Rect myRect;
+        private Vector2 myPivot;
+        private float myPixelsPerUnit;
+        private Vector4 myBorder;
+
+        private Sprite(Texture2D texture, Rect rect, Vector2 pivotPixels, float pixelsPerUnit, Vector4 border)
+        {
+            myTexture = texture;
+            myRect = rect;
+            myPivot = pivotPixels;
+            myPixelsPerUnit = pixelsPerUnit;
+            myBorder = border;
+        }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return Create(texture, rect, pivot, 100f, 0, SpriteMeshType.Tight, Vector4.zero);
+        }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+        {
+            return Create(texture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.Tight, Vector4.zero);
+        }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude)
+        {
+            return Create(texture, rect, pivot, pixelsPerUnit, extrude, SpriteMeshType.Tight, Vector4.zero);
+        }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType)
+        {
+            return Create(texture, rect, pivot, pixelsPerUnit, extrude, meshType, Vector4.zero);
+        }
+
+        // pivot is given 0..1 over the rectangle, as in Unity; Sprite.pivot then reads in pixels.
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
+        {
+            if (texture == null) throw new ArgumentNullException("texture");
+            if (rect.x < 0 || rect.y < 0 || rect.xMax > texture.width || rect.yMax > texture.height)
+                throw new ArgumentException("Could not create sprite: the rectangle is outside the texture");
+            if (pixelsPerUnit <= 0) throw new ArgumentException("Could not create sprite: pixelsPerUnit must be positive");
+            Sprite s = new Sprite(texture, rect, new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit, border);
+            s.name = texture.name;
+            return s;
+        }
+
+        public Texture2D texture { get { return myTexture; } }
+
+        public Rect rect { get { return myRect; } }
+
+        public Rect textureRect { get { return myRect; } }
+
+        public Vector2 pivot { get { return myPivot; } }
+
+        public float pixelsPerUnit { get { return myPixelsPerUnit; } }
+
+        public Vector4 border { get { return myBorder; } }
+
+        public bool packed { get { return false; } }
+
+        // Local bounds in world units, centred as the pivot sets them.
+        public Bounds bounds
+        {
+            get
+            {
+                Vector2 size = new Vector2(myRect.width / myPixelsPerUnit, myRect.height / myPixelsPerUnit);
+                Vector2 center = new Vector2((myRect.width * 0.5f - myPivot.x) / myPixelsPerUnit, (myRect.height * 0.5f - myPivot.y) / myPixelsPerUnit);
+                return new Bounds(new Vector3(center.x, center.y, 0f), new Vector3(size.x, size.y, 0.2f));
+            }
+        }
+    }
+
+    public enum SpriteMeshType
+    {
+        FullRect = 0,
+        Tight = 1
+    }
+
+    public sealed class Font : Object
+    {
+        public Font()
+        {
+        }
+
+        public Font(string name)
+        {
+            this.name = name;
+        }
+
+        public int fontSize { get; set; }
+
+        public int lineHeight { get; set; }
+
+        public bool dynamic { get { return true; } }
+
+        public string[] fontNames { get; set; }
+
+        public Material material { get; set; }
+
+        // A dynamic font draws every character.
+        public bool HasCharacter(char c)
+        {
+            return true;
+        }
+
+        public void RequestCharactersInTexture(string characters)
+        {
+        }
+
+        public void RequestCharactersInTexture(string characters, int size)
+        {
+        }
+
+        public void RequestCharactersInTexture(string characters, int size, FontStyle style)
+        {
+        }
+    }
+}
