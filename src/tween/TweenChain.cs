@@ -29,6 +29,13 @@ namespace ni.tween
             myTweens.AddRange(tweens);
         }
 
+        public TweenChain(ITween first, ITween second, params ITween[] others)
+        {
+            myTweens.Add(first);
+            myTweens.Add(second);
+            myTweens.AddRange(others);
+        }
+
         public List<ITween> getTweens()
         {
             return myTweens;
@@ -66,6 +73,11 @@ namespace ni.tween
         {
             myRepeatable = isRepeatable;
             return this;
+        }
+
+        public ITween repeatable()
+        {
+            return repeatable(true);
         }
 
         public TweenChain chain(ITween tween)

@@ -106,7 +106,7 @@ namespace ni.leveleditor
                     {
                         float newScaleX = value * regItem.ScaleX;
                         if (mac != null && mac.meshAnimator.isTiled())
-                            mac.meshAnimator.tiling();
+                            ((ni.animation.mesh.MeshAnimatorImpl) mac.meshAnimator).tiling();
                         myTransformDataComponent.setScaleX(newScaleX);
                         Core.eventRouter.fireEvent(new EditorUpdateKeyFrameEvent());
                     }
@@ -119,7 +119,7 @@ namespace ni.leveleditor
                     {
                         float newScaleY = value * regItem.ScaleY;
                         if (mac != null && mac.meshAnimator.isTiled())
-                            mac.meshAnimator.tiling();
+                            ((ni.animation.mesh.MeshAnimatorImpl) mac.meshAnimator).tiling();
                         myTransformDataComponent.setScaleY(newScaleY);
                         Core.eventRouter.fireEvent(new EditorUpdateKeyFrameEvent());
                     }

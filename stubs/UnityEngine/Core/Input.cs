@@ -170,6 +170,12 @@ namespace UnityEngine
             ourMousePosition = new Vector3(position.x, position.y, 0f);
         }
 
+        /// <summary>Moves the mouse to a screen point (pixels, origin at the bottom left).</summary>
+        public static void standInSetMouse(float x, float y)
+        {
+            ourMousePosition = new Vector3(x, y, 0f);
+        }
+
         /// <summary>Clicks a mouse button: down (and held) during the next frame, up during the one after.</summary>
         public static void standInPressMouse(int button)
         {

@@ -6,7 +6,7 @@ using ni.io.file;
 using ni.manuscript;
 using ni.ui;
 using ni.utils.calc;
-using ni.utils.math2d;
+using ni.utils.debug;
 using ni.utils.str;
 using UnityEngine;
 using System;

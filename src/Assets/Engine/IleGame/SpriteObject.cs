@@ -1,6 +1,7 @@
 using ni.resources;
 using UnityEngine;
 using ni.utils.str;
+using ni.serialization;
 using ni.utils.debug;
 using ni.utils.material;
 

@@ -4,6 +4,7 @@ namespace dracula
     using ni.ai.b3;
     using ni.algo.collection;
     using ni.animation.mesh;
+    using Sequence = ni.animation.mesh.Sequence;
     using ni.async;
     using ni.ee;
     using ni.ee.ai;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 using ni.ee;
 using ni.ee.components;
+using ni.animation.mesh;
 using ni.game.based;
 using ni.game.based.ui;
 using ni.ui;

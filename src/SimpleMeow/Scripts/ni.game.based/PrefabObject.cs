@@ -2,7 +2,6 @@ namespace ni.game.based
 {
     using UnityEngine;
 
-	using ni.fs;
     using ni.editors;
     using ni.serialization;
     using ni.exceptions;
@@ -10,7 +9,6 @@ namespace ni.game.based
     using ni.utils.debug;
     using ni.utils.math;
     using ni.utils.str;
-    using ni.display;
 
 
     public class PrefabObject : DisplayObject

@@ -66,7 +66,7 @@ namespace ni.leveleditor
 				DisplayObject placeholder = myDropdownListButtons[index].getChildByName<DisplayObject>("MeshPlaceHolder");
 				if(placeholder != null)
 				{
-					MeshAnimator icon = MeshAnimator.createFromResource(resName);
+					MeshAnimator icon = MeshAnimator.createFromResource(resName, false);
 					icon.setSequence(icon.getDefaultSequence());
 					placeholder.addChild(icon.getBaseObject(), Vector3.zero);
 					Bounds bounds = icon.recalculateBounds();

@@ -1,4 +1,3 @@
-using ni.timeManager;
 
 namespace ni.ee.components
 {

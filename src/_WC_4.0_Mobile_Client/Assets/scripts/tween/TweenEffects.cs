@@ -27,11 +27,11 @@ namespace ni.tween
 
             ITween[] tweens =
             {
-                new Tween(duration,             from: 0.6f,  to: 1.06f, func: EaseExponential.easeOut, 
+                new Tween(duration,             startValue: 0.6f,  finishValue: 1.06f, tweenFunction: EaseExponential.easeOut, 
                     delegate (object value) { 
                         if (go != null) { float sc = (float) value; go.transform.localScale = new Vector3(scaleX0 * sc, scaleY0 * sc, 1); } 
                     }, useGameplayTime),
-                new Tween(0.1f, from: 1.06f, to: 1.0f,  func: EaseLinear.easeNone,    
+                new Tween(0.1f, startValue: 1.06f, finishValue: 1.0f,  tweenFunction: EaseLinear.easeNone,    
                     delegate (object value) { 
                         if (go != null) { float sc = (float) value; go.transform.localScale = new Vector3(scaleX0 * sc, scaleY0 * sc, 1); } 
                     }, useGameplayTime)
@@ -52,7 +52,7 @@ namespace ni.tween
             GameObject go = gameObject;
             float y0 = go.transform.localPosition.y;
 
-            Tween tween = new Tween(duration, from: -0.3f, to: 0f, func: null,
+            Tween tween = new Tween(duration, startValue: -0.3f, finishValue: 0f, tweenFunction: null,
                 delegate (object value) {
                     if (go != null) { float shift = (float) value;
                         go.transform.localPosition = new Vector3(go.transform.localPosition.x, 
@@ -78,11 +78,11 @@ namespace ni.tween
 
             ITween[] tweens = 
             {
-                new Tween(0.5f, from: 0.6f, to: 1.2f, func: EaseExponential.easeOut,
+                new Tween(0.5f, startValue: 0.6f, finishValue: 1.2f, tweenFunction: EaseExponential.easeOut,
                     delegate (object value) {
                         if (go != null) { float sc = (float) value; go.transform.localScale = new Vector3(scaleX0 * sc, scaleY0 * sc, 1); }
                     }, useGameplayTime),
-                new Tween(0.1f, from: 1.2f, to: 1.0f, func: EaseLinear.easeNone,
+                new Tween(0.1f, startValue: 1.2f, finishValue: 1.0f, tweenFunction: EaseLinear.easeNone,
                     delegate (object value) {
                         if (go != null) { float sc = (float) value; go.transform.localScale = new Vector3(scaleX0 * sc, scaleY0 * sc, 1); }
                     }, useGameplayTime)
@@ -106,7 +106,7 @@ namespace ni.tween
 
             ITween[] tweens = 
             {
-                new Tween(0.5f, from: 0.01f, to: 1f, func: EaseExponential.easeOut,
+                new Tween(0.5f, startValue: 0.01f, finishValue: 1f, tweenFunction: EaseExponential.easeOut,
                     delegate (object value) {
                         if (go != null) { float sc = (float) value; go.transform.localScale = new Vector3(scaleX0 * sc, scaleY0 * sc, 1); }
                     }, useGameplayTime)
@@ -129,7 +129,7 @@ namespace ni.tween
                   z0 = gameObject.transform.position.z;
 
             return new Tween(timeInSeconds,
-                from: 0, to: 1, EaseExponential.easeOut,
+                startValue: 0, finishValue: 1, EaseExponential.easeOut,
                 delegate (object value) {
                     if (go != null) { float sc = (float)value; go.transform.position = new Vector3(
                         NIMathUtils.roundXdigits(x0 + (destination.x - x0) * sc, 2),
@@ -153,7 +153,7 @@ namespace ni.tween
             GameObject go = gameObject;
 
             return new Tween(timeInSeconds,
-                from: 0, to: 1, tweenFunc,
+                startValue: 0, finishValue: 1, tweenFunc,
                 delegate (object value) {
                     if (go != null) {
                         float sc = (float)value;
@@ -334,7 +334,7 @@ namespace ni.tween
             
             ITween[] tweens =
             {
-                new Tween(0.5f, from: 0.6f,  to: 1.2f, func: EaseExponential.easeOut,
+                new Tween(0.5f, startValue: 0.6f,  finishValue: 1.2f, tweenFunction: EaseExponential.easeOut,
                     delegate (object value) {
                         float sc = (float) value;
                         if (transformData != null)
@@ -389,7 +389,7 @@ namespace ni.tween
 
             ITween[] tweens =
             {
-                new Tween(0.5f,             from: startValue,  to: finishValue * 1.05f, func: EaseExponential.easeOut,
+                new Tween(0.5f,             startValue: startValue,  finishValue: finishValue * 1.05f, tweenFunction: EaseExponential.easeOut,
                     delegate (object value) {
                         float sc = (float) value;
                         if (transformData != null)
@@ -406,7 +406,7 @@ namespace ni.tween
                             meshAnimatorComponent.meshAnimator.setAlpha(a);
                         }
                     }, useGameplayTime),
-                new Tween(0.1f, from: finishValue * 1.05f, to: finishValue,  func: EaseLinear.easeNone,
+                new Tween(0.1f, startValue: finishValue * 1.05f, finishValue: finishValue,  tweenFunction: EaseLinear.easeNone,
                     delegate (object value) {
                         float sc = (float) value;
                         if (transformData != null)
@@ -450,7 +450,7 @@ namespace ni.tween
             ITween[] tweens =
             {
                 new Tween(timeInSeconds,
-                    from: 0, to: 1, EaseExponential.easeOut,
+                    startValue: 0, finishValue: 1, EaseExponential.easeOut,
                     delegate (object value) {
                         float sc = (float)value;
                         if (transformData != null) transformData.setPosition(start + sc * delta);
@@ -470,7 +470,7 @@ namespace ni.tween
             float scaleX0 = transformData.getScaleX();
             float scaleY0 = transformData.getScaleY();
 
-            return new Tween(0.5f, from: 0.5f, to: 1.0f, func: EaseBounce.easeInOut,
+            return new Tween(0.5f, startValue: 0.5f, finishValue: 1.0f, tweenFunction: EaseBounce.easeInOut,
                 delegate (object value) {
                     float sc = (float) value;
                     if (transformData != null)
@@ -512,7 +512,7 @@ namespace ni.tween
             
             ITween[] tweens =
             {
-                new Tween(0.5f, from: 1f,  to: 1.2f, func: EaseQuadratic.easeInOut,
+                new Tween(0.5f, startValue: 1f,  finishValue: 1.2f, tweenFunction: EaseQuadratic.easeInOut,
                     delegate (object value) {
                         float sc = (float) value;
                         if (transformData != null)
@@ -523,7 +523,7 @@ namespace ni.tween
                         else
                             meshAnimatorComponent.meshAnimator.getBaseObject().transform.localScale = new Vector3(scaleX0 * sc, scaleY0 * sc, 1);
                     }, useGameplayTime),
-                new Tween(0.5f, from: 1.2f, to: 1f,  func: EaseQuadratic.easeInOut,
+                new Tween(0.5f, startValue: 1.2f, finishValue: 1f,  tweenFunction: EaseQuadratic.easeInOut,
                     delegate (object value) {
                         float sc = (float) value;
                         if (transformData != null)
@@ -568,7 +568,7 @@ namespace ni.tween
             }
             ITween[] tweens =
             {
-                new Tween(0.1f, from: 1f,  to: 1.4f, func: EaseQuadratic.easeInOut,
+                new Tween(0.1f, startValue: 1f,  finishValue: 1.4f, tweenFunction: EaseQuadratic.easeInOut,
                     delegate (object value) {
                         float sc = (float) value;
                         if (transformData != null)
@@ -579,7 +579,7 @@ namespace ni.tween
                         else
                             meshAnimatorComponent.meshAnimator.getBaseObject().transform.localScale = new Vector3(scaleX0 * sc, scaleY0 * sc, 1);
                     }, useGameplayTime),
-                new Tween(0.1f, from: 1.4f, to: 1f,  func: EaseQuadratic.easeInOut,
+                new Tween(0.1f, startValue: 1.4f, finishValue: 1f,  tweenFunction: EaseQuadratic.easeInOut,
                     delegate (object value) {
                         float sc = (float) value;
                         if (transformData != null)
@@ -625,7 +625,7 @@ namespace ni.tween
             
             ITween[] tweens =
             {
-                new Tween(0.1f, from: 1f,  to: 0.8f, func: EaseQuadratic.easeInOut,
+                new Tween(0.1f, startValue: 1f,  finishValue: 0.8f, tweenFunction: EaseQuadratic.easeInOut,
                     delegate (object value) {
                         float sc = (float) value;
                         if (transformData != null)
@@ -636,7 +636,7 @@ namespace ni.tween
                         else
                             meshAnimatorComponent.meshAnimator.getBaseObject().transform.localScale = new Vector3(scaleX0 * sc, scaleY0 * sc, 1);
                     }, useGameplayTime),
-                new Tween(0.2f, from: 0.8f,  to: 1.1f, func: EaseQuadratic.easeInOut,
+                new Tween(0.2f, startValue: 0.8f,  finishValue: 1.1f, tweenFunction: EaseQuadratic.easeInOut,
                     delegate (object value) {
                         float sc = (float) value;
                         if (transformData != null)
@@ -647,7 +647,7 @@ namespace ni.tween
                         else
                             meshAnimatorComponent.meshAnimator.getBaseObject().transform.localScale = new Vector3(scaleX0 * sc, scaleY0 * sc, 1);
                     }, useGameplayTime),
-                new Tween(0.1f, from: 1.1f, to: 1f,  func: EaseQuadratic.easeInOut,
+                new Tween(0.1f, startValue: 1.1f, finishValue: 1f,  tweenFunction: EaseQuadratic.easeInOut,
                     delegate (object value) {
                         float sc = (float) value;
                         if (transformData != null)
@@ -674,13 +674,13 @@ namespace ni.tween
         {
             ITween[] tweens =
             {
-                new Tween(0.5f, from: 0f, to: 0.7f, func: EaseQuadratic.easeInOut,
+                new Tween(0.5f, startValue: 0f, finishValue: 0.7f, tweenFunction: EaseQuadratic.easeInOut,
                     delegate (object value) {
                         float brightness = (float) value;
                         Vector4 hsba = meshAnimator.getEffectHSBA();
                         meshAnimator.setEffectHSBA(new Vector4(hsba.x, hsba.y, brightness, hsba.w));
                     }, useGameplayTime),
-                new Tween(0.5f,             from: 0.7f, to: 0f, func: EaseQuadratic.easeInOut,
+                new Tween(0.5f,             startValue: 0.7f, finishValue: 0f, tweenFunction: EaseQuadratic.easeInOut,
                     delegate (object value) {
                         float brightness = (float) value;
                         Vector4 hsba = meshAnimator.getEffectHSBA();

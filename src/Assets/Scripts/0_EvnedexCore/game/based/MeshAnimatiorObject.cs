@@ -175,7 +175,7 @@ namespace ni.game.based {
         private static MeshAnimatorImpl popIconMeshAnimator(Str resName) {
             Stack<MeshAnimatorImpl> pool = getIconMeshAnimatorPool(resName);
             if (pool.Count == 0) {
-                return MeshAnimator.createFromResource(resName) as MeshAnimatorImpl;
+                return MeshAnimator.createFromResource(resName, false) as MeshAnimatorImpl;
             }
             return pool.Pop();
         }

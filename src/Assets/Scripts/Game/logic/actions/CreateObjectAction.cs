@@ -1,6 +1,7 @@
 using ni.ee;
 using ni.utils.str;
 using ni.ee.components;
+using ni.animation.mesh;
 using UnityEngine;
 using ni.serialization;
 using ni.game.logic.features;

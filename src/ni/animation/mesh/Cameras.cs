@@ -1,0 +1,8 @@
+namespace ni.animation.mesh
+{
+	//! Индексы камер (ракурсов) последовательностей аниматора
+	public enum Cameras
+	{
+		MAIN_BACKGROUND = 6
+	}
+}

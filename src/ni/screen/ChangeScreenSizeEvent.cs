@@ -1,0 +1,8 @@
+namespace ni.screen
+{
+	using ni.events;
+
+	public class ChangeScreenSizeEvent : AbstractEvent
+	{
+	}
+}
