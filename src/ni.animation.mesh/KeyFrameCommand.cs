@@ -1,6 +1,5 @@
 using System;
 using ni.algo.collection;
-using ni.algo.node;
 using ni.ee;
 using ni.ee.components;
 using ni.serialization;

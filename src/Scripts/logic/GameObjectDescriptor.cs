@@ -8,26 +8,14 @@ using ni.ee.components;
 using ni.animation.mesh;
 using ni.serialization;
 using ni.utils.str;
+using ni.events;
 
-using ni.game.utils;
 using ni.game.based;
-using ni.game.status;
 using ni.game.logic.features;
 using ni.game.logic.craft;
-using ni.game.sound;
-using ni.game.gameresources.results;
-using ni.game.logic.effects;
-using ni.utils.graphics;
-using ni.game.based.units;
 using ni.utils.math;
-using ni.utils.res;
-using ni.utils.text;
-using ni.game.gridobjects;
 using ni.game.gameresources;
-using ni.game.gameresources.headers;
 using ni.game.gameresources.events;
-using ni.game.gameresources.meshoperation;
-using ni.game.gameresources.priorities;
 
 namespace ni.game.logic
 {

@@ -9,13 +9,9 @@ using ni.algo.collection;
 using ni.utils.str;
 
 using ni.game.logic.craft;
-using ni.game.gameresources.helpers;
 using ni.ee.components;
-using ni.utils.res;
 using ni.animation.mesh;
 using ni.game.based;
-using ni.game.status;
-using ni.utils.text;
 
 namespace ni.game.logic
 {

@@ -2,11 +2,9 @@
 	using UnityEngine;
 
 	using ni.game.based;
-	using ni.game.based.units;
 	using ni.serialization;
 	using ni.utils.calc;
 	using ni.utils.math;
-	using ni.utils.res;
 	using ni.utils.str;
 
 namespace ni.game.logic

@@ -3,19 +3,12 @@ using System;
 using System.Collections.Generic;
 
 using ni.serialization;
-using State = ni.fsm.IStateMachine.State;
-using ni.fsm;
 using ni.events;
-using ni.events.corelist;
 using ni.ee;
-using ni.destroy;
-using ni.utils.array;
 using ni.utils.str;
 using ni.utils.calc;
-using ni.geom.shape;
 using ni.game.logic.features;
 using ni.game.based;
-using ni.game.logic.conditionscommand;
 
 namespace ni.game.logic
 {

@@ -200,7 +200,7 @@ namespace ni.game.logic.features
                 GameObjectDescriptor gd = Core.gameObjectDescriptorManager.getDescriptor(workerRole);
                 if (gd != null && gd.getBaseRole() != null)
                 {
-                    List<Str> baseRoles = gd.getBaseRole();
+                    Str[] baseRoles = gd.getBaseRole();
                     foreach (Str baseRole in baseRoles)
                     {
                         List<VersionedEntity> listOfVe = Core.gameObjectDescriptorManager.getEntitiesWithRole(baseRole);

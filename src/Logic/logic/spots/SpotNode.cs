@@ -7,7 +7,6 @@ using ni.game.gameresources.events;
 using UnityEngine;
 using ni.utils;
 using ni.utils.str;
-using ni.game.gameresources.logic;
 using ni.algo.graph;
 
 namespace ni.game.spots

@@ -11,18 +11,14 @@ using ni.ee;
 using ni.ee.components;
 using ni.ee.systems;
 using ni.events;
-using ni.events.corelist;
 using ni.game.based;
 using ni.game.logic;
 using ni.game.logic.features;
 using ni.game.spots;
-using ni.game.utils;
 using ni.io.file;
-using ni.utils.array;
 using ni.algo.collection;
 using ni.algo.graph;
 using ni.utils.str;
-using ni.utils.time;
 using ni.game.logic.actions;
 
 namespace ni.game.logic
@@ -235,7 +231,7 @@ namespace ni.game.logic
 			TransformComponent sTransform = selectorEntity.getComponent<TransformComponent>(TransformComponent.index);
 			sMATransform._system_setUpdateTransform(sTransform.myTransform);
 
-			ITween tween = TweenEffects.pulseScaleForSelectorEntityEffect(selectorEntity);
+			ITween tween = TweenEffects.pulseScaleForSelectorEntityEffect(selectorEntity, true);
 			TweenEngine.addTween(tween);
 
 			selectorMA.getBaseObject().addDestroyHandler(new HookHandler(() => {

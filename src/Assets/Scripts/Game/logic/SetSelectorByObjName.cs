@@ -1,4 +1,3 @@
-using ni.utils.array;
 using ni.utils.calc;
 using ni.utils.str;
 using ni.ee.systems;
@@ -7,9 +6,7 @@ using ni.ee;
 using ni.serialization;
 using ni.@async;
 using ni.game.logic;
-using ni.game.logic.conditionscommand;
 using ni.game.logic.features;
-using ni.game.gameactions;
 using ni.game.logic.actions;
 
 namespace ni.game.logic

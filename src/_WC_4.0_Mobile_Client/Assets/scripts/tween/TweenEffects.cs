@@ -1,5 +1,4 @@
 using UnityEngine;
-using ni.utils.properties;
 using ni.tween.ease;
 using ni.animation.mesh;
 using ni.time;

@@ -12,7 +12,7 @@ using ni.utils.math;
 using ni.utils.str;
 using ni.game.based.ui;
 using ni.game.logic;
-using ni.Locale;
+using ni.locale;
 using ni.sound;
 using ni.screen;
 using ni.@async;

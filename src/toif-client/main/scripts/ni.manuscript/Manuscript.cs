@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ni.async;
-using ni.json;
 using ni.manuscript.expressions.functions;
 using ni.serialization;
 using UnityEngine;
@@ -81,6 +80,7 @@ namespace ni.manuscript
             addFactoryClass(new expressions.functions.OpenTutorialBox());
             addFactoryClass(new expressions.functions.CloseTutorialBox());
             addFactoryClass(new expressions.functions.SetObjectActive());
+            addFactoryClass(new expressions.functions.SetObjectLayer());
             addFactoryClass(new expressions.functions.StartDialog());
         }
 

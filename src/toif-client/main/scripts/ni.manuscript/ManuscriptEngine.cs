@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ni.json;
 using ni.serialization;
 using ni.utils.str;
 using UnityEngine;

@@ -100,7 +100,7 @@ namespace ni.manuscript.expressions.functions
             Vector2 dir = (pointDotPos - fromPos);
             dir /= dir.magnitude * myDistance;
 
-            SteeringVelocityUtils.lookAtDirection(dir, arrow.transform);
+            SteeringVelocityUtils.lookAtDirection(dir, arrow.transform, 1f);
 
             Vector3 toPos = pointDotPos - dir;
             arrow.transform.position = toPos.SetZ(-1);

@@ -9,7 +9,7 @@ namespace ni.manuscript.expressions.functions
 {
     public class CheckObjectDeleted : BinaryFunctionExpression
     {
-        public CheckObjectDeleted() : base("сheckObjectDeleted")
+        public CheckObjectDeleted() : base("checkObjectDeleted")
         {
 
         }

@@ -4,15 +4,10 @@ using ni.@async;
 using ni.ee;
 using ni.ee.components;
 using UnityEngine;
-using ni.controllers.stategame;
 using ni.game.gameresources.events;
-using ni.controllers.interfaces;
 using ni.utils.json;
-using ni.utils.resources;
-using ni.controllers.ui;
 using ni.game.gameresources;
 using ni.events;
-using ni.connection.fields.json;
 using ni.game.logic.features;
 namespace ni.game.logic.actions
 {

@@ -2,7 +2,6 @@ using ni.algo.collection;
 using ni.ee;
 using ni.ee.components;
 using ni.game.based;
-using ni.game.based.data;
 using ni.game.logic.craft;
 using ni.game.logic.features;
 using ni.serialization;

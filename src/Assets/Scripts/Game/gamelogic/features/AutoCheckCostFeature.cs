@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ni.controllers.network;
 using ni.ee;
 using ni.ee.components;
 using ni.@async;
@@ -9,11 +8,8 @@ using ni.utils.json;
 using ni.utils.str;
 using ni.game.logic.actions;
 using ni.ai.b3;
-using ni.controllers.network.events;
 using ni.game.based;
-using ni.game.based.data;
 using ni.events;
-using ni.controllers.network.success;
 namespace ni.game.logic.features
 {
 	public class AutoCheckCostFeature : FeatureBase

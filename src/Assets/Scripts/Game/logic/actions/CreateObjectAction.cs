@@ -10,7 +10,6 @@ using ni.game.spots;
 using ni.game.units;
 using ni.tween;
 using ni.tween.ease;
-using ni.game.logic.ability;
 using ni.utils;
 #if UNITY_IPHONE || UNITY_ANDROID || UNITY_WP8
 #else

@@ -2,7 +2,6 @@ using ni.utils.str;
 using ni.ee;
 using ni.game.logic.features;
 using ni.@async;
-using ni.game.logic.triggers;
 using ni.serialization;
 using UnityEngine;
 

@@ -4,15 +4,12 @@ using ni.algo.collection;
 using System.Collections.Generic;
 using ni.game.based;
 using ni.ui.dragdrop;
-using ni.fx.urp.rt_effects;
 using ni.utils.str;
 using ni.@async;
 using ni.serialization;
 using ni.io.file;
-using ni.utils.texture;
 using ni.ee.components;
 using ni.exceptions;
-using ni.io.network;
 using ni.utils.material;
 
 

@@ -7,7 +7,6 @@ using UnityEngine;
 using ni.animation;
 using ni.game.gameresources.events;
 using ni.events;
-using ni.tech;
 using ni.game.gameresources;
 using ni.utils.math;
 using ni.animation.mesh;

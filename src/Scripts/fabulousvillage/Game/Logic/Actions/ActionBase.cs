@@ -6,14 +6,10 @@ using ni.game.logic.features;
 using ni.serialization;
 using ni.algo.collection;
 using ni.tween;
-using ni.tween.mutators;
 using ni.utils;
 using ni.utils.str;
-using ni.game.nigame;
 using ni.utils.math;
 using ni.game.based;
-using ni.game.based.handler;
-using ni.utils.reflection;
 using ni.async;
 using ni.audio;
 

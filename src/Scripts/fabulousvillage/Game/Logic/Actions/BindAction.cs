@@ -5,7 +5,6 @@ using ni.serialization;
 using ni.utils.str;
 using ni.async;
 using ni.tween;
-using ni.tween.mutators;
 
 
 

@@ -1,8 +1,6 @@
 using System;
 using ni.events;
-using ni.game.events;
 using ni.game.gameresources.events;
-using ni.json;
 using ni.serialization;
 
 namespace ni.manuscript.expressions.functions

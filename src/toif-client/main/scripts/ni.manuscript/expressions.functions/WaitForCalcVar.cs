@@ -1,5 +1,4 @@
 using System;
-using ni.json;
 using ni.serialization;
 using ni.utils.calc;
 using ni.utils.math;

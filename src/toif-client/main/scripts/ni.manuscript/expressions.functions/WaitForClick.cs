@@ -1,5 +1,4 @@
 using System;
-using ni.json;
 using ni.manuscript.expressions;
 using ni.serialization;
 

@@ -1,4 +1,3 @@
-using ni.json;
 using ni.manuscript;
 using ni.serialization;
 

@@ -179,7 +179,7 @@ namespace ni.game.logic.workqueue {
                 component.myWorkRequest.myQueueForWorkAction.myResult == "bag") {
                 FeatureBase featureBase = component2.myBlackboard[SystemStrings.str_returnedToBase] as FeatureBase;
                 if (featureBase != null) {
-                    featureBase.doActions();
+                    featureBase.doActions(worker);
                     ActionBase actionByType = featureBase.getActionByType(SystemStrings.str_changeVariables);
                     if (actionByType != null) {
                         List<CalcVarBase> variables = (actionByType as ChangeVariablesAction).myVariables;

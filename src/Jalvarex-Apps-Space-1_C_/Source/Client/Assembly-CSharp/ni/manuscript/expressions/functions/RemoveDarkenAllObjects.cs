@@ -23,7 +23,7 @@ namespace ni.manuscript.expressions.functions
 			{
 				EntityUtils.removeDarken(entitiesFor[i].getOwner());
 			}
-			Core.eventRouter.fireEvent(new DarkenEvent(compileShader: false));
+			Core.eventRouter.fireEvent(new DarkenEvent(false));
 			return true;
 		}
 	}
