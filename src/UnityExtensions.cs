@@ -107,6 +107,11 @@ public static class UnityExtensions
 		transform.localPosition = transform.localPosition.SetZ(z);
 	}
 
+	public static void SetWidth(this RectTransform rectTransform, float width)
+	{
+		rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, width);
+	}
+
 	//! Цвет как ARGB, по байту на канал
 	public static uint ToUInt(this Color color)
 	{

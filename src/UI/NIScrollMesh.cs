@@ -1,6 +1,6 @@
 using System;
-using ni.data;
 using ni.serialization;
+using ni.attrs.button;
 using UnityEngine;
 using ni.async;
 

@@ -1,32 +1,19 @@
 using ni.algo.collection;
 using ni.serialization;
 using ni.utils.debug;
-using ni.utils.memory;
 using ni.game.gameresources;
-using ni.network;
 using ni.utils.str;
 using UnityEngine;
 using ni.game.logic;
-using ni.algo.sort;
-using ni.game.logic.behaviors;
 using ni.utils;
 using ni.game.based;
 using ni.user;
-using ni.user.challenges;
 using System;
-using ni.utils.resource;
 using ni.core;
 using ni.game;
-using ni.game.gameplay.tower;
-using ni.game.gameplay.npc;
-using ni.game.gameplay;
-using ni.ne;
-using ni.ne.serializer;
 using ni.manuscript;
 using ni.@async;
-using ni.pools.SmartMultiObjectMemoryPool;
 using ni.game.logic.workqueue;
-using ni.game.existence;
 
 namespace ni.core {
 public class DataModel : ISerializable {

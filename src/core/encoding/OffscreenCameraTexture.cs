@@ -1,7 +1,6 @@
 using ni.editors;
 using ni.serialization;
 using UnityEngine;
-using ni.log;
 using ni.events;
 using ni.camera;
 using ni.utils.material;

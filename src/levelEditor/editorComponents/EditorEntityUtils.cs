@@ -7,7 +7,6 @@ using ni.ui.dragdrop;
 using ni.@async;
 using ni.algo.collection;
 using ni.game.based;
-using ni.game.based.levelObjects.editor;
 using UnityEngine;
 
 namespace ni.leveleditor
@@ -18,7 +17,7 @@ namespace ni.leveleditor
         {
         }
 
-        public static void _editor_enableCollider(ni.ee.Entity entity, bool isEnabled)
+        public static void _editor_enableCollider(ni.ee.Entity entity, bool isEnabled = true)
         {
             SpotComponent spotComp = entity.getComponent<SpotComponent>(SpotComponent.index);
             MeshAnimatorComponent meshAnimatorComp = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.index);

@@ -292,12 +292,12 @@ namespace ni.async
 		{
 			if (myQueueOperations == null)
 			{
-				myQueueOperations = new JobOperation<FunctionJob>();
+				myQueueOperations = new JobOperation<FunctionJob>(null, false, null);
 				myQueueOperationsTail = myQueueOperations;
 			}
 			else
 			{
-				JobOperation<FunctionJob> newJobOperation = new JobOperation<FunctionJob>();
+				JobOperation<FunctionJob> newJobOperation = new JobOperation<FunctionJob>(null, false, null);
 				myQueueOperationsTail.myNext = newJobOperation;
 				myQueueOperationsTail = newJobOperation;
 			}

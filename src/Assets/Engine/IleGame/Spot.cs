@@ -1,6 +1,5 @@
 using ni.resources;
 using ni.ui.dragdrop;
-using ni.utils.math2d;
 using ni.utils.mesh;
 using UnityEngine;
 using ni.utils.str;
@@ -48,7 +47,7 @@ namespace ni.game.based
 
         //! \brief Состояние перетаскивания
         //! \param enableDragDrop true/false существует ли перетаскивание метки
-        public void enableDD(bool enableDragDrop)
+        public void enableDD(bool enableDragDrop = true)
         {
             DDHelper.Enabled = enableDragDrop;
         }

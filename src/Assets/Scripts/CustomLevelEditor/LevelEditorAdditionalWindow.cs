@@ -3,7 +3,6 @@ using ni.camera;
 using ni.game.based;
 using ni.game.based.text;
 using ni.game.based.ui;
-using ni.resource;
 using ni.utils.str;
 using ni.utils.math;
 

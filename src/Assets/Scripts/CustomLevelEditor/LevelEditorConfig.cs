@@ -7,7 +7,6 @@ using ni.serialization;
 using ni.utils.str;
 using ni.utils.math;
 using ni.io.file;
-using ni.resource;
 
 
 namespace ni.leveleditor

@@ -5,8 +5,6 @@ using ni.game.based;
 using ni.game.based.ui;
 using ni.game.based.text;
 using ni.game.logic;
-using ni.controllers;
-using ni.anim.mesh;
 using ni.ee.components;
 using ni.events;
 

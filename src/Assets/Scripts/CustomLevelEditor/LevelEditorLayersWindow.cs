@@ -2,7 +2,6 @@ using UnityEngine;
 using ni.game.based;
 using ni.game.based.ui;
 using ni.game.based.text;
-using ni.resource;
 using ni.utils.str;
 using ni.utils.math;
 

@@ -9,12 +9,8 @@ using ni.game.gameresources.events;
 using ni.events;
 using ni.ee.components;
 using ni.ee;
-using ni.game.effects;
 using ni.animation.mesh;
 using ni.screen;
-using ni.ee.serialize;
-using ni.ee.xy.components;
-using ni.ee.xyz.components;
 using ni.async;
 
 namespace ni.leveleditor

@@ -1,7 +1,6 @@
 namespace ni.game.based.ui {
     using ni;
     using UnityEngine;
-    using ni.debug;
     using ni.ui;
     using ni.io.file;
     using ni.utils.str;
@@ -11,15 +10,9 @@ namespace ni.game.based.ui {
     using ni.resources;
     using ni.@async;
     using ni.events;
-    using ni.utils.inout;
     using ni.serialization;
     using System.Linq;
-    using ni.ui._3d;
-    using ni.ui._3d._extensions;
-    using ni.game.based.text._3d;
     using ni.algo.data;
-    using ni.algo.utils;
-    using ni.game.based.gameObjects;
     using ni.game.based.text;
 
     public class NIDropDownList : DisplayObject {
@@ -299,7 +292,7 @@ namespace ni.game.based.ui {
         }
 
         protected override void _unSerializeImpl(JsonSerializer serializer, bool callOnCreate = false) {
-            base._unSerializeImpl(serializer);
+            base._unSerializeImpl(serializer, callOnCreate);
 
             myWindowPath = serializer.getStr("windowPath");
             myIsHideList = serializer.getBool("hideList", true);

@@ -1,5 +1,4 @@
 using ni.game.based;
-using ni.logic;
 using ni.utils;
 
 namespace dracula {

@@ -1,5 +1,4 @@
 using System;
-using ni.utils.extension;
 using UnityEngine;
 
 namespace ni.async {

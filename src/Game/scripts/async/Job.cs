@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ni.algo;
-using ni.data.value;
 using ni.time;
 using ni.utils.debug;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using ni.utils.array;
 
 namespace ni.async {
     public class DelegateUtils {

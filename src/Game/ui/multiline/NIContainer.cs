@@ -1,5 +1,4 @@
 using ni.game.based;
-using ni.game.rs.windows.components.logic;
 using UnityEngine;
 using ni.serialization;
 

@@ -53,7 +53,7 @@ namespace ni.game.logic.features
             entity.addComponentAndReturn(Core.entityEngine.createComponent<Orientation8PositionsComponent>());
             entity.addComponentAndReturn(Core.entityEngine.createComponent<PathFollowerComponent>());
             BrainComponent brainComponent = entity.addComponentAndReturn(Core.entityEngine.createComponent<BrainComponent>());
-            brainComponent.myBrain = new Blackboard(entity);
+            brainComponent.myBrain = new Blackboard(entity, null);
             brainComponent.myBrain.setRootTask(startBrainTask);
         }
 

@@ -16,7 +16,6 @@ using ni.camera;
 using ni.utils.math;
 using ni.game.logic;
 using ni.game.logic.features;
-using ni.game.logic.auxilliary.workers;
 using ni.utils.calc;
 using ni.game.logic.actions;
 using ni.tween.ease;

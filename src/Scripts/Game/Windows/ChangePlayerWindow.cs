@@ -3,7 +3,6 @@ using ni.core;
 using ni.events;
 using ni.game.based;
 using ni.game.based.ui;
-using ni.net;
 using ni.user;
 using ni.utils.str;
 using UnityEngine;

@@ -5,8 +5,8 @@ namespace ni.game.based.ui {
     using ni.utils.str;
     using ni.resources;
     using ni.io.file;
-    using ni.debug;
     using ni.serialization;
+    using ni.attrs.button;
     using System.IO;
 
     [ExecuteInEditMode]
@@ -77,7 +77,7 @@ namespace ni.game.based.ui {
 
         protected override void _unSerializeImpl(JsonSerializer serializer, bool callOnCreate = false) {
             mySpritesPath = serializer.getString("spritesPath", string.Empty);
-            base._unSerializeImpl(serializer);
+            base._unSerializeImpl(serializer, callOnCreate);
 
             setSprites(mySpritesPath);
 

@@ -1,6 +1,5 @@
 namespace ni.game.based
 {
-	using utils.calc;
 	using System;
 	using System.Text.RegularExpressions;
 	using System.Collections.Generic;
@@ -14,7 +13,8 @@ namespace ni.game.based
 	using ni.resources;
 	using ni.ui;
 	using ni.utils.debug;
-	using ni.utils.str;
+	using ni.utils.calc;
+using ni.utils.str;
 	using ni.algo.collection;
 	using ni.utils;
 	using ni.exceptions;

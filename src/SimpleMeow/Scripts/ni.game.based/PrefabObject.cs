@@ -4,6 +4,7 @@ namespace ni.game.based
 
     using ni.editors;
     using ni.serialization;
+    using ni.attrs.button;
     using ni.exceptions;
     using ni.resources;
     using ni.utils.debug;

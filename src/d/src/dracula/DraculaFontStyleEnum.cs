@@ -1,11 +1,7 @@
 //#auto generated file
 using System;
 using ni;
-using ni.json;
 using ni.exceptions;
-using ni.dataStructures;
-using ni.math;
-using ni.files;
 using UnityEngine;
 
 public static class DraculaFontStyleEnum {

@@ -29,6 +29,11 @@ namespace ni.utils.math
 			return asInt((object)value);
 		}
 
+		public static float asFloat(this IComparable value)
+		{
+			return asFloat((object)value);
+		}
+
 		private static double asDouble(object value)
 		{
 			if (value == null)

@@ -161,6 +161,12 @@ namespace ni.utils.str
 			return TypeConvert.asInt(value).ToString(CultureInfo.InvariantCulture);
 		}
 
+		public static string millisecondsToTimeString(this int milliseconds)
+		{
+			int seconds = milliseconds / 1000;
+			return string.Format("{0:00}:{1:00}", seconds / 60, seconds % 60);
+		}
+
 		public static string intToStrWithLeadingZeros(int value, int digitsCount)
 		{
 			string digits = Math.Abs((long)value).ToString(CultureInfo.InvariantCulture).PadLeft(digitsCount, '0');

@@ -2,7 +2,6 @@ using ni.@async;
 using ni.exceptions;
 using ni.ui.shortcuts;
 using ni.utils.str;
-using ni.utils.window;
 using UnityEngine;
 
 namespace ni.ui.shortcuts

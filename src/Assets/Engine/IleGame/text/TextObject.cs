@@ -1,4 +1,5 @@
 using UnityEngine;
+using ni.serialization;
 using ni.utils.str;
 
 //! Текстовый объект

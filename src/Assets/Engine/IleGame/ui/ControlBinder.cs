@@ -1,4 +1,3 @@
-using ni.utils.math2d;
 using ni.utils.debug;
 using ni.utils.str;
 using UnityEngine;

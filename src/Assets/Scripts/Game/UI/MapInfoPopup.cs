@@ -106,9 +106,9 @@ namespace dracula.ui
 
                     showNow();
 
-                    myShowTween1 = TweenEffects.showPopupScaleTween(gameObject);
+                    myShowTween1 = TweenEffects.showPopupScaleTween(gameObject, false);
                     TweenEngine.addTween(myShowTween1);
-                    myShowTween2 = TweenEffects.showPopupJumpTween(gameObject);
+                    myShowTween2 = TweenEffects.showPopupJumpTween(gameObject, false);
                     TweenEngine.addTween(myShowTween2);
 
                 }, "ShowPopupJob");

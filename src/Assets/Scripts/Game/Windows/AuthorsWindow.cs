@@ -5,8 +5,6 @@ using ni.@async;
 using ni.game.based;
 using ni.game.based.ui;
 using ni.core;
-using ni.localization;
-using ni.state;
 using ni.ui.std;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -2,17 +2,12 @@ using System.Collections.Generic;
 using ni.algo.collection;
 using ni.algo.types;
 using ni.animation.mesh;
-using ni.ape.path;
 using ni.async;
 using ni.camera;
-using ni.common.link;
 using ni.ee;
 using ni.ee.components;
 using ni.events;
-using ni.ext;
-using ni.fs;
 using ni.game.based;
-using ni.game.features;
 using ni.game.logic;
 using ni.game.logic.actions;
 using ni.game.logic.features;
@@ -26,9 +21,6 @@ using ni.ui.dragdrop;
 using ni.ui.shortcuts;
 using ni.utils;
 using ni.utils.debug;
-using ni.utils.debug.gizmos;
-using ni.utils.device;
-using ni.utils.scrollbar;
 using ni.utils.str;
 using System;
 using System.IO;
@@ -1056,8 +1048,8 @@ namespace ni.leveleditor
 
 					for (int i = 0; i < mySelectedObjects.Count; i++)
 					{
-						Entity entity = mySelectedObjects[i];
-						TransformDataComponent tDC = entity.getComponent<TransformDataComponent>(TransformDataComponent.index);
+						Entity selectedEntity = mySelectedObjects[i];
+						TransformDataComponent tDC = selectedEntity.getComponent<TransformDataComponent>(TransformDataComponent.index);
 						tDC.x += delta.x / myEditorScale;
 						tDC.y += delta.y / myEditorScale;
 						levelEditorMainWindow.updateTransformProperty();

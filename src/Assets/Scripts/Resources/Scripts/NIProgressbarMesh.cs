@@ -5,7 +5,6 @@ namespace ni.game.based.ui {
     using ni.utils.str;
     using ni.resources;
     using ni.io.file;
-    using ni.debug;
     using ni.serialization;
 
     using System;
@@ -90,7 +89,7 @@ namespace ni.game.based.ui {
             myMaxValue = serializer.getFloat("maxValue", 1.0f);
             myCurrentValue = serializer.getFloat("currentValue", 0.0f);
             isVertical = serializer.getBool("isVertical", false);
-            base._unSerializeImpl(serializer);
+            base._unSerializeImpl(serializer, callOnCreate);
 
             if (callOnCreate) {
                 onCreated();

@@ -1,5 +1,4 @@
 using ni.fonts;
-using ni.res;
 using ni.utils.str;
 using UnityEngine;
 using UnityEngine.UI;

@@ -8,32 +8,16 @@ using ni.game.based;
 using ni.game.based.ui;
 using ni.utils.str;
 using ni.game.based.text;
-using ni.utils.xml;
 using ni.game.spots;
-using ni.utils.input;
 using ni.game;
 using ni.ee;
 using ni.animation.mesh;
-using ni.ee.serializers;
 using ni.ee.components;
-using ni.ee.spots;
-using ni.game.master;
-using ni.gameobjects.shapes;
 using ni.utils.debug;
 using JetBrains.Annotations;
-using ni.animation.autoposer;
-using ni.animation.autoposer.mirrors;
-using ni.animation.autoposer.points;
-using ni.animation.autoposer.spots;
 using ni.animation;
-using ni.animation.mesh.panel;
-using ni.game.based.mesh;
-using ni.utils.collections;
 using ni.utils;
-using ni.utils.async;
 using ni.utils.math;
-using ni.game.ui.hat;
-using ni.game.ui.numbers;
 
 namespace ni.leveleditor
 {

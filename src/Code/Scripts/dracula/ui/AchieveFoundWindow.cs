@@ -1,5 +1,4 @@
 using ni.events;
-using ni.logic;
 using ni.@async;
 using ni.game.based;
 using ni.game.based.ui;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ni.collections;
 using ni.events;
 using ni.game.achievements;
 using ni.game.based;

@@ -6,8 +6,6 @@ using ni.game.based.ui;
 using ni.game.logic;
 using ni.serialization;
 using ni.manuscript;
-using ni.manuscript.events;
-using ni.manuscript.states;
 using ni.utils.str;
 using ni.utils.calc;
 using ni.utils.math;
@@ -17,7 +15,6 @@ using ni.tween;
 using ni.tween.ease;
 using ni.utils;
 using ni;
-using ni.input;
 
 namespace dracula.ui {
     public class CraftButton : NIButtonMesh {

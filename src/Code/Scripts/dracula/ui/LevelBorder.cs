@@ -1,7 +1,6 @@
 using UnityEngine;
 using ni.camera;
 using ni.game.based;
-using ni.game.based.swf;
 using ni.game.based.ui;
 using ni.tween;
 using ni.ui;

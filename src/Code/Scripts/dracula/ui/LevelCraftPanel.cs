@@ -3,7 +3,6 @@ using UnityEngine;
 using ni.algo.collection;
 using ni.algo.types;
 using ni.utils.calc;
-using ni.logic;
 using ni.events;
 using ni.game.based;
 using ni.game.based.ui;
@@ -15,7 +14,6 @@ using ni.ui;
 using ni.utils.math;
 using ni.game.gameresources.events;
 using ni;
-using ni.scene.box;
 
 namespace dracula.ui {
     public class LevelCraftPanel : UIWindowBase {
@@ -105,13 +103,13 @@ namespace dracula.ui {
             if (currentlyDisplayed < maxDisplayed) {
                 ++currentlyDisplayed;
                 GameObject componentObject = specialResourceComponent.getGameObject();
-                ITween zoomEffect = TweenEffects.zoomEffect(componentObject);
+                ITween zoomEffect = TweenEffects.zoomEffect(componentObject, false);
                 zoomEffect.rewind();
                 TweenEngine.addTween(zoomEffect);
             } else if (currentlyDisplayed == maxDisplayed) {
                 ++currentlyDisplayed;
                 GameObject componentObject = specialResourceComponent.getGameObject();
-                ITween zoomEffect = TweenEffects.zoomEffect(componentObject);
+                ITween zoomEffect = TweenEffects.zoomEffect(componentObject, false);
                 zoomEffect.rewind();
                 TweenEngine.addTween(zoomEffect);
 

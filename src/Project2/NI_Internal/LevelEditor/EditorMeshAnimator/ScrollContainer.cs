@@ -3,14 +3,10 @@ using ni.game.based;
 using UnityEngine;
 using ni.@async;
 using ni.events;
-using ni.game.based.definition;
 using ni.game.based.text;
-using ni.logger;
 using ni.serialization;
 using ni.ui;
-using ni.android.ndk;
 using ni.algo.collection;
-using ni.game.based.text.dictionary;
 using ni.game.based.ui;
 using ni.utils.str;
 

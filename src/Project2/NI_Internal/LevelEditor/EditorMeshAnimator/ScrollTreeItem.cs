@@ -1,4 +1,3 @@
-using ni.logger;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using ni.logger;
 using UnityEngine;
 using UnityEngine.UI;
 using ni.utils.str;

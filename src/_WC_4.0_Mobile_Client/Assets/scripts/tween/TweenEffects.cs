@@ -427,6 +427,69 @@ namespace ni.tween
         }
 
         //
+        // create tween which makes scale of entity from startValue to finishValue (and back to startValue if pingpong)
+        //
+        // INPUT:   entity          - entity with transform and meshAnimator data
+        //          startValue      - scale to start from
+        //          finishValue     - scale to reach
+        //          looped          - play the tween again and again
+        //          pingpong        - scale back to startValue after reaching finishValue
+        //          useGameplayTime - choose time type
+        //
+        // OUTPUT:  TweenChain tween for this operation
+        //
+        public static ITween createEntityTween(Entity entity, float startValue, float finishValue, bool looped, bool pingpong, bool useGameplayTime = false)
+        {
+            float scaleX0;
+            float scaleY0;
+            TransformDataComponent transformData = entity.getComponent<TransformDataComponent>(TransformDataComponent.index);
+            MeshAnimatorComponent meshAnimatorComponent = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.index);
+
+            if (meshAnimatorComponent == null)
+                return null;
+
+            if (transformData != null)
+            {
+                scaleX0 = transformData.getScaleX();
+                scaleY0 = transformData.getScaleY();
+            }
+            else
+            {
+                scaleX0 = meshAnimatorComponent.meshAnimator.getBaseObject().transform.localScale.x;
+                scaleY0 = meshAnimatorComponent.meshAnimator.getBaseObject().transform.localScale.y;
+            }
+
+            TweenSetter setScale = delegate (object value) {
+                float sc = (float) value;
+                if (transformData != null)
+                {
+                    transformData.setScaleX(scaleX0 * sc);
+                    transformData.setScaleY(scaleY0 * sc);
+                }
+                else
+                    meshAnimatorComponent.meshAnimator.getBaseObject().transform.localScale = new Vector3(scaleX0 * sc, scaleY0 * sc, 1);
+            };
+
+            ITween[] tweens;
+            if (pingpong)
+            {
+                tweens = new ITween[]
+                {
+                    new Tween(0.5f, startValue, finishValue, EaseQuadratic.easeInOut, setScale, useGameplayTime),
+                    new Tween(0.5f, finishValue, startValue, EaseQuadratic.easeInOut, setScale, useGameplayTime)
+                };
+            }
+            else
+            {
+                tweens = new ITween[]
+                {
+                    new Tween(0.5f, startValue, finishValue, EaseQuadratic.easeInOut, setScale, useGameplayTime)
+                };
+            }
+            return new TweenChain(tweens, useGameplayTime).repeatable(looped);
+        }
+
+        //
         // create tween which makes change position of entity from start to destination
         //
         // INPUT:   entity          - entiry to change position

@@ -1,16 +1,13 @@
 #region
 
-using dracula.editorscripts.animations;
 using ni;
 using ni.@async;
 using ni.camera;
-using ni.development;
 using ni.events;
 using ni.game.logic;
 using ni.game.based;
 using ni.game.based.ui;
 using ni.game.based.text;
-using ni.@lateinit;
 using ni.manuscript;
 using ni.resources;
 using ni.screen;
@@ -19,7 +16,6 @@ using ni.ui;
 using ni.utils.calc;
 using ni.utils.math;
 using ni.utils.str;
-using ni.utils.str.file;
 using UnityEngine;
 
 #endregion

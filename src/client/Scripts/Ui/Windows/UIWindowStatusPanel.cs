@@ -1,9 +1,6 @@
 using System.Collections.Generic;
-using dracula.game.based;
 using ni;
 using ni.@async;
-using ni.Controls;
-using ni.development;
 using ni.game.based;
 using ni.game.based.text;
 using ni.game.based.ui;
@@ -12,7 +9,6 @@ using ni.ui;
 using ni.utils.calc;
 using ni.utils.math;
 using ni.utils.str;
-using ni.changes;
 
 namespace dracula.ui
 {

@@ -1,15 +1,11 @@
 using System.Collections.Generic;
-using dracula.editorscripts.animations;
 using ni;
 using ni.@async;
-using ni.editor.design.simplex;
 using ni.game.based;
 using ni.game.based.ui;
 using ni.ui;
 using ni.utils.str;
 using UnityEngine;
-using ni.utils.str.file;
-using ni.resources.storage;
 
 
 namespace dracula.ui

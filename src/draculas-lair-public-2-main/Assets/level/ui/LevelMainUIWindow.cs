@@ -5,7 +5,6 @@ using ni.utils.str;
 using ni.ui;
 using ni.events;
 using ni.locale;
-using ni.sound;
 using ni.time;
 using ni.tween;
 using ni.tween.ease;

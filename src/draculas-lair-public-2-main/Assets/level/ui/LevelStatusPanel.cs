@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using dracula.conf;
-using dracula.data;
 using ni;
 using ni.manuscript.expressions.functions;
 using ni.tween;
@@ -13,12 +11,10 @@ using ni.utils.str;
 using ni.game.based.ui;
 using ni.game.logic;
 using ni.locale;
-using ni.sound;
 using ni.screen;
 using ni.@async;
 using ni.game.based.text;
 using ni.game.gameresources.events;
-using ni.realtimemessage;
 
 namespace dracula.ui
 {
@@ -215,7 +211,7 @@ namespace dracula.ui
 					if (!myPanel.myResourceTweens.ContainsKey(varName))
 					{
 						GameObject canvasGameObject = myIcon.getGameObject();
-						effect = TweenEffects.resourceProducedEffect(canvasGameObject);
+						effect = TweenEffects.resourceProducedEffect(canvasGameObject, false);
 						myPanel.myResourceTweens.Add(varName, effect);
 					}
 					else

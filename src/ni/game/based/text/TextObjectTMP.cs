@@ -240,7 +240,10 @@ namespace ni.game.based.text
 					textMesh.font = fontAsset;
 				}
 			}
-			textMesh.fontSharedMaterial = null;
+			if (textMesh.font != null)
+			{
+				textMesh.fontSharedMaterial = textMesh.font.material;
+			}
 			textMesh.color = myFontStyle.myColor;
 			textMesh.fontStyle = myFontStyle.myFontStyle;
 			textMesh.fontSize = myFontStyle.mySize;

@@ -3,6 +3,7 @@ using ni.algo.data;
 using ni.io.file;
 using ni.resources;
 using ni.serialization;
+using ni.attrs.button;
 using ni.ui;
 using ni.utils.str;
 using UnityEngine;

@@ -93,7 +93,7 @@ namespace ni.leveleditor.meshanimator
           });
 
           mySequenceItems.Add(sequenceItem);
-          mySequenceContainer.addItem(sequenceItem);
+          mySequenceContainer.addItem(sequenceItem, 0.45f);
 
           AutoArray<ni.animation.mesh.Sequence> cameras = meshAnimator.getSequence(sequences[i]).myCameras;
           if (cameras != null)
@@ -163,7 +163,7 @@ namespace ni.leveleditor.meshanimator
               int pos = mySequenceContainer.getItemIndex(sequenceItem) + 1;
               for (int j = items.Count - 1; j >= 0; --j)
               {
-                mySequenceContainer.insertAfter(pos, items[j]);
+                mySequenceContainer.insertAfter(pos, items[j], 0.45f);
               }
             }
             else

@@ -1,4 +1,3 @@
-using ni.editorstuff;
 using ni.camera;
 using ni.core;
 using ni.ee;
@@ -6,18 +5,12 @@ using ni.ee.components;
 using ni.events;
 using ni.game.based;
 using ni.@async;
-using ni.loc;
-using ni.res;
 using ni.ui;
-using ni.vec;
-using ni.ui.console;
 
 using UnityEngine;
-using ni.localization;
-using ni.self;
 using ni.ui.std;
-using ni;
 using ni.ui.std.timeline;
+using ni;
 
 namespace ni.leveleditor.meshanimator
 {
@@ -131,7 +124,7 @@ namespace ni.leveleditor.meshanimator
 
               MeshAnimatorComponent meshAnimatorComponent = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.index);
               NameComponent NameComponent = entity.getComponent<NameComponent>(NameComponent.index);
-              myMeshAnimatorEditor.addPartKeyFrameToAllSequences(NameComponent.Name, meshAnimatorComponent.meshAnimator);
+              myMeshAnimatorEditor.addPartKeyFrameToAllSequences(NameComponent.Name, meshAnimatorComponent.meshAnimator, myMeshAnimatorEditor.activeFrameIndex);
 
               myLayersWindow.setupLayerPartList();
             }

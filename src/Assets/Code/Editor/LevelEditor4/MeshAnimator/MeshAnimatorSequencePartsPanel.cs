@@ -5,7 +5,6 @@ using ni.ui;
 using ni.ui.std;
 using UnityEngine.UI;
 using ni.game.based.ui;
-using ni.loc;
 using ni.utils;
 using ni.utils.str;
 using UnityEngine;

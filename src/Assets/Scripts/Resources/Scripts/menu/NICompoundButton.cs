@@ -1,7 +1,6 @@
 namespace ni.game.based.ui {
     using ni;
     using UnityEngine;
-    using ni.debug;
     using ni.ui;
     using ni.io.file;
     using ni.utils.str;
@@ -9,14 +8,8 @@ namespace ni.game.based.ui {
     using ni.resources;
     using ni.@async;
     using ni.events;
-    using ni.utils.inout;
     using ni.serialization;
-    using ni.ui._3d;
-    using ni.ui._3d._extensions;
-    using ni.game.based.text._3d;
     using ni.algo.data;
-    using ni.algo.utils;
-    using ni.game.based.gameObjects;
     using ni.game.based.text;
 
     [ExecuteInEditMode]

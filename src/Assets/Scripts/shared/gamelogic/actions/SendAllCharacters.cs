@@ -70,7 +70,7 @@ namespace ni.game.logic.actions
 
 				UnitsManager.sendCharacterToFollowTarget(characterEntity, targer);
 				BrainComponent brain = characterEntity.getComponent<BrainComponent>( BrainComponent.index );
-				brain.myBrain = new Blackboard(characterEntity);
+				brain.myBrain = new Blackboard(characterEntity, null);
 				brain.myBrain.setRootTask( AIEngine.getBTree(SystemStrings.str_idle));
 				
 				MeshAnimatorComponent mesh = characterEntity.getComponent<MeshAnimatorComponent>( MeshAnimatorComponent.index );

@@ -54,7 +54,7 @@ namespace ni.game.logic.actions
 
 			UnitsManager.sendCharacterToFollowTarget(entity, target, myTargetDot);
 			BrainComponent brain = entity.getComponent<BrainComponent>( BrainComponent.index );
-			brain.myBrain = new Blackboard(entity);
+			brain.myBrain = new Blackboard(entity, null);
 			brain.myBrain.setRootTask( AIEngine.getBTree(SystemStrings.str_idle));
 
 			MeshAnimatorComponent mesh = entity.getComponent<MeshAnimatorComponent>( MeshAnimatorComponent.index );

@@ -3,23 +3,15 @@ using UnityEngine;
 using ni.game.spots;
 using ni.resources;
 using ni.ui;
-using ni.animation.mesh.panel;
 using ni.game.based;
 using ni.ee.components;
 using ni.ee;
-using ni.ee.serializers;
 using ni.game.based.ui;
 using ni.game.based.text;
 using ni.utils.str;
-using ni.utils.input;
-using ni.ee.components.animator;
 using ni.utils.math;
-using ni.game.master;
-using ni.gameobjects.shapes;
 using ni.game;
-using ni.utils.async;
 using ni.utils;
-using ni.utils.collections;
 
 namespace ni.leveleditor.meshanimator
 {

@@ -429,7 +429,7 @@ namespace ni.leveleditor
 
 		private static void cheatAddResources()
 		{
-			IAutoArrayRO<CalcVarBase> vars = Core.logicManager.getVariables(SystemStrings.str_resource);
+			var vars = Core.logicManager.getVariables(SystemStrings.str_resource);
 			foreach (CalcVarBase variable in vars)
 			{
 				variable.inc(1000);

@@ -368,7 +368,7 @@ namespace ni.leveleditor
         {
             if (meshAnimator != null && myOrientationSpinControl != null)
             {
-                myOrientationSpinControl.setValue(meshAnimator.getCameraIndex(), quiet: true);
+                myOrientationSpinControl.setValue(meshAnimator.getCameraIndex(), false);
             }
         }
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using ni.ui;
-using ni.types;
 using ni.utils.str;
 using ni.@async;
 

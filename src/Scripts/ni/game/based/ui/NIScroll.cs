@@ -1,4 +1,5 @@
 using ni.serialization;
+using ni.attrs.button;
 using UnityEngine;
 using ni.ui;
 using ni.events;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ni.@async;
 using ni.tween;
 using ni.tween.ease;
-using ni.tween.setters;
 using ni.ui;
 using ni.utils.str;
 using UnityEngine;

@@ -1,17 +1,9 @@
 using ni.utils.str;
 using ni.resources;
 using ni.game;
-using ni.@delegate;
 using ni.@async;
-using ni.game.location;
-using ni.game.quests;
 
 using ni.ui;
-using ni.ui.ep;
-using ni.game.sm;
-using ni.action;
-using ni.game.character;
-using ni.locale.system;
 
 using ni.utils;
 

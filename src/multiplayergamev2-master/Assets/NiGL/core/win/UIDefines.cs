@@ -8,7 +8,8 @@ namespace ni.ui {
         Tooltip,
         System,
         SystemTop,
-        SystemTopNoModal
+        SystemTopNoModal,
+        Undefined = Form
     }
 
     public enum WindowEventType {

@@ -1,6 +1,5 @@
 using ni.utils.math;
 using ni.utils.str;
-using ni.utils.time;
 using UnityEngine;
 
 namespace ni.serialization

@@ -6,8 +6,8 @@ namespace ni.game.based {
         using ni.algo.data;
         using ni.io.file;
         using ni.serialization;
+        using ni.utils.str;
         using System.IO;
-        using utils;
 
         [ExecuteInEditMode]
         public class NICheckboxMesh : NIButtonBaseMesh {

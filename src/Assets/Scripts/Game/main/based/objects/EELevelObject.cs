@@ -10,7 +10,6 @@ using ni.serialization;
 using ni.time;
 using ni.utils.draw;
 using ni.utils.str;
-using ni.versioned;
 using System;
 using ni.game.based.grid;
 using ni.game.spots;

@@ -1,4 +1,3 @@
-using ni.assets;
 using ni.io.file;
 using ni.serialization;
 using ni.utils.str;

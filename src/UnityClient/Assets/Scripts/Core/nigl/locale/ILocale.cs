@@ -3,7 +3,6 @@ namespace ni.locale {
 using ni.resources;
 using ni.utils.str;
 using ni.game;
-using ni.locale.system;
 
     public interface ILocale {
         void initialize(Str localeId);

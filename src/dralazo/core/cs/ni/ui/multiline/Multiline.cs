@@ -14,8 +14,6 @@ using ni.serialization;
 using ni.utils.material;
 using ni.utils.mesh;
 using ni.utils.str;
-using ni.utils.str.serialization;
-using ni.utils.utils;
 using ni.events;
 using ni.exceptions;
 

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using ni.game.based;
-using ni.game.rs.windows.components.logic;
 using ni.utils.str;
 using UnityEngine;
 
 using ni.serialization;
-using ni.utils.str.serialization;
 
 namespace ni.ui
 {

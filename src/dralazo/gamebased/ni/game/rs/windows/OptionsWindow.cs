@@ -4,9 +4,6 @@ using ni.game.based.ui;
 using ni.manuscript;
 using ni.ui;
 using ni.utils.str;
-using ni.utils.str.serialization;
-using ni.utils.windows.attributes;
-using ni.utils.windows.events;
 using UnityEngine;
 
 namespace ni.ui

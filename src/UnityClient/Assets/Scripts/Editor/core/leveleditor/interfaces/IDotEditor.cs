@@ -4,8 +4,6 @@ using ni.game;
 using ni.game.based;
 using ni.game.spots;
 using ni.resources;
-using ni.location;
-using ni.action;
 
 using ni.ee.components;
 

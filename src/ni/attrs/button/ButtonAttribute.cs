@@ -1,6 +1,6 @@
 using System;
 
-namespace ni.serialization
+namespace ni.attrs.button
 {
 	//! Метод, который инспектор объекта показывает кнопкой (например, применить скин)
 	[AttributeUsage(AttributeTargets.Method, AllowMultiple = false, Inherited = true)]

@@ -1,0 +1,6 @@
+public static partial class DraculaProgressbarSkinEnum
+{
+    public enum Enum
+    {
+    }
+}
