@@ -1,5 +1,6 @@
 namespace ni.game.based
 {
+	using utils.calc;
 	using System;
 	using System.Text.RegularExpressions;
 	using System.Collections.Generic;
@@ -13,8 +14,7 @@ namespace ni.game.based
 	using ni.resources;
 	using ni.ui;
 	using ni.utils.debug;
-	using ni.utils.calc;
-using ni.utils.str;
+	using ni.utils.str;
 	using ni.algo.collection;
 	using ni.utils;
 	using ni.exceptions;

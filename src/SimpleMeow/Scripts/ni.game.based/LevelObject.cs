@@ -1,13 +1,13 @@
 namespace ni.game.based
 {
+	using utils.calc;
 	using UnityEngine;
 	using System;
 	using ni.serialization;
 	using ni.algo.collection;
 	using ni.exceptions;
 	using ni.utils;
-	using ni.utils.calc;
-using ni.utils.str;
+	using ni.utils.str;
 	using ni.utils.math;
 	using ni.game.logic;
     using ni.game.gameresources.events;

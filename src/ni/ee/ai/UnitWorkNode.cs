@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using ni.ai.b3;
 using ni.animation.mesh;
 using ni.ee.components;
+using ni.game.based;
 using ni.game.logic;
 using ni.game.logic.actions;
 using ni.game.logic.features;
@@ -21,14 +23,25 @@ namespace ni.ee.ai
 	{
 		private const string PROGRESS_BAR_RESOURCE = "UnitWorkProgressBarControl";
 
-		private static readonly Str str_unitWork = Str.create("unitWork");
-
-		// what the units working on one object share, kept in the object's blackboard
+		// what the units working on one object share
 		private class WorkState
 		{
-			public AddEntityToQueueEvent myWorkRequest;
 			public int myFinished;
 			public ProgressBarControl myProgressBar;
+		}
+
+		private static Dictionary<AddEntityToQueueEvent, WorkState> myWorkStates = new Dictionary<AddEntityToQueueEvent, WorkState>();
+
+		static UnitWorkNode()
+		{
+			Core.eventRouter.registerListener<LevelUnLoadedEvent>((LevelUnLoadedEvent evt) =>
+			{
+				foreach (WorkState state in myWorkStates.Values)
+				{
+					removeProgressBar(state);
+				}
+				myWorkStates.Clear();
+			}, false);
 		}
 
 		public UnitWorkNode()
@@ -172,27 +185,11 @@ namespace ni.ee.ai
 
 		private static WorkState getWorkState(AddEntityToQueueEvent workRequest, bool create)
 		{
-			if (!workRequest.myEntity.isAlive())
-			{
-				return create ? new WorkState() : null;
-			}
-
-			BlackboardComponent blackboardComponent = workRequest.myEntity.getComponent<BlackboardComponent>(BlackboardComponent.index);
-			if (blackboardComponent == null)
-			{
-				return create ? new WorkState() : null;
-			}
-
-			WorkState state = blackboardComponent.myBlackboard[str_unitWork] as WorkState;
-			if (state != null && state.myWorkRequest != workRequest)
-			{
-				state = null;
-			}
-			if (state == null && create)
+			WorkState state;
+			if (!myWorkStates.TryGetValue(workRequest, out state) && create)
 			{
 				state = new WorkState();
-				state.myWorkRequest = workRequest;
-				blackboardComponent.myBlackboard[str_unitWork] = state;
+				myWorkStates.Add(workRequest, state);
 			}
 			return state;
 		}
@@ -205,6 +202,12 @@ namespace ni.ee.ai
 				return;
 			}
 
+			myWorkStates.Remove(workRequest);
+			removeProgressBar(state);
+		}
+
+		private static void removeProgressBar(WorkState state)
+		{
 			if (state.myProgressBar != null)
 			{
 				state.myProgressBar.setActive(false);
@@ -212,9 +215,6 @@ namespace ni.ee.ai
 				ProgressBarControl.pushToPool(state.myProgressBar);
 				state.myProgressBar = null;
 			}
-
-			BlackboardComponent blackboardComponent = workRequest.myEntity.getComponent<BlackboardComponent>(BlackboardComponent.index);
-			blackboardComponent.myBlackboard.Remove(str_unitWork);
 		}
 
 		private static ProgressBarControl createProgressBar(VersionedEntity target)

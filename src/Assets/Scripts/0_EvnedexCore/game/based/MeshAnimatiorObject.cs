@@ -6,8 +6,6 @@ namespace ni.game.based {
     using ni.algo.collection;
     using ni.algo.data;
     using ni.animation.mesh;
-    using ni.@async;
-    using ni.game.gameresources.events;
     using ni.editors;
     using ni.events;
     using ni.serialization;
@@ -297,8 +295,11 @@ namespace ni.game.based {
     }
 
     namespace ui {
+        using utils.str;
         using ni.algo.data;
         using ni.events;
+        using async;
+        using game.gameresources.events;
         using ni.serialization;
         using ni.ui;
 

@@ -1,12 +1,13 @@
 namespace ni.game.based {
     using ni.ui;
+    using text;
     using UnityEngine;
 
     namespace ui {
         using ni.algo.data;
-        using ni.game.based.text;
         using ni.serialization;
         using ni.utils.str;
+        using utils;
 
         [ExecuteInEditMode]
         public class NIButtonMesh : NIButtonBaseMesh {

@@ -8,6 +8,7 @@ namespace ni.game.based {
         using ni.serialization;
         using ni.utils.str;
         using System.IO;
+        using utils;
 
         [ExecuteInEditMode]
         public class NICheckboxMesh : NIButtonBaseMesh {
