@@ -52,13 +52,13 @@ namespace ni.ui
 		public WindowManager()
 		{
 			myLayers.Add( new WindowsLayer(this, getLayerZBase(WindowType.Main), false, true) );
-			myLayers.Add( new WindowsLayer(this, getLayerZBase(WindowType.HUD), false, false) );
-			myLayers.Add( new WindowsLayer(this, getLayerZBase(WindowType.Form), false, false) );
-			myLayers.Add( new WindowsLayer(this, getLayerZBase(WindowType.Popup), true, false) );
-			myLayers.Add( new WindowsLayer(this, getLayerZBase(WindowType.Tooltip), false, false) );
+			myLayers.Add( new WindowsLayer(this, getLayerZBase(WindowType.HUD), false) );
+			myLayers.Add( new WindowsLayer(this, getLayerZBase(WindowType.Form), false) );
+			myLayers.Add( new WindowsLayer(this, getLayerZBase(WindowType.Popup), true) );
+			myLayers.Add( new WindowsLayer(this, getLayerZBase(WindowType.Tooltip), false) );
 			myLayers.Add( new WindowsLayer(this, getLayerZBase(WindowType.System), true, true) );
-			myLayers.Add( new WindowsLayer(this, getLayerZBase(WindowType.SystemTop), true, false) );
-			myLayers.Add( new WindowsLayer(this, getLayerZBase(WindowType.SystemTopNoModal), false, false) );
+			myLayers.Add( new WindowsLayer(this, getLayerZBase(WindowType.SystemTop), true) );
+			myLayers.Add( new WindowsLayer(this, getLayerZBase(WindowType.SystemTopNoModal), false) );
 			
 			WindowEvent.listen(dispatchEvent);
 

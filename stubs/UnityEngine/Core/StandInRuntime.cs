@@ -504,21 +504,8 @@ namespace UnityEngine
 
         private static void destroyGameObject(GameObject go)
         {
-            if (go.activeInHierarchy) deactivateTree(go);
             List<GameObject> tree = new List<GameObject>();
-            collectTree(go, tree);
-            foreach (GameObject g in tree)
-            {
-                foreach (Component c in g.myComponents.ToArray())
-                {
-                    MonoBehaviour mb = c as MonoBehaviour;
-                    if (mb == null || mb.myDestroyed) continue;
-                    disable(mb);
-                    if (mb.stAwoken) callMessage(mb, "OnDestroy");
-                    stopAllCoroutines(mb);
-                    cancelInvoke(mb, null);
-                }
-            }
+            sendOnDestroy(go, tree);
             foreach (GameObject g in tree)
             {
                 foreach (Component c in g.myComponents)
@@ -538,10 +525,24 @@ namespace UnityEngine
             }
         }
 
-        private static void collectTree(GameObject go, List<GameObject> into)
+        // OnDisable and OnDestroy go to a parent before its children; a child that an OnDestroy moves out of the dying tree
+        // (a pool taking back its object) is not destroyed with it.
+        private static void sendOnDestroy(GameObject g, List<GameObject> tree)
         {
-            into.Add(go);
-            foreach (Transform child in go.myTransform.myChildren) collectTree(child.myGameObject, into);
+            tree.Add(g);
+            foreach (Component c in g.myComponents.ToArray())
+            {
+                MonoBehaviour mb = c as MonoBehaviour;
+                if (mb == null || mb.myDestroyed) continue;
+                disable(mb);
+                if (mb.stAwoken) callMessage(mb, "OnDestroy");
+                stopAllCoroutines(mb);
+                cancelInvoke(mb, null);
+            }
+            foreach (Transform child in g.myTransform.myChildren.ToArray())
+            {
+                if (child.myParent == g.myTransform) sendOnDestroy(child.myGameObject, tree);
+            }
         }
 
         /// <summary>Destroys every live object (the end of the player).</summary>

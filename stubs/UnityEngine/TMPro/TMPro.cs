@@ -368,6 +368,16 @@ namespace TMPro
             DeactivateInputField();
         }
 
+        // As TMP: while the field has focus, the text typed this frame edits it; Return ends a single-line edit.
+        protected virtual void LateUpdate()
+        {
+            string typed = Input.inputString;
+            if (!myFocused || string.IsNullOrEmpty(typed)) return;
+            int end = multiLine ? -1 : typed.IndexOfAny(new[] { '\n', '\r' });
+            standInType(end < 0 ? typed : typed.Substring(0, end));
+            if (end >= 0) OnSubmit(null);
+        }
+
         // PUBLIC stand-in API: the player types text into the focused field (appended, as keystrokes would be; '\b' deletes one character).
         public void standInType(string typed)
         {

@@ -16,7 +16,7 @@ namespace ni.ui
 		private bool 						myIsModal;
 	    private bool                        myStoppable;
 
-    public WindowsLayer(WindowManager windowManager, float zOffset, bool isModal, bool stoppable)
+    public WindowsLayer(WindowManager windowManager, float zOffset, bool isModal, bool stoppable = false)
 		{
             myWindowManager = windowManager;
             myStoppable     = stoppable;
