@@ -35,6 +35,9 @@ namespace Game.Tests.Logic
             {
                 Assert.True(check(logic, c.op, c.holds), "gold " + c.op + " " + c.holds);
                 Assert.False(check(logic, c.op, c.fails), "gold " + c.op + " " + c.fails);
+                // a saved trigger keeps its operator
+                string saved = ((BinaryCalcCondition)readTrigger(logic, "{ \"op\": \"" + c.op + "\", \"var\": \"gold\", \"value\": 1 }").getCondition()).getOp();
+                Assert.Equal(c.op, saved);
             }
 
             string and = "{ \"op\": \"AND\", \"conditions\": [ { \"op\": \">=\", \"var\": \"gold\", \"value\": 5 }, { \"op\": \"<\", \"var\": \"gold\", \"value\": W } ] }";

@@ -6,12 +6,12 @@ namespace ni.utils.calc
 {
 	public class LessCalcCondition : BinaryCalcCondition
 	{
-		public LessCalcCondition (LogicManager logicManager, CalcVarBase var, IComparable value) : base(logicManager, var, value, ">")
+		public LessCalcCondition (LogicManager logicManager, CalcVarBase var, IComparable value) : base(logicManager, var, value, "<")
 		{
 			
 		}
 		
-		public LessCalcCondition (LogicManager logicManager) : base (logicManager, ">")
+		public LessCalcCondition (LogicManager logicManager) : base (logicManager, "<")
 		{
 			
 		}
