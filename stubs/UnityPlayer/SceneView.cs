@@ -115,7 +115,7 @@ namespace UnityPlayer
 
         /// <summary>
         /// The texts the object's enabled components show: TMP_Text.text, UI.Text.text, TextMesh.text and, for the game's own text
-        /// objects, any component with a public string property `text` or a public method getText().
+        /// objects, any component with a public string property `text` or a public method getText(); a text shown twice is printed once.
         /// </summary>
         private static List<string> textsOf(GameObject g)
         {
@@ -135,7 +135,7 @@ namespace UnityPlayer
                     Exception inner = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
                     text = "<" + c.GetType().Name + " text: " + inner.GetType().Name + ">";
                 }
-                if (!string.IsNullOrEmpty(text)) result.Add(oneLine(text));
+                if (!string.IsNullOrEmpty(text) && !result.Contains(oneLine(text))) result.Add(oneLine(text));
             }
             return result;
         }
