@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using ni;
 using ni.ee;
 using ni.ee.components;
+using ni.ee.policies;
 using ni.ee.systems;
 using ni.utils.str;
 using UnityEngine;
@@ -62,6 +64,32 @@ namespace Game.Tests.Entities
             Assert.Equal(new[] { 2f, 3f, 3f, 3f }, xs);
             Assert.Equal(4f, walkerTransform.y, 3);
             Assert.Equal(5f, idleTransform.x);
+        }
+
+        [Fact]
+        public void LevelUnloadPoliciesRemoveTheLevelsEntitiesButNotThoseMarkedToKeep()
+        {
+            PooledEntityEngine engine = Core.entityEngine;
+            LevelUnloadedPolicySystem unload = engine.addSystem(new LevelUnloadedPolicySystem());
+            VersionedEntity levelObject = withUnloadPolicy(engine, true);
+            VersionedEntity clipboard = withUnloadPolicy(engine, false);
+            VersionedEntity untouched = createAt(engine, 1, 1);
+
+            unload.update(0);
+
+            Assert.False(levelObject.isAlive());
+            Assert.True(clipboard.isAlive());
+            Assert.True(untouched.isAlive());
+        }
+
+        private static VersionedEntity withUnloadPolicy(PooledEntityEngine engine, bool process)
+        {
+            VersionedEntity entity = createAt(engine, 0, 0);
+            LevelUnloadedPoliciesComponent policies = engine.createComponent<LevelUnloadedPoliciesComponent>();
+            policies.myPolicies.add(new DestroyEntityPolicy());
+            policies.Process = process;
+            entity.addComponent(policies);
+            return entity;
         }
 
         private static VersionedEntity createAt(PooledEntityEngine engine, float x, float y)
