@@ -108,6 +108,27 @@ namespace UnityPlayer
                     click(x, y);
                     return true;
                 }
+                case "drag":
+                {
+                    string[] parts = rest.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                    float[] p = new float[4];
+                    if (parts.Length != 4) return fail("usage: drag X1 Y1 X2 Y2   (screen pixels, origin at the bottom left)");
+                    for (int i = 0; i < 4; i++)
+                        if (!float.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out p[i]))
+                            return fail("usage: drag X1 Y1 X2 Y2   (screen pixels, origin at the bottom left)");
+                    // Button down at the start, the mouse moved to the end over 10 frames, released there.
+                    Input.standInSetMouse(p[0], p[1]);
+                    Input.standInMouseDown(0);
+                    runFrames(1);
+                    for (int i = 1; i <= 10; i++)
+                    {
+                        Input.standInSetMouse(p[0] + (p[2] - p[0]) * i / 10f, p[1] + (p[3] - p[1]) * i / 10f);
+                        runFrames(1);
+                    }
+                    Input.standInReleaseMouse(0);
+                    runFrames(1);
+                    return true;
+                }
                 case "move":
                 {
                     string[] parts = rest.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
@@ -168,7 +189,7 @@ namespace UnityPlayer
                 case "quit":
                     return false;
                 case "help":
-                    Console.Out.WriteLine("commands: frames N | click NAME|a/b/c | clickat X Y | move X Y | key [ctrl+][shift+][alt+]KEY | type TEXT | scroll D | " +
+                    Console.Out.WriteLine("commands: frames N | click NAME|a/b/c | clickat X Y | drag X1 Y1 X2 Y2 | move X Y | key [ctrl+][shift+][alt+]KEY | type TEXT | scroll D | " +
                                           "gui LABEL | guitext KEY TEXT | screen | guilabels | quit");
                     return true;
                 default:

@@ -12,14 +12,19 @@ namespace UnityPlayer
         /// <summary>The boot scene's one script: the game's boot manager, found by reflection (the game's build may not have it yet).</summary>
         public const string BootManagerTypeName = "dracula.DraculaBootManager, Game";
 
+        /// <summary>The tween editor's OnGUI tool, started instead of the boot scene by --tween-editor.</summary>
+        public const string TweenEditorTypeName = "TweenEditor.BaseGUI, Game";
+
         public static int Main(string[] args)
         {
             // A command file named on the command line is read relative to the directory the player was started from.
             TextReader commands = Console.In;
             string commandFile = null;
+            bool tweenEditor = args.Length > 0 && args[0] == "--tween-editor";
+            if (tweenEditor) args = args[1..];
             if (args.Length > 1)
             {
-                Console.Error.WriteLine("usage: UnityPlayer [COMMAND-FILE]   (commands are read from standard input without a file)");
+                Console.Error.WriteLine("usage: UnityPlayer [--tween-editor] [COMMAND-FILE]   (commands are read from standard input without a file)");
                 return 2;
             }
             if (args.Length == 1)
@@ -42,10 +47,11 @@ namespace UnityPlayer
             Directory.SetCurrentDirectory(src);
             Console.Out.WriteLine("[player] working directory: " + src);
 
-            Type bootType = Type.GetType(BootManagerTypeName, false);
+            Type bootType = Type.GetType(tweenEditor ? TweenEditorTypeName : BootManagerTypeName, false);
             if (bootType == null)
             {
-                string typeName = BootManagerTypeName.Substring(0, BootManagerTypeName.IndexOf(','));
+                string name = tweenEditor ? TweenEditorTypeName : BootManagerTypeName;
+                string typeName = name.Substring(0, name.IndexOf(','));
                 Console.Out.WriteLine("[player] " + shortName(typeName) + " is not in the game build yet: " + typeName +
                                       " was not found in Game.dll, so the boot scene cannot be built.");
                 Console.Out.Flush();
@@ -60,7 +66,8 @@ namespace UnityPlayer
 
             WindowTitle.set(Application.productName);
 
-            buildBootScene(bootType);
+            if (tweenEditor) buildTweenEditorScene(bootType);
+            else buildBootScene(bootType);
             Console.Out.Flush();
 
             if (commandFile != null)
@@ -92,6 +99,44 @@ namespace UnityPlayer
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// The tween editor's scene: the main camera, an event system, a "cube" (a cube primitive's parts: mesh filter, mesh renderer with the default material, box collider) and
+        /// "TweenEditor" carrying BaseGUI with its `cube` field set to the cube's Transform, as the scene file would set it.
+        /// </summary>
+        private static void buildTweenEditorScene(Type guiType)
+        {
+            GameObject cameraObject = new GameObject("Main Camera");
+            cameraObject.tag = "MainCamera";
+            cameraObject.transform.position = new Vector3(0f, 0f, -10f);
+            Camera camera = cameraObject.AddComponent<Camera>();
+            camera.orthographic = true;
+            cameraObject.AddComponent<AudioListener>();
+
+            GameObject cube = new GameObject("cube");
+            cube.AddComponent<MeshFilter>();
+            cube.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+            cube.AddComponent<BoxCollider>();
+
+            // BaseGUI.Update ticks ni.Core, whose window manager asks EventSystem.current: the scene holds one, as Unity's UI scenes do.
+            GameObject eventSystem = new GameObject("EventSystem");
+            eventSystem.AddComponent<UnityEngine.EventSystems.EventSystem>();
+            eventSystem.AddComponent<UnityEngine.EventSystems.StandaloneInputModule>();
+
+            GameObject guiObject = new GameObject("TweenEditor");
+            try
+            {
+                Component gui = guiObject.AddComponent(guiType);
+                guiType.GetField("cube").SetValue(gui, cube.transform);
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+            Console.Out.WriteLine("[player] tween editor scene built: \"Main Camera\" (orthographic, at (0, 0, -10)), \"EventSystem\", \"cube\" and \"" + guiObject.name +
+                                  "\" carrying " + guiType.FullName + " (its cube field set); " + Screen.width + "x" + Screen.height + ", " +
+                                  PlayerLoop.frameStep.ToString(System.Globalization.CultureInfo.InvariantCulture) + " s a frame");
         }
 
         /// <summary>The boot scene as Unity would load it: the main camera, then the object carrying the boot manager (Awake runs as they are made).</summary>

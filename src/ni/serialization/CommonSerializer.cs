@@ -36,6 +36,8 @@ namespace ni.serialization
             myEntity.addComponent(Core.entityEngine.createComponent<LayerComponent>());
             myEntity.addComponent(Core.entityEngine.createComponent<TransformComponent>());
             myEntity.addComponent(Core.entityEngine.createComponent<TransformDataComponent>());
+            myEntity.addComponent(Core.entityEngine.createComponent<BlackboardComponent>());
+            myEntity.addComponent(Core.entityEngine.createComponent<TweenComponent>());
 
             SerializerComponent serializerComponent = myEntity.addComponentAndReturn<SerializerComponent>(Core.entityEngine.createComponent<SerializerComponent>());
             serializerComponent.mySerializer = this;

@@ -250,6 +250,27 @@ namespace UnityEngine
             ourScroll = new Vector2(ourScroll.x, ourScroll.y + delta);
         }
 
+        /// <summary>The keyboard events Unity sends to OnGUI this frame: a KeyDown for each key pressed, then a KeyUp for each released.</summary>
+        internal static List<Event> keyboardEvents()
+        {
+            List<Event> events = new List<Event>();
+            List<KeyValuePair<KeyCode, ButtonState>> keys = new List<KeyValuePair<KeyCode, ButtonState>>(ourKeys);
+            foreach (KeyValuePair<KeyCode, ButtonState> k in keys)
+                if (k.Value.down) events.Add(keyboardEvent(EventType.KeyDown, k.Key));
+            foreach (KeyValuePair<KeyCode, ButtonState> k in keys)
+                if (k.Value.up) events.Add(keyboardEvent(EventType.KeyUp, k.Key));
+            return events;
+        }
+
+        private static Event keyboardEvent(EventType type, KeyCode key)
+        {
+            Event e = Event.KeyboardEvent(type, key, '\0');
+            e.control = GetKey(KeyCode.LeftControl) || GetKey(KeyCode.RightControl);
+            e.shift = GetKey(KeyCode.LeftShift) || GetKey(KeyCode.RightShift);
+            e.alt = GetKey(KeyCode.LeftAlt) || GetKey(KeyCode.RightAlt);
+            return e;
+        }
+
         /// <summary>Called by PlayerLoop.frame() at the end of each frame: clears the one-frame states (down, up, typed text, scroll).</summary>
         public static void standInEndFrame()
         {

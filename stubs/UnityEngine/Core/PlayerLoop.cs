@@ -37,7 +37,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Runs one frame as Unity orders it: time advances, pending Starts, FixedUpdate (with WaitForFixedUpdate
-        /// coroutines), Update, Invokes, coroutines, LateUpdate, OnGUI, WaitForEndOfFrame coroutines, destroys,
+        /// coroutines), Update, Invokes, coroutines, LateUpdate, OnGUI (once for each key pressed or released, then once more),
+        /// WaitForEndOfFrame coroutines, destroys,
         /// then the per-frame input states are cleared.
         /// </summary>
         public static void frame()
@@ -68,6 +69,13 @@ namespace UnityEngine
 
             GUI.standInBeginPass();
             if (beforeOnGUI != null) beforeOnGUI();
+            Event pass = Event.current;
+            foreach (Event key in Input.keyboardEvents())
+            {
+                Event.current = key;
+                StandInRuntime.callOnAll("OnGUI");
+            }
+            Event.current = pass;
             StandInRuntime.callOnAll("OnGUI");
             if (afterOnGUI != null) afterOnGUI();
             lastGUIUnmatched = GUI.standInEndPass();

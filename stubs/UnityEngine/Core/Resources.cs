@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Resources: TextAssets read from Assets/Resources under the working directory (src/),
-// art, sound and material types as blank placeholders, and a hook (standInLoader) for GameObject prefabs built in code.
+// art, sound and material types as blank placeholders, a blank GameObject for a prefab file (Name.prefab), and a hook
+// (standInLoader) for GameObject prefabs built in code.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -77,6 +78,13 @@ namespace UnityEngine
                 return null;
             }
             if (isPlaceholderType(type)) return placeholder(type, path);
+            if (type == typeof(GameObject) && findFile(path, new[] { ".prefab" }) != null)
+            {
+                // A prefab is art: a blank GameObject named after it stands for it.
+                GameObject prefab = new GameObject(Path.GetFileName(path));
+                StandInRuntime.makeAsset(prefab);
+                return prefab;
+            }
             return null;
         }
 

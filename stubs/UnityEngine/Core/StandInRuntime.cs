@@ -34,6 +34,9 @@ namespace UnityEngine
 
         internal static void registerGameObject(GameObject go) { ourGameObjects.Add(go); }
 
+        /// <summary>A prefab asset: a GameObject kept out of the scene (not found, updated or listed; Instantiate copies it in).</summary>
+        internal static void makeAsset(GameObject go) { ourGameObjects.Remove(go); ourOtherObjects.Add(go); }
+
         internal static void registerObject(Object o) { ourOtherObjects.Add(o); }
 
         internal static List<GameObject> liveGameObjects()

@@ -780,6 +780,7 @@ namespace ni.leveleditor {
 
 		public void selectPart(Str selectedItem) {
 			reSelectEntity(myParts[selectedItem]);
+			Core.eventRouter.fireEvent(new EditorSequencePartSelectedEvent(myParts[selectedItem].getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.index).meshAnimator));
 		}
 
 		public VersionedEntity getPart(Str partName) {

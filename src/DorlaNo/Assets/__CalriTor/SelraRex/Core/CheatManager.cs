@@ -380,6 +380,7 @@ namespace ni.leveleditor
 				
 			}, () => !Core.EDITOR_MODE, false);
 			
+			Core.shortcutManager.registerShortcutAction(Str.create("editor.meshAnimatorEditor"), delegate { createMeshAnimatorEditor(); Core.EDITOR_MODE = true; Core.levelManager.loadWindowAsync<meshanimator.MeshAnimatorEditorWindow>(meshanimator.MeshAnimatorEditorWindow.strName, 0, false); }, () => !Core.EDITOR_MODE, false);
 			Core.windowManager.registerWindowFabric(meshanimator.MeshAnimatorEditorWindow.strName, new meshanimator.MeshAnimatorEditorWindowFabric());
 			Core.windowManager.registerWindowFabric(LevelEditorMainWindow.strName, new LevelEditorMainWindowFabric());
 
