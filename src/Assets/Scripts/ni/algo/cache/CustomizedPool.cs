@@ -23,7 +23,7 @@ namespace ni.algo.cache {
 		//---------------------------------------------------------------------------------------
 		public void registerType<TObject>(Type type, int initialSize, bool preCreateObjects = false, ICreator creator = null, IAllocator allocator = null, IDisposer disposer = null) {
 			ObjectsPool pool = new ObjectsPool(initialSize, creator, allocator, disposer);
-			for (int i = 0; preCreateObjects &&  i < initialSize; i++) pool.allocPooledObject();
+			for (int i = 0; preCreateObjects &&  i < initialSize; i++) pool.dispose(pool.allocPooledObject());
 
 			myPools.Add(type, pool);
 
@@ -33,7 +33,7 @@ namespace ni.algo.cache {
         public void registerLandingBaseObject(Type type, int initialSize, bool preCreateObjects = false) {
 			BaseObjectLandingController landingController = new BaseObjectLandingController(type);
 			ObjectsPool                      pool         = new ObjectsPool(initialSize, landingController, landingController, landingController);
-			for (int i = 0; preCreateObjects &&  i < initialSize; i++) pool.allocPooledObject();
+			for (int i = 0; preCreateObjects &&  i < initialSize; i++) pool.dispose(pool.allocPooledObject());
 
 			myPools.Add(type, pool);
 
@@ -52,6 +52,7 @@ namespace ni.algo.cache {
 			myPools.TryGetValue(type, out pool);
 			if (pool == null) {
 				pool = new ObjectsPool(8, new CommonCreator(type), null, null);
+				myPools.Add(type, pool);
 
 			}
 
