@@ -1,0 +1,83 @@
+using System.IO;
+using Xunit;
+
+namespace Game.Tests.Jobs
+{
+    // PLAN jobs 5 to 9, from the player's start: map, briefings, tutorial, play, win.
+    public class LevelJobsTests
+    {
+        private static readonly string[] ToLevelOne =
+        {
+            "frames 30", "click CreatePlayer_button", "frames 30", "click PlayButton", "frames 60", "click PlayLevelButton1", "frames 60",
+            "click NextButton", "frames 5", "click NextButton", "frames 20", "clickat 512 384", "frames 20", "clickat 512 384", "frames 200"
+        };
+
+        private static readonly string[] ThroughTheTutorial = { "clickat 512 384", "frames 30", "clickat 300 300", "frames 30" };
+
+        private static string[] concat(params string[][] parts)
+        {
+            System.Collections.Generic.List<string> all = new System.Collections.Generic.List<string>();
+            foreach (string[] part in parts) all.AddRange(part);
+            all.Add("quit");
+            return all.ToArray();
+        }
+
+        [Fact]
+        public void LevelOneShowsItsBriefingThenRunsItsTutorialStepByStep()
+        {
+            string output = new PlayerSession().run(concat(ToLevelOne, new[] { "screen", "clickat 512 384", "frames 30", "clickat 300 300", "frames 30" }));
+
+            int comics = output.IndexOf("addWindow: ni.ui.ComicsWindow");
+            int dialog = output.IndexOf("addWindow: ni.ui.DialogWindow");
+            int level = output.IndexOf("Level loaded: Data/Levels/level001");
+            Assert.True(comics > 0 && dialog > comics && level > dialog, "comics, then dialog, then the level");
+            Assert.Contains("\"This is your house. Click anywhere to go on.\"", output);
+            int first = output.IndexOf("TRACE: %TUTORIAL_1_2%");
+            int done = output.IndexOf("TRACE: tutorial001 done");
+            Assert.True(first > level && done > first, "the tutorial's steps in order, each after a click");
+        }
+
+        [Fact]
+        public void HintsSwitchedOffKeepTheTutorialFromRunning()
+        {
+            PlayerSession session = new PlayerSession();
+            session.run("frames 30", "click CreatePlayer_button", "frames 30", "click OptionsButton", "frames 60", "click hintsCheckbox",
+                "frames 10", "quit");
+            string output = session.run(concat(new[] { "frames 60", "click PlayButton", "frames 60", "click PlayLevelButton1", "frames 60",
+                "click NextButton", "frames 5", "click NextButton", "frames 20", "clickat 512 384", "frames 20", "clickat 512 384", "frames 200" }));
+
+            Assert.Contains("Level loaded: Data/Levels/level001", output);
+            Assert.DoesNotContain("tutorialFogScreen", output);
+        }
+
+        [Fact]
+        public void AHouseThatCostsMoreThanTheResourcesQueuesNothingWhileTheWoodpileIsWorked()
+        {
+            string refused = new PlayerSession().run(concat(ToLevelOne, ThroughTheTutorial, new[] { "clickat 583 206", "frames 300", "screen" }));
+            Assert.Contains("Cannot do action, due to lack of resources", refused);
+            Assert.Contains("resource0 (-4.40, 5.00, 499.80) \"1\"", refused);
+
+            string worked = new PlayerSession().run(concat(ToLevelOne, ThroughTheTutorial, new[] { "clickat 299 206", "frames 300", "screen" }));
+            Assert.Contains("resource0 (-4.40, 5.00, 499.80) \"4\"", worked);
+        }
+
+        [Fact]
+        public void AWonLevelSavesItsStarsAndTimeShowsTheAfterwordAndTheWinPopupAndNextPlaysLevelTwo()
+        {
+            PlayerSession session = new PlayerSession();
+            string output = session.run(concat(ToLevelOne, ThroughTheTutorial, new[] { "key F3", "frames 300", "clickat 512 384", "frames 30",
+                "clickat 512 384", "frames 100", "screen", "click NextButton", "frames 200" }));
+
+            int afterword = output.IndexOf("addWindow: ni.ui.DialogWindow", output.IndexOf("> key F3"));
+            int popup = output.IndexOf("addWindow: dracula.ui.LevelWinPopup");
+            Assert.True(afterword > 0 && popup > afterword, "the afterword dialog, then the win popup");
+            Assert.Contains("BestTimeValue (1.00, -0.40, 99.80) \"00:01\"", output);
+            Assert.Contains("Level loaded: Data/Levels/level002", output);
+
+            string profile = File.ReadAllText(Directory.GetFiles(session.SavesFolder, "UserProfile_*.json")[0]);
+            Assert.Matches("\"normal_STARS_LEVEL_1\": *3", profile);
+            Assert.Matches("\"normal_BEST_TIME_LEVEL_1\": *\\d+", profile);
+            Assert.Matches("\"normal_COMPLETED_LEVEL_1\": *true", profile);
+        }
+    }
+}
