@@ -16,12 +16,17 @@ namespace Game.Tests.Jobs
 
         public string run(params string[] commands)
         {
+            return runWith("", commands);
+        }
+
+        public string runWith(string playerOptions, params string[] commands)
+        {
             Directory.CreateDirectory(Saves);
             string commandFile = Path.Combine(Saves, "commands.txt");
             File.WriteAllLines(commandFile, commands);
             string player = Path.Combine(Path.GetDirectoryName(Directory.GetCurrentDirectory()), "stubs", "UnityPlayer", "bin",
                 new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Name, "net10.0", "UnityPlayer.dll");
-            ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + player + "\" \"" + commandFile + "\"")
+            ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + player + "\" " + playerOptions + " \"" + commandFile + "\"")
             {
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
