@@ -292,7 +292,7 @@ namespace ni.game.based.ui {
         }
 
         protected override void _unSerializeImpl(JsonSerializer serializer, bool callOnCreate = false) {
-            base._unSerializeImpl(serializer, callOnCreate);
+            base._unSerializeImpl(serializer, false);
 
             myWindowPath = serializer.getStr("windowPath");
             myIsHideList = serializer.getBool("hideList", true);

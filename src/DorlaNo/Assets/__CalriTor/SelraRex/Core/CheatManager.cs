@@ -235,6 +235,7 @@ namespace ni.leveleditor
 			{
 				cheatLevelCompleted();
 			}, () => !Core.EDITOR_MODE, false);
+			Core.shortcutManager.registerShortcutAction(Str.create("cheat.editLevel"), delegate { editLevel(LevelObject.getLevelObject().getLevelNum()); }, () => !Core.EDITOR_MODE && LevelManager.InLevel, false);
 			Core.shortcutManager.registerShortcutAction(strShortcutCheatOpenCheatWindow, delegate
 			{
 				if (myCheatPropertiesWindow == null)
