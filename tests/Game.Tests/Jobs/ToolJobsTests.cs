@@ -1,0 +1,58 @@
+using System.IO;
+using Xunit;
+
+namespace Game.Tests.Jobs
+{
+    // PLAN jobs 10 and 11: the cheat manager's shortcuts and the level editor, in debug and cheat mode (sysConfig).
+    public class ToolJobsTests
+    {
+        private static readonly string[] InLevelOne =
+        {
+            "frames 30", "click CreatePlayer_button", "frames 30", "click PlayButton", "frames 60", "click PlayLevelButton1", "frames 60",
+            "click NextButton", "frames 5", "click NextButton", "frames 20", "clickat 512 384", "frames 20", "clickat 512 384", "frames 200",
+            "clickat 512 384", "frames 30", "clickat 300 300", "frames 30"
+        };
+
+        private static string[] then(params string[] commands)
+        {
+            string[] all = new string[InLevelOne.Length + commands.Length + 1];
+            InLevelOne.CopyTo(all, 0);
+            commands.CopyTo(all, InLevelOne.Length);
+            all[all.Length - 1] = "quit";
+            return all;
+        }
+
+        [Fact]
+        public void CheatShortcutsAddResourcesAndOpenTheirWindows()
+        {
+            string output = new PlayerSession().run(then("key F2", "frames 5", "screen", "key F7", "frames 5", "screen", "key F1", "frames 30", "screen"));
+
+            Assert.Contains("resource0 (-4.40, 5.00, 499.80) \"1001\"", output);
+            Assert.Contains("\"resource0: 1001\\nresource1: 1001\\nresource2: 1000\"", output);
+            Assert.Contains("addWindow: ni.leveleditor.CheatPropertiesWindow", output);
+        }
+
+        [Fact]
+        public void TheLevelEditorOpensOnTheLevelRefusesUndoBeforeAnyChangeAndSavesTheLevelFile()
+        {
+            string level = Path.Combine("Assets", "Resources", "Common", "Data", "Levels", "level001.txt");
+            string original = File.ReadAllText(level);
+            try
+            {
+                File.SetLastWriteTimeUtc(level, new System.DateTime(2000, 1, 1));
+                string output = new PlayerSession().run(then("key F11", "frames 100", "key ctrl+Z", "frames 30", "key ctrl+S", "frames 30"));
+
+                Assert.Contains("Open Level Editor for level: 1", output);
+                string afterUndo = output.Substring(output.IndexOf("> key ctrl+Z"), output.IndexOf("> key ctrl+S") - output.IndexOf("> key ctrl+Z"));
+                Assert.DoesNotContain("Level loaded", afterUndo);
+                Assert.Contains("Save level finished", output);
+                Assert.True(File.GetLastWriteTimeUtc(level).Year > 2000, "the level file is written");
+                Assert.Contains("\"houses.built\"", File.ReadAllText(level));
+            }
+            finally
+            {
+                File.WriteAllText(level, original);
+            }
+        }
+    }
+}
