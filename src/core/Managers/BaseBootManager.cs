@@ -620,6 +620,17 @@ public abstract class BaseBootManager : MonoBehaviour {
         myCurrentDialog.start();
     }
 
+    protected void processBriefing(Briefing briefing, JobDelegate completed) {
+        if (briefing == null) {
+            completed();
+            return;
+        }
+        briefing.addHandler(new HookHandler(delegate {
+            completed();
+        }));
+        briefing.start();
+    }
+
     protected void processForeword(LevelObject levelObject, JobDelegate completed) {
 
         if (Core.EDITOR_MODE)
@@ -632,7 +643,7 @@ public abstract class BaseBootManager : MonoBehaviour {
         {
             processDialog(levelObject.getDialog("forewordDialog"), delegate
             {
-                completed();
+                processBriefing(levelObject.getForeword(), completed);
             });
         }
        );
@@ -647,7 +658,7 @@ public abstract class BaseBootManager : MonoBehaviour {
 
         processDialog(levelObject.getDialog("afterwordDialog"), delegate {
             processComics(levelObject, true, delegate {
-                completed();
+                processBriefing(levelObject.getAfterword(), completed);
             });
         });
     }

@@ -29,8 +29,9 @@ namespace Game.Tests.Jobs
 
             int comics = output.IndexOf("addWindow: ni.ui.ComicsWindow");
             int dialog = output.IndexOf("addWindow: ni.ui.DialogWindow");
+            int briefing = output.IndexOf("addWindow: ni.ui.UIWindowBriefing");
             int level = output.IndexOf("Level loaded: Data/Levels/level001");
-            Assert.True(comics > 0 && dialog > comics && level > dialog, "comics, then dialog, then the level");
+            Assert.True(comics > 0 && dialog > comics && briefing > dialog && level > briefing, "comics, dialog, briefing, then the level");
             Assert.Contains("\"This is your house. Click anywhere to go on.\"", output);
             int first = output.IndexOf("TRACE: %TUTORIAL_1_2%");
             int done = output.IndexOf("TRACE: tutorial001 done");
@@ -69,8 +70,9 @@ namespace Game.Tests.Jobs
                 "clickat 512 384", "frames 100", "screen", "click NextButton", "frames 200" }));
 
             int afterword = output.IndexOf("addWindow: ni.ui.DialogWindow", output.IndexOf("> key F3"));
+            int briefing = output.IndexOf("addWindow: ni.ui.UIWindowBriefing", afterword);
             int popup = output.IndexOf("addWindow: dracula.ui.LevelWinPopup");
-            Assert.True(afterword > 0 && popup > afterword, "the afterword dialog, then the win popup");
+            Assert.True(afterword > 0 && briefing > afterword && popup > briefing, "the afterword dialog and briefing, then the win popup");
             Assert.Contains("BestTimeValue (1.00, -0.40, 99.80) \"00:01\"", output);
             Assert.Contains("Level loaded: Data/Levels/level002", output);
 
