@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.PlayerPrefs: kept in memory, read from and saved to PlayerPrefs.txt in the working directory.
+// Stand-in for Unity's UnityEngine.PlayerPrefs: kept in memory, read from and saved to a file where the Unity player keeps them.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -16,10 +16,18 @@ namespace UnityEngine
     {
         private static Dictionary<string, object> ourValues;
 
-        /// <summary>The file the values are kept in (stand-in API): PlayerPrefs.txt in the working directory.</summary>
+        /// <summary>
+        /// The file the values are kept in (stand-in API): where the Unity player keeps them on Linux,
+        /// $XDG_CONFIG_HOME/unity3d/company/product (~/.config/...), here as PlayerPrefs.txt.
+        /// </summary>
         public static string standInFile
         {
-            get { return Path.Combine(Directory.GetCurrentDirectory(), "PlayerPrefs.txt"); }
+            get
+            {
+                string config = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+                if (string.IsNullOrEmpty(config)) config = Directory.GetCurrentDirectory();
+                return Path.Combine(config, "unity3d", Application.companyName, Application.productName, "PlayerPrefs.txt");
+            }
         }
 
         private static Dictionary<string, object> values
@@ -94,6 +102,7 @@ namespace UnityEngine
                 string text = v is float ? ((float)v).ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(v, CultureInfo.InvariantCulture);
                 sb.Append(type).Append('\t').Append(escape(key)).Append('\t').Append(escape(text)).Append('\n');
             }
+            Directory.CreateDirectory(Path.GetDirectoryName(standInFile));
             File.WriteAllText(standInFile, sb.ToString(), new UTF8Encoding(false));
         }
 

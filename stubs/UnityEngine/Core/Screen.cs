@@ -24,7 +24,18 @@ namespace UnityEngine
 
         public static int height { get { return ourHeight; } }
 
-        public static bool fullScreen { get; set; }
+        // As the Unity player: the fullscreen mode is kept in the player's prefs and is back at the next start.
+        private const string FullscreenPref = "Screenmanager Fullscreen mode";
+
+        public static bool fullScreen
+        {
+            get { return PlayerPrefs.GetInt(FullscreenPref, 0) == 1; }
+            set
+            {
+                PlayerPrefs.SetInt(FullscreenPref, value ? 1 : 0);
+                PlayerPrefs.Save();
+            }
+        }
 
         public static float dpi { get { return 96f; } }
 

@@ -23,16 +23,41 @@ namespace Game.Tests.Jobs
         }
 
         [Fact]
-        public void OptionsAreKeptInTheProfile()
+        public void PlayersAreCreatedChangedAndDeletedAndReadBackAtTheNextStart()
+        {
+            PlayerSession session = new PlayerSession();
+            string first = session.run("frames 120", ClearName + "Vlad", "frames 2", "click CreatePlayer_button", "frames 30",
+                "click ChangePlayerButton", "frames 60", "click CreatePlayerButton", "frames 60", ClearName + "Mina", "frames 2",
+                "click CreatePlayer_button", "frames 60", "clickat 476 516", "frames 5", "click SelectPlayerButton", "frames 60", "quit");
+            Assert.Contains("Player created: Mina", first);
+            Assert.Contains("Player changed: Vlad", first.Substring(first.IndexOf("Player created: Mina")));
+
+            string second = session.run("frames 120", "click ChangePlayerButton", "frames 60", "clickat 476 516", "frames 5",
+                "click DeletePlayerButton", "frames 60", "click Action_button", "frames 60", "quit");
+            Assert.Contains("User profiles info loaded: 2 player(s)", second);
+            Assert.Contains("Player deleted: Mina", second);
+
+            string third = session.run("frames 120", "screen", "quit");
+            Assert.Contains("User profiles info loaded: 1 player(s)", third);
+            Assert.Contains("Welcome, <color=#FFFFFF>Vlad", third);
+        }
+
+        [Fact]
+        public void OptionsAreKeptAndBackAfterARestart()
         {
             PlayerSession session = new PlayerSession();
             session.run("frames 120", ClearName + "Mina", "frames 2", "click CreatePlayer_button", "frames 30",
-                "click OptionsButton", "frames 60", "click hintsCheckbox", "click cursorCheckbox", "frames 10", "quit");
+                "click OptionsButton", "frames 60", "drag 583 540 519 540", "frames 5", "click fullscreenCheckbox", "frames 5",
+                "click hintsCheckbox", "click cursorCheckbox", "frames 10", "quit");
 
-            string profiles = string.Join("\n", Directory.GetFiles(session.SavesFolder, "UserProfile_*.json"));
-            string profile = File.ReadAllText(profiles);
+            string profile = File.ReadAllText(Directory.GetFiles(session.SavesFolder, "UserProfile_*.json")[0]);
             Assert.Matches("\"CURRENT_HINT_CHECKBOX_STATE\": *false", profile);
             Assert.Matches("\"CUSTOM_CURSOR_CHECKBOX_STATE\": *false", profile);
+
+            string restart = session.run("frames 120", "click OptionsButton", "frames 60", "screen", "quit");
+            Assert.Contains("scrollButton (0.10, 2.20", restart);
+            string prefs = File.ReadAllText(Directory.GetFiles(session.Saves, "PlayerPrefs.txt", SearchOption.AllDirectories)[0]);
+            Assert.Contains("Screenmanager Fullscreen mode\t1", prefs);
         }
 
         [Fact]

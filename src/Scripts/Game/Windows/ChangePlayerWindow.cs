@@ -53,7 +53,7 @@ namespace ni.ui
                     {
                         if (Core.userProfile.getPlayersCount() > 1)
                         {
-                            DeletePlayerWindow deletedialog = Core.windowManager.openWindow<DeletePlayerWindow>(Str.create(SystemConstants.DeletePlayerWindowPath));
+                            DeletePlayerWindow deletedialog = Core.windowManager.openWindow<DeletePlayerWindow>(Str.create(SystemConstants.DeletePlayerWindowPath), WindowType.System);
                             deletedialog.setClosedDelegate(delegate
                                                            {
                                                                setup();
@@ -62,7 +62,7 @@ namespace ni.ui
                         }
                         else
                         {
-                            Core.windowManager.openWindow<InfoWindow>(Str.create(SystemConstants.InfoWindowPath)).setInfoText("%UNABLE_TO_DELETE_SINGLE_PROFILE%");
+                            Core.windowManager.openWindow<InfoWindow>(Str.create(SystemConstants.InfoWindowPath), WindowType.System).setInfoText("%UNABLE_TO_DELETE_SINGLE_PROFILE%");
                         }
                     }
                 });
@@ -75,11 +75,11 @@ namespace ni.ui
                 {
                     if (Core.userProfile.getPlayersCount() >= SystemConstants.MaxPlayerProfilesNumber)
                     {
-                        Core.windowManager.openWindow<InfoWindow>(Str.create(SystemConstants.InfoWindowPath)).setInfoText("%REACHED_MAXIMUM_PLAYERS_NUMBER%");
+                        Core.windowManager.openWindow<InfoWindow>(Str.create(SystemConstants.InfoWindowPath), WindowType.System).setInfoText("%REACHED_MAXIMUM_PLAYERS_NUMBER%");
                     }
                     else
                     {
-                        Core.windowManager.openWindow<CreatePlayerWindow>(Str.create(SystemConstants.СreatePlayerWindowPath1)).setClosedDelegate(delegate
+                        Core.windowManager.openWindow<CreatePlayerWindow>(Str.create(SystemConstants.СreatePlayerWindowPath1), WindowType.System).setClosedDelegate(delegate
                                                                                                         {
                                                                                                             setup();
                                                                                                         });
