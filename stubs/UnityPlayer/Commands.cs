@@ -235,8 +235,20 @@ namespace UnityPlayer
 
         private static bool clickObject(string nameOrPath)
         {
+            // ctrl+NAME: the click with Ctrl held, as editors ask for.
+            bool ctrl = nameOrPath.StartsWith("ctrl+", StringComparison.OrdinalIgnoreCase);
+            if (ctrl) nameOrPath = nameOrPath.Substring(5);
             GameObject target = SceneView.find(nameOrPath);
             if (target == null) return fail("no active object named \"" + nameOrPath + "\" (see screen)");
+            if (target.GetComponent<UnityEngine.EventSystems.IPointerClickHandler>() != null && target.GetComponent<Collider>() == null)
+            {
+                // A uGUI control: the event system clicks it (pointer down, up, click).
+                Console.Out.WriteLine("[player] click " + SceneView.path(target) + " (a UI control, through the event system)");
+                UnityEngine.EventSystems.EventSystem.standInClick(target);
+                runFrames(2);
+                return true;
+            }
+            if (ctrl) Input.standInKeyDown(KeyCode.LeftControl);
 
             Collider collider = null;
             foreach (Collider c in target.GetComponents<Collider>())
@@ -262,6 +274,11 @@ namespace UnityPlayer
             if (screen.x < 0f || screen.y < 0f || screen.x > Screen.width || screen.y > Screen.height)
                 Console.Out.WriteLine("[player] note: that point is off the " + Screen.width + "x" + Screen.height + " screen");
             click(screen.x, screen.y);
+            if (ctrl)
+            {
+                Input.standInReleaseKey(KeyCode.LeftControl);
+                runFrames(1);
+            }
             return true;
         }
 

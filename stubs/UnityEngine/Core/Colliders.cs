@@ -86,6 +86,16 @@ namespace UnityEngine
 
         public Vector3 size { get; set; } = Vector3.one;
 
+        // As Unity: a box added to an object with a mesh takes the mesh's bounds.
+        internal void fitToMesh()
+        {
+            MeshFilter filter = gameObject.GetComponent<MeshFilter>();
+            Mesh mesh = filter != null ? filter.sharedMesh : null;
+            if (mesh == null || mesh.vertexCount == 0) return;
+            center = mesh.bounds.center;
+            size = mesh.bounds.size;
+        }
+
         internal override bool localBox(out Vector3 c, out Vector3 s)
         {
             c = center;

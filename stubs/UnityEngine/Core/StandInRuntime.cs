@@ -242,6 +242,8 @@ namespace UnityEngine
             Component c = (Component)Activator.CreateInstance(type, true);
             c.myGameObject = go;
             go.myComponents.Add(c);
+            BoxCollider box = c as BoxCollider;
+            if (box != null) box.fitToMesh();
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb != null)
             {
