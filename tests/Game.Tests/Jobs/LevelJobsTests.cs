@@ -63,6 +63,19 @@ namespace Game.Tests.Jobs
         }
 
         [Fact]
+        public void ACraftRecipePaysOutAndTheGamePausesAndContinues()
+        {
+            string output = new PlayerSession().run(concat(ToLevelOne, ThroughTheTutorial, new[] { "clickat 299 206", "frames 300",
+                "click CraftButton0", "frames 10", "click CompleteCraftButton0", "frames 40", "screen",
+                "click PauseButton", "frames 30", "click ContinueButton", "frames 30" }));
+
+            Assert.Contains("resource1 (-2.40, 5.00, 499.80) \"0\"", output);
+            Assert.Contains("SpecialResourceCount (7.12, 0.17, 499.80) \"1\"", output);
+            Assert.Contains("click Data_Windows_PauseGameBoxStandard/foreground/ContinueButton", output);
+            Assert.Contains("removeWindow: Data_Windows_PauseGameBoxStandard", output);
+        }
+
+        [Fact]
         public void AWonLevelSavesItsStarsAndTimeShowsTheAfterwordAndTheWinPopupAndNextPlaysLevelTwo()
         {
             PlayerSession session = new PlayerSession();

@@ -1,0 +1,36 @@
+using System.IO;
+using Xunit;
+
+namespace Game.Tests.Jobs
+{
+    // PLAN job 12: the mesh-animator editor, opened by its cheat shortcut.
+    public class AnimatorEditorJobTests
+    {
+        [Fact]
+        public void ANewAnimatorGetsASequenceIsSavedAndTheImporterRegistersIt()
+        {
+            string animation = Path.Combine("Assets", "Resources", "Common", "Animation");
+            string registry = Path.Combine(animation, "meshAnimator.txt");
+            string editorConfig = Path.Combine("Assets", "Resources", "Common", "Config", "levelEditorConfig.txt");
+            string registryText = File.ReadAllText(registry);
+            string editorConfigText = File.ReadAllText(editorConfig);
+            try
+            {
+                string output = new PlayerSession().run("frames 30", "key ctrl+M", "frames 150", "click NewObjectButton", "frames 10",
+                    "type \\b\\b\\b\\b\\b\\b\\b\\b\\b\\b\\bWalk-1\\n", "frames 2", "click NewSequenceButton", "frames 5", "screen",
+                    "key ctrl+S", "frames 10", "quit");
+
+                Assert.Contains("Window loaded: MeshAnimatorEditorWindow", output);
+                Assert.Contains("ItemText (2.10, 1.13, 395.29) \"walk1\"", output);
+                Assert.Contains("\"walk1/0\"", File.ReadAllText(Path.Combine(animation, "custom", "newobjectMA.txt")));
+                Assert.Contains("\"Animation/custom/newobject\"", File.ReadAllText(registry));
+            }
+            finally
+            {
+                File.WriteAllText(registry, registryText);
+                File.WriteAllText(editorConfig, editorConfigText);
+                if (Directory.Exists(Path.Combine(animation, "custom"))) Directory.Delete(Path.Combine(animation, "custom"), true);
+            }
+        }
+    }
+}
