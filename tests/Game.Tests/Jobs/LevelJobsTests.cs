@@ -89,6 +89,10 @@ namespace Game.Tests.Jobs
             Assert.Contains("BestTimeValue (1.00, -0.40, 99.80) \"00:01\"", output);
             Assert.Contains("Level loaded: Data/Levels/level002", output);
 
+            string replay = new PlayerSession().run(concat(ToLevelOne, ThroughTheTutorial, new[] { "key F3", "frames 300", "clickat 512 384",
+                "frames 30", "clickat 512 384", "frames 100", "click RestartButton", "frames 200" }));
+            Assert.Contains("Level loaded: Data/Briefings/briefing001", replay.Substring(replay.IndexOf("Action: REPLAY_LEVEL")));
+
             string profile = File.ReadAllText(Directory.GetFiles(session.SavesFolder, "UserProfile_*.json")[0]);
             Assert.Matches("\"normal_STARS_LEVEL_1\": *3", profile);
             Assert.Matches("\"normal_BEST_TIME_LEVEL_1\": *\\d+", profile);

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace ni.ee.policies
 {
-    // destroys the entity's game object and removes the entity from its engine
+    // unbinds the entity's descriptor (its features let go of the level), destroys its game object and removes the entity from its engine
     public class DestroyEntityPolicy : EntityPolicy
     {
         public override void apply(VersionedEntity entity)
@@ -12,6 +12,12 @@ namespace ni.ee.policies
             if (entity == null || !entity.isAlive())
             {
                 return;
+            }
+
+            GameObjectDescriptorComponent descriptor = entity.getComponent<GameObjectDescriptorComponent>(GameObjectDescriptorComponent.index);
+            if (descriptor != null && descriptor.myGameObjectDescriptor != null)
+            {
+                descriptor.myGameObjectDescriptor.unbind(entity);
             }
 
             TransformComponent transformComponent = entity.getComponent<TransformComponent>(TransformComponent.index);
