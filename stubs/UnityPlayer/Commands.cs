@@ -235,20 +235,23 @@ namespace UnityPlayer
 
         private static bool clickObject(string nameOrPath)
         {
-            // ctrl+NAME: the click with Ctrl held, as editors ask for.
-            bool ctrl = nameOrPath.StartsWith("ctrl+", StringComparison.OrdinalIgnoreCase);
-            if (ctrl) nameOrPath = nameOrPath.Substring(5);
+            // ctrl+NAME, shift+NAME: the click with Ctrl or Shift held, as editors ask for.
+            KeyCode? modifier = null;
+            if (nameOrPath.StartsWith("ctrl+", StringComparison.OrdinalIgnoreCase)) modifier = KeyCode.LeftControl;
+            else if (nameOrPath.StartsWith("shift+", StringComparison.OrdinalIgnoreCase)) modifier = KeyCode.LeftShift;
+            if (modifier != null) nameOrPath = nameOrPath.Substring(nameOrPath.IndexOf('+') + 1);
             GameObject target = SceneView.find(nameOrPath);
             if (target == null) return fail("no active object named \"" + nameOrPath + "\" (see screen)");
+            if (modifier != null) Input.standInKeyDown(modifier.Value);
             if (target.GetComponent<UnityEngine.EventSystems.IPointerClickHandler>() != null && target.GetComponent<Collider>() == null)
             {
                 // A uGUI control: the event system clicks it (pointer down, up, click).
                 Console.Out.WriteLine("[player] click " + SceneView.path(target) + " (a UI control, through the event system)");
                 UnityEngine.EventSystems.EventSystem.standInClick(target);
                 runFrames(2);
+                if (modifier != null) Input.standInReleaseKey(modifier.Value);
                 return true;
             }
-            if (ctrl) Input.standInKeyDown(KeyCode.LeftControl);
 
             Collider collider = null;
             foreach (Collider c in target.GetComponents<Collider>())
@@ -274,9 +277,9 @@ namespace UnityPlayer
             if (screen.x < 0f || screen.y < 0f || screen.x > Screen.width || screen.y > Screen.height)
                 Console.Out.WriteLine("[player] note: that point is off the " + Screen.width + "x" + Screen.height + " screen");
             click(screen.x, screen.y);
-            if (ctrl)
+            if (modifier != null)
             {
-                Input.standInReleaseKey(KeyCode.LeftControl);
+                Input.standInReleaseKey(modifier.Value);
                 runFrames(1);
             }
             return true;

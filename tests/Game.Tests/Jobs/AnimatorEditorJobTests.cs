@@ -7,7 +7,7 @@ namespace Game.Tests.Jobs
     public class AnimatorEditorJobTests
     {
         [Fact]
-        public void ANewAnimatorGetsASequenceIsSavedAndTheImporterRegistersIt()
+        public void AnimatorsGetSequencesAndKeyFramesAreSavedAndTheImporterRegistersThem()
         {
             string animation = Path.Combine("Assets", "Resources", "Common", "Animation");
             string registry = Path.Combine(animation, "meshAnimator.txt");
@@ -24,6 +24,15 @@ namespace Game.Tests.Jobs
                 Assert.Contains("ItemText (2.10, 1.13, 395.29) \"walk1\"", output);
                 Assert.Contains("\"walk1/0\"", File.ReadAllText(Path.Combine(animation, "custom", "newobjectMA.txt")));
                 Assert.Contains("\"Animation/custom/newobject\"", File.ReadAllText(registry));
+
+                // an existing animator: a key frame set at frame 3 and the last frame marked at 7 on the timeline
+                new PlayerSession().run("frames 30", "key ctrl+M", "frames 150", "click CategoriesDropDownList/List/ListButton1", "frames 5",
+                    "click ObjectsDropDownList/dropdownList/foreground/DropdownButton", "frames 5", "click DropdownListButton7", "frames 20",
+                    "click ctrl+Canvas/TimelinePanel/TimelineGrid/Frame3", "frames 5", "click shift+Canvas/TimelinePanel/TimelineGrid/Frame7",
+                    "frames 5", "click SaveButton", "frames 10", "quit");
+                string edited = File.ReadAllText(Path.Combine(animation, "custom", "bgtascklineMA.txt"));
+                Assert.Matches("\"frame\": *3", edited);
+                Assert.Matches("\"compositeFrameCount\": *8", edited);
             }
             finally
             {

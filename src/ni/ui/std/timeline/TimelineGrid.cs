@@ -37,7 +37,7 @@ namespace ni.ui.std.timeline
         ButtonStd cell = cellObject.AddComponent<ButtonStd>();
         cell._init("Frame" + i, CellColor);
         cell.setRectTransform(new Vector2(i * CellSize, 0), new Vector2(CellSize - 1, CellSize));
-        cell.onClick.AddListener(() => grid.selectFrame(frameNumber));
+        cell.onClick.AddListener(() => grid.onCellClick(frameNumber));
         grid.addChild(cell);
         grid.myCells.Add(cell);
       }
@@ -51,6 +51,23 @@ namespace ni.ui.std.timeline
       myCurrentFrame = 0;
       myLastFrame = -1;
       updateCells();
+    }
+
+    // a click selects the frame, with Ctrl held it sets or removes a key frame there, with Shift held it marks the last frame
+    private void onCellClick(int frameNumber)
+    {
+      if (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl))
+      {
+        toggleKeyFrame(frameNumber);
+      }
+      else if (Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift))
+      {
+        markLastFrame(frameNumber);
+      }
+      else
+      {
+        selectFrame(frameNumber);
+      }
     }
 
     public void selectFrame(int frameNumber)
