@@ -33,6 +33,19 @@ namespace Game.Tests.Jobs
         }
 
         [Fact]
+        public void CheatsPauseToggleTheHudAndRunABooster()
+        {
+            string output = new PlayerSession().run(then("key ctrl+P", "frames 5", "key ctrl+P", "frames 5", "key F5", "frames 5", "screen",
+                "key F5", "frames 5", "key ctrl+1", "frames 5", "screen"));
+
+            int paused = output.IndexOf("gameplay pause: True");
+            Assert.True(paused > 0 && output.IndexOf("gameplay pause: False", paused) > paused, "paused, then running again");
+            Assert.Contains("removeWindow: LevelMainUIWindow", output);
+            Assert.Contains("cheat.booster.wood.amulet", output);
+            Assert.Contains("resource0 (-4.40, 5.00, 499.80) \"6\"", output);
+        }
+
+        [Fact]
         public void TheLevelEditorOpensOnTheLevelRefusesUndoBeforeAnyChangeAndSavesTheLevelFile()
         {
             string level = Path.Combine("Assets", "Resources", "Common", "Data", "Levels", "level001.txt");
