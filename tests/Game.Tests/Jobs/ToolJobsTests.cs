@@ -46,10 +46,55 @@ namespace Game.Tests.Jobs
         }
 
         [Fact]
+        public void TheLevelEditorSelectsMovesClonesDeletesUndoesRedoesAndSavesTheMove()
+        {
+            string level = Path.Combine("Assets", "Resources", "Common", "Data", "Levels", "level001.txt");
+            string config = Path.Combine("Assets", "Resources", "Common", "Config", "levelEditorConfig.txt");
+            string original = File.ReadAllText(level);
+            string originalConfig = File.ReadAllText(config);
+            try
+            {
+                string output = new PlayerSession().run(then("key F11", "frames 100", "click LayersButton", "frames 5", "clickat 832 576",
+                    "frames 5", "click MA: woodpile", "frames 5", "click PropertiesButton", "frames 5", "key RightArrow", "frames 3",
+                    "key RightArrow", "frames 3", "screen", "key alt+RightArrow", "frames 5", "screen", "key Delete", "frames 10", "screen",
+                    "key ctrl+Z", "frames 60", "screen", "key ctrl+shift+Z", "frames 60", "screen", "key ctrl+S", "frames 5"));
+
+                string[] screens = output.Split(new[] { "> screen" }, System.StringSplitOptions.None);
+                Assert.Contains("MA: woodpile (-2.98, -2.50", screens[1]);
+                Assert.Equal(2, count(screens[2], "MA: woodpile ("));
+                Assert.Equal(1, count(screens[3], "MA: woodpile ("));
+                Assert.Contains("editor/tempLevel/", between(output, "> key ctrl+Z", "> key ctrl+shift+Z"));
+                Assert.Contains("editor/tempLevel/", between(output, "> key ctrl+shift+Z", "> key ctrl+S"));
+                Assert.Contains("Save level finished", output);
+                Assert.Contains("-2.98", File.ReadAllText(level));
+            }
+            finally
+            {
+                File.WriteAllText(level, original);
+                File.WriteAllText(config, originalConfig);
+            }
+        }
+
+        private static string between(string text, string from, string to)
+        {
+            int start = text.IndexOf(from);
+            return text.Substring(start, text.IndexOf(to, start) - start);
+        }
+
+        private static int count(string text, string part)
+        {
+            int n = 0;
+            for (int i = text.IndexOf(part); i >= 0; i = text.IndexOf(part, i + 1)) n++;
+            return n;
+        }
+
+        [Fact]
         public void TheLevelEditorOpensOnTheLevelRefusesUndoBeforeAnyChangeAndSavesTheLevelFile()
         {
             string level = Path.Combine("Assets", "Resources", "Common", "Data", "Levels", "level001.txt");
+            string config = Path.Combine("Assets", "Resources", "Common", "Config", "levelEditorConfig.txt");
             string original = File.ReadAllText(level);
+            string originalConfig = File.ReadAllText(config);
             try
             {
                 File.SetLastWriteTimeUtc(level, new System.DateTime(2000, 1, 1));
@@ -65,6 +110,7 @@ namespace Game.Tests.Jobs
             finally
             {
                 File.WriteAllText(level, original);
+                File.WriteAllText(config, originalConfig);
             }
         }
     }
