@@ -39,6 +39,16 @@ namespace Game.Tests.Jobs
         }
 
         [Fact]
+        public void HoveringALevelOnTheMapShowsItsInfoPopup()
+        {
+            string output = new PlayerSession().run("frames 30", "click CreatePlayer_button", "frames 30", "click PlayButton", "frames 60",
+                "move 512 384", "frames 40", "screen", "quit");
+            Assert.Contains("addWindow: Data_Windows_MapInfoPopup", output);
+            Assert.Contains("Label (0.07, 1.23, 199.80) \"Level 1\"", output);
+            Assert.Contains("\"Played: 0 times\\nBest time: 00:00\"", output);
+        }
+
+        [Fact]
         public void HintsSwitchedOffKeepTheTutorialFromRunning()
         {
             PlayerSession session = new PlayerSession();
