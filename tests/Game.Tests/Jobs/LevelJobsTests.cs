@@ -6,15 +6,15 @@ namespace Game.Tests.Jobs
     // PLAN jobs 5 to 9, from the player's start: map, briefings, tutorial, play, win.
     public class LevelJobsTests
     {
-        private static readonly string[] ToLevelOne =
+        internal static readonly string[] ToLevelOne =
         {
             "frames 30", "click CreatePlayer_button", "frames 30", "click PlayButton", "frames 60", "click PlayLevelButton1", "frames 60",
             "click NextButton", "frames 5", "click NextButton", "frames 20", "clickat 512 384", "frames 20", "clickat 512 384", "frames 200"
         };
 
-        private static readonly string[] ThroughTheTutorial = { "clickat 512 384", "frames 30", "clickat 300 300", "frames 30" };
+        internal static readonly string[] ThroughTheTutorial = { "clickat 512 384", "frames 30", "clickat 300 300", "frames 30" };
 
-        private static string[] concat(params string[][] parts)
+        internal static string[] concat(params string[][] parts)
         {
             System.Collections.Generic.List<string> all = new System.Collections.Generic.List<string>();
             foreach (string[] part in parts) all.AddRange(part);

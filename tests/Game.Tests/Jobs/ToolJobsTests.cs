@@ -6,20 +6,9 @@ namespace Game.Tests.Jobs
     // PLAN jobs 10 and 11: the cheat manager's shortcuts and the level editor, in debug and cheat mode (sysConfig).
     public class ToolJobsTests
     {
-        private static readonly string[] InLevelOne =
-        {
-            "frames 30", "click CreatePlayer_button", "frames 30", "click PlayButton", "frames 60", "click PlayLevelButton1", "frames 60",
-            "click NextButton", "frames 5", "click NextButton", "frames 20", "clickat 512 384", "frames 20", "clickat 512 384", "frames 200",
-            "clickat 512 384", "frames 30", "clickat 300 300", "frames 30"
-        };
-
         private static string[] then(params string[] commands)
         {
-            string[] all = new string[InLevelOne.Length + commands.Length + 1];
-            InLevelOne.CopyTo(all, 0);
-            commands.CopyTo(all, InLevelOne.Length);
-            all[all.Length - 1] = "quit";
-            return all;
+            return LevelJobsTests.concat(LevelJobsTests.ToLevelOne, LevelJobsTests.ThroughTheTutorial, commands);
         }
 
         [Fact]
