@@ -77,7 +77,7 @@ namespace ni.game.based.ui {
 
         protected override void _unSerializeImpl(JsonSerializer serializer, bool callOnCreate = false) {
             mySpritesPath = serializer.getString("spritesPath", string.Empty);
-            base._unSerializeImpl(serializer, callOnCreate);
+            base._unSerializeImpl(serializer, false);
 
             setSprites(mySpritesPath);
 

@@ -929,9 +929,9 @@ namespace ni.leveleditor
 		{
 			if (redoSnapshots.Count > 0)
 			{
-				int id = redoSnapshots[0];
+				int id = redoSnapshots[redoSnapshots.Count - 1];
 				undoSnapshots.Add(id);
-				redoSnapshots.RemoveAt(0);
+				redoSnapshots.RemoveAt(redoSnapshots.Count - 1);
 				string path = Core.APPLICATION_SAVES_PATH + "/editor/tempLevel/" + id;
 				path += "/level.txt";
 				unSelectEntities(false);

@@ -89,7 +89,7 @@ namespace ni.game.based.ui {
             myMaxValue = serializer.getFloat("maxValue", 1.0f);
             myCurrentValue = serializer.getFloat("currentValue", 0.0f);
             isVertical = serializer.getBool("isVertical", false);
-            base._unSerializeImpl(serializer, callOnCreate);
+            base._unSerializeImpl(serializer, false);
 
             if (callOnCreate) {
                 onCreated();

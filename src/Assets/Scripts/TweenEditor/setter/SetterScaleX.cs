@@ -6,6 +6,14 @@ namespace TweenEditor.setter
     public class SetterScaleX : TweenSetterContainer
     {
         /**
+         * constructor without initializer
+         */
+        public SetterScaleX()
+        {
+            myTarget = null;
+        }
+
+        /**
          * @param owner the owner of the x scale
          */
         public SetterScaleX(Transform owner)

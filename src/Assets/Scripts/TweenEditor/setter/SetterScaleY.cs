@@ -6,6 +6,14 @@ namespace TweenEditor.setter
     public class SetterScaleY : TweenSetterContainer
     {
         /**
+         * constructor without initializer
+         */
+        public SetterScaleY()
+        {
+            myTarget = null;
+        }
+
+        /**
          * @param owner the owner of the y scale
          */
         public SetterScaleY(Transform owner)

@@ -6,6 +6,14 @@ namespace TweenEditor.setter
     public class SetterScaleZ : TweenSetterContainer
     {
         /**
+         * constructor without initializer
+         */
+        public SetterScaleZ()
+        {
+            myTarget = null;
+        }
+
+        /**
          * @param owner the owner of the z scale
          */
         public SetterScaleZ(Transform owner)
