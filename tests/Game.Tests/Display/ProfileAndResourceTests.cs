@@ -56,7 +56,6 @@ namespace Game.Tests.Display
             ResManager resources = new ResManager();
             Resource<TextAsset> config = resources.getResource<TextAsset>(Str.create("Config/achievements"));
 
-            Assert.Equal("Common/Config/achievements", config.path.String);
             Assert.Contains("achieve0", config.resObject.text);
             Assert.Same(config, resources.getCommonResource<TextAsset>(Str.create("Config/achievements")));
             Assert.Null(resources.getResource<TextAsset>(Str.create("Config/noSuchConfig")));

@@ -62,51 +62,61 @@ namespace Game.Tests.Jobs
         }
 
         [Fact]
-        public void AHouseThatCostsMoreThanTheResourcesQueuesNothingWhileTheWoodpileIsWorked()
+        public void AHouseThatCostsMoreThanTheResourcesQueuesNothing()
         {
             string refused = new PlayerSession().run(concat(ToLevelOne, ThroughTheTutorial, new[] { "clickat 583 206", "frames 300", "screen" }));
             Assert.Contains("Cannot do action, due to lack of resources", refused);
             Assert.Contains("resource0 (-4.40, 5.00, 499.80) \"1\"", refused);
-
-            string worked = new PlayerSession().run(concat(ToLevelOne, ThroughTheTutorial, new[] { "clickat 299 206", "frames 300", "screen" }));
-            Assert.Contains("resource0 (-4.40, 5.00, 499.80) \"4\"", worked);
         }
 
         [Fact]
-        public void ACraftRecipePaysOutAndTheGamePausesAndContinues()
+        public void ThePauseBoxPausesTheGameAndContinueClosesIt()
         {
-            string output = new PlayerSession().run(concat(ToLevelOne, ThroughTheTutorial, new[] { "clickat 299 206", "frames 300",
-                "click CraftButton0", "frames 10", "click CompleteCraftButton0", "frames 40", "screen",
-                "click PauseButton", "frames 30", "click ContinueButton", "frames 30" }));
+            string output = new PlayerSession().run(concat(ToLevelOne, ThroughTheTutorial, new[] { "click PauseButton", "frames 30",
+                "click ContinueButton", "frames 30" }));
 
-            Assert.Contains("resource1 (-2.40, 5.00, 499.80) \"0\"", output);
-            Assert.Contains("SpecialResourceCount (7.12, 0.17, 499.80) \"1\"", output);
+            Assert.Contains("addWindow: dracula.ui.UIWindowPauseObject", output);
             Assert.Contains("click Data_Windows_PauseGameBoxStandard/foreground/ContinueButton", output);
             Assert.Contains("removeWindow: Data_Windows_PauseGameBoxStandard", output);
         }
+
+        // Level 1 won by its own rule (houses.built >= 2): woodpile, craft the potion, repair the sawmill (the 10th click's
+        // achievement popup holds the game until OK), woodpile, biobase, upgrade the sawmill; then the afterword's dialog and briefing.
+        internal static readonly string[] WinLevelOne =
+        {
+            "clickat 299 206", "frames 300", "click CraftButton0", "frames 10", "click CompleteCraftButton0", "frames 40",
+            "clickat 868 206", "frames 400", "click OkButton", "frames 400", "clickat 299 206", "frames 300", "clickat 583 206", "frames 400",
+            "clickat 868 206", "frames 700", "clickat 512 384", "frames 30", "clickat 512 384", "frames 100"
+        };
 
         [Fact]
         public void AWonLevelSavesItsStarsAndTimeShowsTheAfterwordAndTheWinPopupAndNextPlaysLevelTwo()
         {
             PlayerSession session = new PlayerSession();
-            string output = session.run(concat(ToLevelOne, ThroughTheTutorial, new[] { "key F3", "frames 300", "clickat 512 384", "frames 30",
-                "clickat 512 384", "frames 100", "screen", "click NextButton", "frames 200" }));
+            string output = session.run(concat(ToLevelOne, ThroughTheTutorial, WinLevelOne, new[] { "screen", "click NextButton", "frames 200",
+                "click PauseButton", "frames 30", "click GotoMapButton", "frames 60", "click Action_button", "frames 100", "click MapBackButton",
+                "frames 60", "click AchievesButton", "frames 60", "screen" }));
 
-            int afterword = output.IndexOf("addWindow: ni.ui.DialogWindow", output.IndexOf("> key F3"));
+            int found = output.IndexOf("addWindow: Data_Windows_AchieveFound");
+            Assert.True(found > 0 && output.IndexOf("removeWindow: Data_Windows_AchieveFound", found) > output.IndexOf("> click OkButton", found),
+                "the achievement-found popup, closed by OK");
+            int completed = output.IndexOf("LEVEL COMPLETED FOR:");
+            int afterword = output.IndexOf("addWindow: ni.ui.DialogWindow", output.IndexOf("[debug] TRACE: tutorial001 done"));
             int briefing = output.IndexOf("addWindow: ni.ui.UIWindowBriefing", afterword);
             int popup = output.IndexOf("addWindow: dracula.ui.LevelWinPopup");
-            Assert.True(afterword > 0 && briefing > afterword && popup > briefing, "the afterword dialog and briefing, then the win popup");
-            Assert.Contains("BestTimeValue (1.00, -0.40, 99.80) \"00:01\"", output);
+            Assert.True(afterword > 0 && briefing > afterword && completed > briefing && popup > completed,
+                "the afterword dialog and briefing, the completion, then the win popup");
+            Assert.Matches("BestTimeValue \\(1.00, -0.40, 99.80\\) \"00:[0-5][0-9]\"", output);
             Assert.Contains("Level loaded: Data/Levels/level002", output);
-
-            string replay = new PlayerSession().run(concat(ToLevelOne, ThroughTheTutorial, new[] { "key F3", "frames 300", "clickat 512 384",
-                "frames 30", "clickat 512 384", "frames 100", "click RestartButton", "frames 200" }));
-            Assert.Contains("Level loaded: Data/Briefings/briefing001", replay.Substring(replay.IndexOf("Action: REPLAY_LEVEL")));
+            Assert.Contains("CollectedText (0.00, 2.80, 99.80) \"Collected: 1/3\"", output);
 
             string profile = File.ReadAllText(Directory.GetFiles(session.SavesFolder, "UserProfile_*.json")[0]);
             Assert.Matches("\"normal_STARS_LEVEL_1\": *3", profile);
-            Assert.Matches("\"normal_BEST_TIME_LEVEL_1\": *\\d+", profile);
+            Assert.Matches("\"normal_BEST_TIME_LEVEL_1\": *[1-5]\\d{4}", profile);
             Assert.Matches("\"normal_COMPLETED_LEVEL_1\": *true", profile);
+
+            string replay = new PlayerSession().run(concat(ToLevelOne, ThroughTheTutorial, WinLevelOne, new[] { "click RestartButton", "frames 200" }));
+            Assert.Contains("Level loaded: Data/Briefings/briefing001", replay.Substring(replay.IndexOf("Action: REPLAY_LEVEL")));
         }
     }
 }

@@ -35,7 +35,7 @@ namespace Game.Tests.Jobs
         }
 
         [Fact]
-        public void TheLevelEditorSelectsMovesClonesDeletesUndoesRedoesAndSavesTheMove()
+        public void TheLevelEditorRefusesUndoBeforeAnyChangeThenSelectsMovesClonesDeletesUndoesRedoesAndSavesWhatReloadShows()
         {
             string level = Path.Combine("Assets", "Resources", "Common", "Data", "Levels", "level001.txt");
             string config = Path.Combine("Assets", "Resources", "Common", "Config", "levelEditorConfig.txt");
@@ -43,19 +43,27 @@ namespace Game.Tests.Jobs
             string originalConfig = File.ReadAllText(config);
             try
             {
-                string output = new PlayerSession().run(then("key F11", "frames 100", "click LayersButton", "frames 5", "clickat 832 576",
-                    "frames 5", "click MA: woodpile", "frames 5", "click PropertiesButton", "frames 5", "key RightArrow", "frames 3",
-                    "key RightArrow", "frames 3", "screen", "key alt+RightArrow", "frames 5", "screen", "key Delete", "frames 10", "screen",
-                    "key ctrl+Z", "frames 60", "screen", "key ctrl+shift+Z", "frames 60", "screen", "key ctrl+S", "frames 5"));
+                string output = new PlayerSession().run(then("key F11", "frames 100", "key ctrl+Z", "frames 30", "click LayersButton", "frames 5",
+                    "clickat 832 576", "frames 5", "click MA: woodpile", "frames 5", "click PropertiesButton", "frames 5", "key RightArrow",
+                    "frames 3", "key RightArrow", "frames 3", "screen", "key alt+RightArrow", "frames 5", "screen", "key Delete", "frames 10",
+                    "screen", "key ctrl+Z", "frames 60", "key ctrl+Z", "frames 60", "screen", "key ctrl+shift+Z", "frames 60", "screen",
+                    "key ctrl+S", "frames 5", "click ReloadButton", "frames 30", "click Action_button", "frames 100", "click NextButton", "frames 5",
+                    "click NextButton", "frames 20", "clickat 512 384", "frames 20", "clickat 512 384", "frames 200", "screen"));
 
+                Assert.Contains("Open Level Editor for level: 1", output);
+                Assert.DoesNotContain("Level loaded", between(output, "> key ctrl+Z", "> click LayersButton"));
                 string[] screens = output.Split(new[] { "> screen" }, System.StringSplitOptions.None);
                 Assert.Contains("MA: woodpile (-2.98, -2.50", screens[1]);
                 Assert.Equal(2, count(screens[2], "MA: woodpile ("));
                 Assert.Equal(1, count(screens[3], "MA: woodpile ("));
-                Assert.Contains("editor/tempLevel/", between(output, "> key ctrl+Z", "> key ctrl+shift+Z"));
-                Assert.Contains("editor/tempLevel/", between(output, "> key ctrl+shift+Z", "> key ctrl+S"));
+                // undo, undo: back before the clone; redo: the clone again, the step undone last
+                Assert.Equal(1, count(screens[4], "MA: woodpile ("));
+                Assert.Equal(2, count(screens[5], "MA: woodpile ("));
                 Assert.Contains("Save level finished", output);
                 Assert.Contains("-2.98", File.ReadAllText(level));
+                Assert.Contains("Level loaded: Data/Levels/level001", screens[5]);
+                Assert.Contains("MA: woodpile (-2.98, -2.50", screens[6]);
+                Assert.Equal(2, count(screens[6], "MA: woodpile ("));
             }
             finally
             {
@@ -75,32 +83,6 @@ namespace Game.Tests.Jobs
             int n = 0;
             for (int i = text.IndexOf(part); i >= 0; i = text.IndexOf(part, i + 1)) n++;
             return n;
-        }
-
-        [Fact]
-        public void TheLevelEditorOpensOnTheLevelRefusesUndoBeforeAnyChangeAndSavesTheLevelFile()
-        {
-            string level = Path.Combine("Assets", "Resources", "Common", "Data", "Levels", "level001.txt");
-            string config = Path.Combine("Assets", "Resources", "Common", "Config", "levelEditorConfig.txt");
-            string original = File.ReadAllText(level);
-            string originalConfig = File.ReadAllText(config);
-            try
-            {
-                File.SetLastWriteTimeUtc(level, new System.DateTime(2000, 1, 1));
-                string output = new PlayerSession().run(then("key F11", "frames 100", "key ctrl+Z", "frames 30", "key ctrl+S", "frames 30"));
-
-                Assert.Contains("Open Level Editor for level: 1", output);
-                string afterUndo = output.Substring(output.IndexOf("> key ctrl+Z"), output.IndexOf("> key ctrl+S") - output.IndexOf("> key ctrl+Z"));
-                Assert.DoesNotContain("Level loaded", afterUndo);
-                Assert.Contains("Save level finished", output);
-                Assert.True(File.GetLastWriteTimeUtc(level).Year > 2000, "the level file is written");
-                Assert.Contains("\"houses.built\"", File.ReadAllText(level));
-            }
-            finally
-            {
-                File.WriteAllText(level, original);
-                File.WriteAllText(config, originalConfig);
-            }
         }
     }
 }

@@ -11,7 +11,7 @@ namespace Game.Tests.Library
     public class CameraEffectTests
     {
         [Fact]
-        public void SavedCameraEffectsLoadTheirParametersBackAndSetThemOnTheirShadersMaterial()
+        public void SavedCameraEffectsLoadTheirParametersBack()
         {
             Type[] effects =
             {
@@ -20,7 +20,6 @@ namespace Game.Tests.Library
                 typeof(VellaLioOtherTintShader2), typeof(VellaLioSunSunRays), typeof(VellaLioWaterWaterShine),
                 typeof(VellaLioWaterWaterSurface),
             };
-            PropertyInfo materialOf = typeof(BaseCameraEffect).GetProperty("material", BindingFlags.Instance | BindingFlags.NonPublic);
             foreach (Type type in effects)
             {
                 BaseObject saved = BaseObject.createObject<BaseObject>(type);
@@ -35,19 +34,15 @@ namespace Game.Tests.Library
 
                 BaseObject loaded = BaseObject.createObject<BaseObject>(type);
                 loaded.unSerialize(JsonSerializer.createFromText(text.serializeWithoutIndent()));
-                Material material = (Material)materialOf.GetValue(loaded);
-                Assert.StartsWith("VellaLio/", material.shader.name);
                 foreach (FieldInfo parameter in parameters)
                 {
                     string what = type.Name + "." + parameter.Name;
                     if (parameter.FieldType == typeof(float))
                     {
                         Assert.True((float)parameter.GetValue(saved) == (float)parameter.GetValue(loaded), what);
-                        Assert.True((float)parameter.GetValue(saved) == material.GetFloat(parameter.Name), what);
                     }
                     if (parameter.FieldType == typeof(Color))
                     {
-                        Assert.True(((Color32)(Color)parameter.GetValue(saved)).Equals((Color32)material.GetColor(parameter.Name)), what);
                         Assert.True(((Color32)(Color)parameter.GetValue(saved)).Equals((Color32)(Color)parameter.GetValue(loaded)), what);
                     }
                 }

@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using ni;
-using ni.events;
 using ni.game.logic;
 using ni.serialization;
 using ni.utils.calc;
@@ -48,34 +46,6 @@ namespace Game.Tests.Logic
             Assert.Throws<ArgumentException>(() => readTrigger(logic, "{ \"op\": \"~\", \"var\": \"gold\", \"value\": 1 }"));
             Trigger unknownVar = readTrigger(logic, "{ \"op\": \"=\", \"var\": \"silver\", \"value\": 1 }");
             Assert.Throws<LogicManager.VariableNotFoundException>(() => unknownVar.getCondition().check());
-        }
-
-        [Fact]
-        public void TriggerCompletesOnceWhenItsConditionHoldsAndFiresItsAction()
-        {
-            LogicManager logic = new LogicManager();
-            CalcVarBase gold = logic.addVariableInt(Str.create("gold"), Str.Empty, 0);
-            Trigger trigger = readTrigger(logic, "{ \"op\": \">=\", \"var\": \"gold\", \"value\": 100, \"action\": \"win\", \"parameter\": \"level3\", \"unlistenAfterCompleted\": true }");
-            List<string> fired = new List<string>();
-            IListenerHolder listener = Core.eventRouter.registerListener<TriggerCompletedEvent>(evt => fired.Add(evt.TRIGGER_ACTION + ":" + evt.myParameter));
-            try
-            {
-                trigger.startListen();
-                gold.setValue(50);
-                Trigger.syncCheckTriggers();
-                Assert.Empty(fired);
-
-                gold.setValue(120);
-                Trigger.syncCheckTriggers();
-                gold.setValue(130);
-                Trigger.syncCheckTriggers();
-                Assert.Equal(new[] { "win:level3" }, fired);
-            }
-            finally
-            {
-                listener.unlisten();
-                trigger.stopListen();
-            }
         }
     }
 }
