@@ -21,14 +21,6 @@ namespace ni
 			}
 		}
 
-		public Str path
-		{
-			get
-			{
-				return myPath;
-			}
-		}
-
 		public override string ToString()
 		{
 			return "Resource<" + typeof(T).Name + ">(" + myPath + ")";

@@ -13,10 +13,5 @@ namespace ni.editors
 		{
 			myObject = meshAnimator;
 		}
-
-		public MeshAnimator getObject()
-		{
-			return myObject;
-		}
 	}
 }

@@ -13,13 +13,5 @@ namespace ni.editors
 		{
 			myButton = button;
 		}
-
-		public void apply()
-		{
-			if (myButton != null)
-			{
-				myButton.applySkin();
-			}
-		}
 	}
 }

@@ -13,13 +13,5 @@ namespace ni.editors
 		{
 			myObject = meshAnimatorObject;
 		}
-
-		public void apply()
-		{
-			if (myObject != null)
-			{
-				myObject.applyMesh();
-			}
-		}
 	}
 }

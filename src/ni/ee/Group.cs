@@ -9,19 +9,16 @@ namespace ni.ee
     public class Group
     {
         private static readonly Dictionary<string, Group> myGroups = new Dictionary<string, Group>();
-        private static int myNextIndex;
 
         private readonly int[] myAll;
         private readonly int[] myOne;
         private readonly int[] myExclude;
-        private readonly int myIndex;
 
         private Group(int[] all, int[] one, int[] exclude)
         {
             myAll = all;
             myOne = one;
             myExclude = exclude;
-            myIndex = myNextIndex++;
         }
 
         public static Builder all(params Type[] componentTypes)
@@ -32,16 +29,6 @@ namespace ni.ee
         public static Builder one(params Type[] componentTypes)
         {
             return new Builder().one(componentTypes);
-        }
-
-        public static Builder exclude(params Type[] componentTypes)
-        {
-            return new Builder().exclude(componentTypes);
-        }
-
-        public int getIndex()
-        {
-            return myIndex;
         }
 
         public bool matches(Entity entity)
@@ -100,12 +87,6 @@ namespace ni.ee
             public Builder one(params Type[] componentTypes)
             {
                 addIndices(myOne, componentTypes);
-                return this;
-            }
-
-            public Builder exclude(params Type[] componentTypes)
-            {
-                addIndices(myExclude, componentTypes);
                 return this;
             }
 

@@ -23,11 +23,6 @@ namespace ni.serialization
 
         public abstract CommonSerializer create();
 
-        public VersionedEntity getEntity()
-        {
-            return myEntity;
-        }
-
         public virtual VersionedEntity createEntity()
         {
             myEntity = Core.entityEngine.createEntity();

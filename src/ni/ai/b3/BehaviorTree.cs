@@ -13,11 +13,6 @@ namespace ni.ai.b3
 			myRoot = root;
 		}
 
-		public Node getRoot()
-		{
-			return myRoot;
-		}
-
 		public static implicit operator BehaviorTree(Node root)
 		{
 			return root == null ? null : new BehaviorTree(root);

@@ -68,11 +68,6 @@ namespace ni.game.tutorial
             myHasTarget = position != Vector2.zero;
         }
 
-        public Vector2 getTargetPosition()
-        {
-            return myTargetPosition;
-        }
-
         public void setShowMouseIcon(bool show)
         {
             myShowMouseIcon = show;

@@ -74,11 +74,6 @@ namespace ni.game.tutorial
             fogScreen.destroy();
         }
 
-        public static bool isFogScreenOpened()
-        {
-            return myFogScreen != null;
-        }
-
         //-------------------------------------------------------------------------
         // tutorial objects
         //-------------------------------------------------------------------------

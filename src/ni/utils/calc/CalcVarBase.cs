@@ -44,7 +44,7 @@ namespace ni.utils.calc
 
 		public void setValue(object value)
 		{
-			if (_setValue(convert(toDouble(value))))
+			if (_setValue(convert(TypeConvert.asDouble(value))))
 			{
 				promoteChange();
 			}
@@ -57,23 +57,23 @@ namespace ni.utils.calc
 
 		public void inc(object value)
 		{
-			setValue(toDouble(getValue()) + toDouble(value));
+			setValue(TypeConvert.asDouble(getValue()) + TypeConvert.asDouble(value));
 		}
 
 		public void dec(object value)
 		{
-			setValue(toDouble(getValue()) - toDouble(value));
+			setValue(TypeConvert.asDouble(getValue()) - TypeConvert.asDouble(value));
 		}
 
 		public void mul(object value)
 		{
-			setValue(toDouble(getValue()) * toDouble(value));
+			setValue(TypeConvert.asDouble(getValue()) * TypeConvert.asDouble(value));
 		}
 
 		// sets the value without marking the rules (a rule computing this variable calls it); true if it changed
 		public bool _setValue(IComparable value)
 		{
-			IComparable newValue = convert(toDouble(value));
+			IComparable newValue = convert(TypeConvert.asDouble(value));
 			IComparable oldValue = getValue();
 			if (oldValue.CompareTo(newValue) == 0)
 			{
@@ -152,23 +152,6 @@ namespace ni.utils.calc
 				value = myMax;
 			}
 			return value;
-		}
-
-		protected static double toDouble(object value)
-		{
-			if (value is int)
-			{
-				return (int)value;
-			}
-			if (value is long)
-			{
-				return (long)value;
-			}
-			if (value is double)
-			{
-				return (double)value;
-			}
-			return TypeConvert.asFloat(value);
 		}
 
 		private void parseRange(string range)

@@ -73,54 +73,6 @@ namespace ni.utils.json
 			}
 		}
 
-		public bool IsArray
-		{
-			get
-			{
-				return Tag == JSONNodeType.Array;
-			}
-		}
-
-		public bool IsObject
-		{
-			get
-			{
-				return Tag == JSONNodeType.Object;
-			}
-		}
-
-		public bool IsString
-		{
-			get
-			{
-				return Tag == JSONNodeType.String;
-			}
-		}
-
-		public bool IsNumber
-		{
-			get
-			{
-				return Tag == JSONNodeType.Number;
-			}
-		}
-
-		public bool IsBoolean
-		{
-			get
-			{
-				return Tag == JSONNodeType.Boolean;
-			}
-		}
-
-		public bool IsNull
-		{
-			get
-			{
-				return Tag == JSONNodeType.NullValue;
-			}
-		}
-
 		public virtual double AsDouble
 		{
 			get
@@ -158,22 +110,6 @@ namespace ni.utils.json
 			get
 			{
 				return parseBool(Value);
-			}
-		}
-
-		public JSONArray AsArray
-		{
-			get
-			{
-				return this as JSONArray;
-			}
-		}
-
-		public JSONObject AsObject
-		{
-			get
-			{
-				return this as JSONObject;
 			}
 		}
 
@@ -347,11 +283,6 @@ namespace ni.utils.json
 		public static implicit operator string(JSONNode node)
 		{
 			return ReferenceEquals(node, null) ? null : node.Value;
-		}
-
-		public static explicit operator double(JSONNode node)
-		{
-			return ReferenceEquals(node, null) ? 0 : node.AsDouble;
 		}
 
 		public static explicit operator float(JSONNode node)

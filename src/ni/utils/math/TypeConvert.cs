@@ -34,7 +34,7 @@ namespace ni.utils.math
 			return asFloat((object)value);
 		}
 
-		private static double asDouble(object value)
+		public static double asDouble(object value)
 		{
 			if (value == null)
 			{

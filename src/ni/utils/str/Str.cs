@@ -64,11 +64,6 @@ namespace ni.utils.str
 			get { return myString; }
 		}
 
-		public int Length
-		{
-			get { return myString.Length; }
-		}
-
 		public bool isValidLocalizationKey()
 		{
 			return myString.Length > 1 && myString[0] == '%' && myString[myString.Length - 1] == '%';

@@ -115,11 +115,6 @@ namespace ni.ui.std.timeline
       updateCells();
     }
 
-    public int getCurrentFrame()
-    {
-      return myCurrentFrame;
-    }
-
     public void setKeyFrame(int frameNumber)
     {
       myKeyFrames.Add(frameNumber);
