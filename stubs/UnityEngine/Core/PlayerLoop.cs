@@ -92,7 +92,7 @@ namespace UnityEngine
             for (int i = 0; i < n; i++) frame();
         }
 
-        /// <summary>Ends the run as Unity's player does on quit: OnApplicationQuit, then every object destroyed, PlayerPrefs saved.</summary>
+        /// <summary>Ends the run as Unity's player does on quit: OnApplicationQuit, then every object destroyed (the last made first), PlayerPrefs saved.</summary>
         public static void shutdown()
         {
             StandInRuntime.callOnAllAwake("OnApplicationQuit", null);

@@ -553,7 +553,10 @@ namespace UnityEngine
         /// <summary>Destroys every live object (the end of the player).</summary>
         internal static void destroyAll()
         {
-            foreach (GameObject go in rootGameObjects()) destroyImmediate(go);
+            // the last made first: the scene's own objects (its camera) outlive the windows the game made later
+            List<GameObject> roots = rootGameObjects();
+            roots.Reverse();
+            foreach (GameObject go in roots) destroyImmediate(go);
             foreach (Object o in ourOtherObjects.ToArray()) destroyImmediate(o);
         }
 

@@ -70,14 +70,17 @@ namespace Game.Tests.Jobs
         }
 
         [Fact]
-        public void ThePauseBoxPausesTheGameAndContinueClosesIt()
+        public void ThePauseBoxPausesTheGameContinueClosesItAndQuittingWithItOpenIsClean()
         {
             string output = new PlayerSession().run(concat(ToLevelOne, ThroughTheTutorial, new[] { "click PauseButton", "frames 30",
-                "click ContinueButton", "frames 30" }));
+                "click ContinueButton", "frames 30", "click PauseButton", "frames 30" }));
 
             Assert.Contains("addWindow: dracula.ui.UIWindowPauseObject", output);
             Assert.Contains("click Data_Windows_PauseGameBoxStandard/foreground/ContinueButton", output);
             Assert.Contains("removeWindow: Data_Windows_PauseGameBoxStandard", output);
+            string quit = output.Substring(output.LastIndexOf("> quit"));
+            Assert.Contains("removeWindow: Data_Windows_PauseGameBoxStandard", quit);
+            Assert.DoesNotContain("[exception]", quit);
         }
 
         // Level 1 won by its own rule (houses.built >= 2): woodpile, craft the potion, repair the sawmill (the 10th click's
