@@ -1,7 +1,9 @@
-// Stand-in for Unity's UnityEngine.EventSystems: nothing raycasts the UI, so the pointer is over no UI object unless the player says so;
-// the player clicks a UI object with EventSystem.standInClick(gameObject), which runs its IPointerClickHandler components as Unity would.
+// Stand-in for Unity's UnityEngine.EventSystems: the pointer is over a UI object when a canvas's GraphicRaycaster finds a raycast-target
+// graphic under Input.mousePosition; the player clicks a UI object with EventSystem.standInClick(gameObject), which runs its
+// IPointerClickHandler components as Unity would.
 using System;
 using System.Collections.Generic;
+using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
 {
@@ -108,9 +110,6 @@ namespace UnityEngine.EventSystems
         private GameObject mySelected;
         private bool mySelecting;
 
-        // PUBLIC stand-in API: whether IsPointerOverGameObject answers true (nothing raycasts the UI in the stand-in).
-        public static bool standInPointerOverGameObject { get; set; }
-
         public EventSystem()
         {
             ourSystems.Add(this);
@@ -180,12 +179,45 @@ namespace UnityEngine.EventSystems
 
         public bool IsPointerOverGameObject()
         {
-            return standInPointerOverGameObject;
+            return raycast(Input.mousePosition);
         }
 
-        public bool IsPointerOverGameObject(int pointerId)
+        // Whether a UI object lies under a screen point, as the canvases' GraphicRaycasters find one: an active raycast-target graphic
+        // of a canvas that has an enabled GraphicRaycaster, whose rect holds the point.
+        private static bool raycast(Vector2 screenPoint)
         {
-            return standInPointerOverGameObject;
+            foreach (GraphicRaycaster raycaster in Object.FindObjectsOfType<GraphicRaycaster>())
+            {
+                Canvas canvas = raycaster.GetComponent<Canvas>();
+                if (!raycaster.isActiveAndEnabled || canvas == null || !canvas.isActiveAndEnabled) continue;
+                Ray ray = screenRay(canvas, screenPoint);
+                foreach (Graphic graphic in canvas.GetComponentsInChildren<Graphic>())
+                {
+                    if (graphic.isActiveAndEnabled && graphic.raycastTarget && contains(graphic.rectTransform, ray)) return true;
+                }
+            }
+            return false;
+        }
+
+        // As Unity's GraphicRaycaster.eventCamera and RectTransformUtility: a screen-space overlay canvas (or a camera one with no camera)
+        // has no camera and its world units are screen pixels; any other canvas sees the point through its camera.
+        private static Ray screenRay(Canvas canvas, Vector2 screenPoint)
+        {
+            Camera camera = null;
+            if (canvas.renderMode != RenderMode.ScreenSpaceOverlay) camera = canvas.worldCamera;
+            if (camera == null && canvas.renderMode == RenderMode.WorldSpace) camera = Camera.main;
+            return camera != null ? camera.ScreenPointToRay(screenPoint) : new Ray(new Vector3(screenPoint.x, screenPoint.y, -100f), Vector3.forward);
+        }
+
+        // Whether the ray meets the rect's plane inside the rect.
+        private static bool contains(RectTransform rect, Ray ray)
+        {
+            Vector3 normal = rect.forward;
+            float along = Vector3.Dot(normal, ray.direction);
+            if (Mathf.Abs(along) < 1e-6f) return false;
+            Vector3 point = ray.origin + ray.direction * (Vector3.Dot(normal, rect.position - ray.origin) / along);
+            Vector3 local = rect.InverseTransformPoint(point);
+            return rect.rect.Contains(new Vector2(local.x, local.y));
         }
 
         // PUBLIC stand-in API: the player clicks a UI object: pointer down, up and click go to its handlers
