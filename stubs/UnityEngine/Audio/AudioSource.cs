@@ -11,83 +11,19 @@ namespace UnityEngine
         Failed = 3
     }
 
-    public enum AudioClipLoadType
-    {
-        DecompressOnLoad = 0,
-        CompressedInMemory = 1,
-        Streaming = 2
-    }
-
     public sealed class AudioClip : Object
     {
         private int mySamples;
-        private int myChannels = 1;
         private int myFrequency = 44100;
         private AudioDataLoadState myLoadState = AudioDataLoadState.Loaded;
-        private float[] myData;
 
         private AudioClip()
         {
         }
 
-        // As Unity: a clip of lengthSamples samples per channel at frequency Hz (length = lengthSamples / frequency seconds).
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-        {
-            if (lengthSamples < 0) throw new ArgumentException("AudioClip.Create: lengthSamples can't be negative");
-            if (channels <= 0) throw new ArgumentException("AudioClip.Create: channels must be positive");
-            if (frequency <= 0) throw new ArgumentException("AudioClip.Create: frequency must be positive");
-            AudioClip clip = new AudioClip();
-            clip.name = name;
-            clip.mySamples = lengthSamples;
-            clip.myChannels = channels;
-            clip.myFrequency = frequency;
-            clip.myData = new float[(long)lengthSamples * channels];
-            return clip;
-        }
-
         public float length { get { return myFrequency > 0 ? (float)mySamples / myFrequency : 0f; } }
 
-        public int samples { get { return mySamples; } }
-
-        public int channels { get { return myChannels; } }
-
-        public int frequency { get { return myFrequency; } }
-
         public AudioDataLoadState loadState { get { return myLoadState; } }
-
-        public AudioClipLoadType loadType { get { return AudioClipLoadType.DecompressOnLoad; } }
-
-        public bool preloadAudioData { get { return true; } }
-
-        public bool loadInBackground { get { return false; } }
-
-        public bool LoadAudioData()
-        {
-            myLoadState = AudioDataLoadState.Loaded;
-            return true;
-        }
-
-        public bool UnloadAudioData()
-        {
-            myLoadState = AudioDataLoadState.Unloaded;
-            return true;
-        }
-
-        public bool GetData(float[] data, int offsetSamples)
-        {
-            if (data == null || myData == null) return false;
-            long start = (long)offsetSamples * myChannels;
-            for (long i = 0; i < data.Length && start + i < myData.Length; i++) data[i] = myData[start + i];
-            return true;
-        }
-
-        public bool SetData(float[] data, int offsetSamples)
-        {
-            if (data == null || myData == null) return false;
-            long start = (long)offsetSamples * myChannels;
-            for (long i = 0; i < data.Length && start + i < myData.Length; i++) myData[start + i] = data[i];
-            return true;
-        }
     }
 
     public class AudioBehaviour : Behaviour
@@ -96,16 +32,9 @@ namespace UnityEngine
 
     public sealed class AudioListener : AudioBehaviour
     {
-        private static float ourVolume = 1f;
         private static bool ourPause;
         private static float ourPausedSince;
         private static float ourPausedTotal;
-
-        public static float volume
-        {
-            get { return ourVolume; }
-            set { ourVolume = Mathf.Clamp01(value); }
-        }
 
         public static bool pause
         {
@@ -153,12 +82,6 @@ namespace UnityEngine
             set { myVolume = Mathf.Clamp01(value); }
         }
 
-        public float pitch
-        {
-            get { return myPitch; }
-            set { Sync(); myPitch = value; }
-        }
-
         public bool loop { get; set; }
 
         public bool mute { get; set; }
@@ -167,15 +90,7 @@ namespace UnityEngine
 
         public bool ignoreListenerPause { get; set; }
 
-        public bool ignoreListenerVolume { get; set; }
-
         public int priority { get; set; }
-
-        public float spatialBlend { get; set; }
-
-        public float panStereo { get; set; }
-
-        public bool bypassEffects { get; set; }
 
         public UnityEngine.Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
 
@@ -229,61 +144,12 @@ namespace UnityEngine
             }
         }
 
-        public int timeSamples
-        {
-            get { return myClip != null ? (int)(time * myClip.frequency) : 0; }
-            set { if (myClip != null) time = (float)value / myClip.frequency; }
-        }
-
         public void Play()
         {
             Sync();
             if (myClip == null) return;
             myPosition = 0f;
             myPlaying = true;
-            myPaused = false;
-        }
-
-        public void Play(ulong delay)
-        {
-            Play();
-        }
-
-        public void PlayDelayed(float delay)
-        {
-            Play();
-        }
-
-        public void PlayOneShot(AudioClip clip)
-        {
-            PlayOneShot(clip, 1f);
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-            if (clip == null) return;
-            float end = Now() + clip.length / Math.Max(0.01f, Math.Abs(myPitch));
-            if (end > myOneShotEnd) myOneShotEnd = end;
-        }
-
-        public void Stop()
-        {
-            Sync();
-            myPlaying = false;
-            myPaused = false;
-            myPosition = 0f;
-            myOneShotEnd = float.NegativeInfinity;
-        }
-
-        public void Pause()
-        {
-            Sync();
-            if (myPlaying) myPaused = true;
-        }
-
-        public void UnPause()
-        {
-            Sync();
             myPaused = false;
         }
     }
