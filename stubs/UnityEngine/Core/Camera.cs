@@ -5,19 +5,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        Color = 2,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
-    }
-
     public class Camera : Behaviour
     {
-        public enum MonoOrStereoscopicEye { Left = 0, Right = 1, Mono = 2 }
-
         private float myAspect = -1f;
         private bool myCustomProjection;
         private Matrix4x4 myProjection;
@@ -27,21 +16,13 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         public int cullingMask { get; set; } = -1;
-        public int eventMask { get; set; } = -1;
         public float depth { get; set; }
         public RenderTexture targetTexture { get; set; }
-        public bool allowHDR { get; set; }
-        public bool allowMSAA { get; set; } = true;
-        public bool useOcclusionCulling { get; set; } = true;
-        public int targetDisplay { get; set; }
 
         /// <summary>The normalized viewport rectangle on the screen (0..1).</summary>
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-
-        public static Camera current { get; internal set; }
 
         /// <summary>The first enabled camera on an active object tagged "MainCamera".</summary>
         public static Camera main
@@ -68,8 +49,6 @@ namespace UnityEngine
                 return list.ToArray();
             }
         }
-
-        public static int allCamerasCount { get { return allCameras.Length; } }
 
         public int pixelWidth
         {
@@ -111,8 +90,6 @@ namespace UnityEngine
             set { myAspect = value; }
         }
 
-        public void ResetAspect() { myAspect = -1f; }
-
         public Matrix4x4 projectionMatrix
         {
             get
@@ -134,44 +111,8 @@ namespace UnityEngine
 
         public void ResetProjectionMatrix() { myCustomProjection = false; }
 
-        public Matrix4x4 worldToCameraMatrix
-        {
-            get
-            {
-                // Unity's camera space looks along -z: the world-to-local matrix with z flipped.
-                Matrix4x4 local = Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse;
-                return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * local;
-            }
-        }
-
-        public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
-
         /// <summary>Rendering is not part of the stand-in: nothing is drawn.</summary>
         public void Render() { }
-
-        public void RenderWithShader(Shader shader, string replacementTag) { }
-
-        public void SetReplacementShader(Shader shader, string replacementTag) { }
-
-        public void ResetReplacementShader() { }
-
-        public void CopyFrom(Camera other)
-        {
-            if (other == null) return;
-            orthographic = other.orthographic;
-            orthographicSize = other.orthographicSize;
-            fieldOfView = other.fieldOfView;
-            nearClipPlane = other.nearClipPlane;
-            farClipPlane = other.farClipPlane;
-            clearFlags = other.clearFlags;
-            backgroundColor = other.backgroundColor;
-            cullingMask = other.cullingMask;
-            depth = other.depth;
-            rect = other.rect;
-            targetTexture = other.targetTexture;
-            transform.position = other.transform.position;
-            transform.rotation = other.transform.rotation;
-        }
 
         // ---- conversions ----
 

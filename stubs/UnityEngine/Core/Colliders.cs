@@ -15,10 +15,6 @@ namespace UnityEngine
 
         public bool isTrigger { get; set; }
 
-        public float contactOffset { get; set; } = 0.01f;
-
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
-
         /// <summary>The shape in the transform's local space as a box; false when there is none.</summary>
         internal virtual bool localBox(out Vector3 center, out Vector3 size)
         {
@@ -58,25 +54,6 @@ namespace UnityEngine
         internal bool canBeHit
         {
             get { return myEnabled && !myDestroyed && gameObject != null && gameObject.activeInHierarchy; }
-        }
-
-        public Vector3 ClosestPointOnBounds(Vector3 position)
-        {
-            Bounds b = bounds;
-            Vector3 min = b.min, max = b.max;
-            return new Vector3(Math.Max(min.x, Math.Min(max.x, position.x)), Math.Max(min.y, Math.Min(max.y, position.y)), Math.Max(min.z, Math.Min(max.z, position.z)));
-        }
-
-        public Vector3 ClosestPoint(Vector3 position)
-        {
-            return ClosestPointOnBounds(position);
-        }
-
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            hitInfo = new RaycastHit();
-            if (!canBeHit) return false;
-            return Physics.intersect(this, ray.origin, ray.direction, maxDistance, out hitInfo);
         }
     }
 
@@ -126,27 +103,6 @@ namespace UnityEngine
         }
     }
 
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center { get; set; } = Vector3.zero;
-
-        public float radius { get; set; } = 0.5f;
-
-        public float height { get; set; } = 2f;
-
-        /// <summary>0 = X, 1 = Y, 2 = Z.</summary>
-        public int direction { get; set; } = 1;
-
-        internal override bool localBox(out Vector3 c, out Vector3 s)
-        {
-            c = center;
-            float d = radius * 2f;
-            float h = Math.Max(height, d);
-            s = direction == 0 ? new Vector3(h, d, d) : direction == 2 ? new Vector3(d, d, h) : new Vector3(d, h, d);
-            return true;
-        }
-    }
-
     public class MeshCollider : Collider
     {
         private Mesh mySharedMesh;
@@ -171,8 +127,6 @@ namespace UnityEngine
             }
         }
 
-        public bool convex { get; set; }
-
         public MeshColliderCookingOptions cookingOptions { get; set; } =
             MeshColliderCookingOptions.CookForFasterSimulation | MeshColliderCookingOptions.EnableMeshCleaning |
             MeshColliderCookingOptions.WeldColocatedVertices | MeshColliderCookingOptions.UseFastMidphase;
@@ -195,15 +149,10 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
-        public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
-        public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
         public bool freezeRotation { get; set; }
-        public bool detectCollisions { get; set; } = true;
 
         public Vector3 position
         {
@@ -211,41 +160,10 @@ namespace UnityEngine
             set { transform.position = value; }
         }
 
-        public Quaternion rotation
-        {
-            get { return transform.rotation; }
-            set { transform.rotation = value; }
-        }
-
-        public void MovePosition(Vector3 p) { transform.position = p; }
-
-        public void MoveRotation(Quaternion r) { transform.rotation = r; }
-
-        /// <summary>No simulation in the stand-in: a force changes the velocity as one fixed step of it would.</summary>
-        public void AddForce(Vector3 force)
-        {
-            if (isKinematic || mass <= 0f) return;
-            velocity = velocity + force * (Time.fixedDeltaTime / mass);
-        }
-
-        public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
-
         public void AddTorque(Vector3 torque)
         {
             if (isKinematic || mass <= 0f || freezeRotation) return;
             angularVelocity = angularVelocity + torque * (Time.fixedDeltaTime / mass);
         }
-
-        public void AddTorque(float x, float y, float z) { AddTorque(new Vector3(x, y, z)); }
-
-        public bool IsSleeping() { return velocity == Vector3.zero && angularVelocity == Vector3.zero; }
-
-        public void Sleep()
-        {
-            velocity = Vector3.zero;
-            angularVelocity = Vector3.zero;
-        }
-
-        public void WakeUp() { }
     }
 }

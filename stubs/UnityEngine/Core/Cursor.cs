@@ -1,6 +1,4 @@
-// Stand-in for Unity's UnityEngine.Cursor: keeps the cursor texture and flags it is given.
-using System;
-
+// Stand-in for Unity's UnityEngine.Cursor: keeps the cursor texture it is given.
 namespace UnityEngine
 {
     public enum CursorMode
@@ -9,19 +7,8 @@ namespace UnityEngine
         ForceSoftware = 1
     }
 
-    public enum CursorLockMode
-    {
-        None = 0,
-        Locked = 1,
-        Confined = 2
-    }
-
     public static class Cursor
     {
-        public static bool visible { get; set; } = true;
-
-        public static CursorLockMode lockState { get; set; }
-
         /// <summary>The texture last given to SetCursor (null = the system cursor); stand-in API for the player.</summary>
         public static Texture2D standInTexture { get; private set; }
 

@@ -21,15 +21,8 @@ namespace UnityEngine
 
     public interface ILogger : ILogHandler
     {
-        ILogHandler logHandler { get; set; }
         bool logEnabled { get; set; }
-        LogType filterLogType { get; set; }
-        bool IsLogTypeAllowed(LogType logType);
         void Log(LogType logType, object message);
-        void Log(object message);
-        void LogWarning(string tag, object message);
-        void LogError(string tag, object message);
-        void LogException(Exception exception);
     }
 
     public class Logger : ILogger
@@ -56,23 +49,6 @@ namespace UnityEngine
         public void Log(LogType logType, object message)
         {
             if (IsLogTypeAllowed(logType)) logHandler.LogFormat(logType, null, "{0}", Debug.describe(message));
-        }
-
-        public void Log(object message) { Log(LogType.Log, message); }
-
-        public void LogWarning(string tag, object message)
-        {
-            if (IsLogTypeAllowed(LogType.Warning)) logHandler.LogFormat(LogType.Warning, null, "{0}: {1}", tag, Debug.describe(message));
-        }
-
-        public void LogError(string tag, object message)
-        {
-            if (IsLogTypeAllowed(LogType.Error)) logHandler.LogFormat(LogType.Error, null, "{0}: {1}", tag, Debug.describe(message));
-        }
-
-        public void LogException(Exception exception)
-        {
-            if (logEnabled) logHandler.LogException(exception, null);
         }
 
         public void LogFormat(LogType logType, Object context, string format, params object[] args)
@@ -106,10 +82,6 @@ namespace UnityEngine
         private static bool ourInCallback;
 
         public static ILogger unityLogger { get { return ourLogger; } }
-
-        public static bool isDebugBuild { get; set; } = true;
-
-        public static bool developerConsoleVisible { get; set; }
 
         internal static string describe(object message)
         {
@@ -151,45 +123,7 @@ namespace UnityEngine
         public static void LogError(object message) { ourLogger.Log(LogType.Error, message); }
         public static void LogError(object message, Object context) { ourLogger.Log(LogType.Error, message); }
         public static void LogException(Exception exception) { ourLogger.LogException(exception, null); }
-        public static void LogException(Exception exception, Object context) { ourLogger.LogException(exception, context); }
-        public static void LogFormat(string format, params object[] args) { ourLogger.LogFormat(LogType.Log, null, format, args); }
-        public static void LogFormat(Object context, string format, params object[] args) { ourLogger.LogFormat(LogType.Log, context, format, args); }
-        public static void LogWarningFormat(string format, params object[] args) { ourLogger.LogFormat(LogType.Warning, null, format, args); }
-        public static void LogWarningFormat(Object context, string format, params object[] args) { ourLogger.LogFormat(LogType.Warning, context, format, args); }
-        public static void LogErrorFormat(string format, params object[] args) { ourLogger.LogFormat(LogType.Error, null, format, args); }
-        public static void LogErrorFormat(Object context, string format, params object[] args) { ourLogger.LogFormat(LogType.Error, context, format, args); }
-
-        public static void Assert(bool condition)
-        {
-            if (!condition) ourLogger.Log(LogType.Assert, "Assertion failed");
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition) ourLogger.Log(LogType.Assert, message);
-        }
-
-        public static void Assert(bool condition, string message)
-        {
-            if (!condition) ourLogger.Log(LogType.Assert, message);
-        }
-
-        public static void Assert(bool condition, object message, Object context)
-        {
-            if (!condition) ourLogger.Log(LogType.Assert, message);
-        }
 
         public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
-
-        public static void Break() { }
-
-        public static void ClearDeveloperConsole() { }
     }
 }

@@ -16,18 +16,4 @@ namespace UnityEngine
         public MissingReferenceException(string message) : base(message) { }
         public MissingReferenceException(string message, Exception innerException) : base(message, innerException) { }
     }
-
-    public class MissingComponentException : Exception
-    {
-        public MissingComponentException() : base("A Unity Runtime error occurred!") { }
-        public MissingComponentException(string message) : base(message) { }
-        public MissingComponentException(string message, Exception innerException) : base(message, innerException) { }
-    }
-
-    public class UnassignedReferenceException : Exception
-    {
-        public UnassignedReferenceException() : base("A Unity Runtime error occurred!") { }
-        public UnassignedReferenceException(string message) : base(message) { }
-        public UnassignedReferenceException(string message, Exception innerException) : base(message, innerException) { }
-    }
 }

@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine.GameObject: components, active flags, tags, layers, Find.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -12,7 +11,6 @@ namespace UnityEngine
         private bool myActiveSelf = true;
         private string myTag = "Untagged";
         /// <summary>True once the object has been active in the hierarchy (its behaviours got Awake).</summary>
-        internal bool myActivatedOnce;
         /// <summary>The scene a root object belongs to (children belong to their root's scene); -1 is DontDestroyOnLoad.</summary>
         internal int mySceneHandle = SceneManagement.SceneManager.activeHandle;
 
@@ -68,12 +66,6 @@ namespace UnityEngine
             }
         }
 
-        public bool active
-        {
-            get { return activeInHierarchy; }
-            set { SetActive(value); }
-        }
-
         internal bool activeSelfRaw { get { return myActiveSelf; } set { myActiveSelf = value; } }
 
         public void SetActive(bool value)
@@ -84,8 +76,6 @@ namespace UnityEngine
             bool isActive = activeInHierarchy;
             if (wasActive != isActive) StandInRuntime.onHierarchyActiveChanged(this, isActive);
         }
-
-        public SceneManagement.Scene scene { get { return new SceneManagement.Scene(sceneHandle); } }
 
         internal int sceneHandle { get { return myTransform.root.myGameObject.mySceneHandle; } }
 
@@ -118,23 +108,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in myComponents)
-            {
-                if (c == null || c.myDestroyed) continue;
-                for (Type t = c.GetType(); t != null; t = t.BaseType)
-                    if (t.Name == type || t.FullName == type) return c;
-            }
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
@@ -146,36 +119,6 @@ namespace UnityEngine
         {
             results.Clear();
             foreach (Component c in myComponents) if (matches(c, typeof(T))) results.Add((T)(object)c);
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            foreach (Component c in myComponents) if (matches(c, type)) list.Add(c);
-            return list.ToArray();
-        }
-
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            Component c = GetComponentInChildren(typeof(T), includeInactive);
-            return c == null ? default(T) : (T)(object)c;
-        }
-
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            if (!includeInactive && !activeInHierarchy) return null;
-            Component own = GetComponent(type);
-            if (own != null) return own;
-            foreach (Transform child in myTransform.myChildren)
-            {
-                Component c = child.myGameObject.GetComponentInChildren(type, includeInactive);
-                if (c != null) return c;
-            }
-            return null;
         }
 
         private void collectInChildren(Type type, bool includeInactive, List<Component> into)
@@ -194,8 +137,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
-
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
         {
             results.Clear();
@@ -204,79 +145,7 @@ namespace UnityEngine
             foreach (Component c in list) results.Add((T)(object)c);
         }
 
-        public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            List<Component> list = new List<Component>();
-            collectInChildren(type, includeInactive, list);
-            return list.ToArray();
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            Component c = GetComponentInParent(typeof(T));
-            return c == null ? default(T) : (T)(object)c;
-        }
-
-        public Component GetComponentInParent(Type type)
-        {
-            for (Transform t = myTransform; t != null; t = t.parent)
-            {
-                if (!t.myGameObject.activeInHierarchy) continue;
-                Component c = t.myGameObject.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            List<T> list = new List<T>();
-            for (Transform t = myTransform; t != null; t = t.parent)
-            {
-                if (!includeInactive && !t.myGameObject.activeInHierarchy) continue;
-                foreach (Component c in t.myGameObject.myComponents) if (matches(c, typeof(T))) list.Add((T)(object)c);
-            }
-            return list.ToArray();
-        }
-
         // ---- messages ----
-
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool received = false;
-            foreach (Component c in myComponents.ToArray())
-            {
-                if (!(c is MonoBehaviour) || c.myDestroyed) continue;
-                if (StandInRuntime.sendMessage((MonoBehaviour)c, methodName, value)) received = true;
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            for (Transform t = myTransform; t != null; t = t.parent)
-                t.myGameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            if (!activeInHierarchy) return;
-            SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-            foreach (Transform child in myTransform.myChildren.ToArray())
-                child.myGameObject.BroadcastMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-        }
 
         // ---- find ----
 
@@ -295,14 +164,6 @@ namespace UnityEngine
             foreach (GameObject go in StandInRuntime.liveGameObjects())
                 if (go.activeInHierarchy && go.myTag == tag) return go;
             return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in StandInRuntime.liveGameObjects())
-                if (go.activeInHierarchy && go.myTag == tag) list.Add(go);
-            return list.ToArray();
         }
     }
 }

@@ -25,45 +25,7 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get { return ourMousePosition; } }
 
-        public static Vector2 mouseScrollDelta { get { return ourScroll; } }
-
         public static string inputString { get { return ourInputString; } }
-
-        public static bool mousePresent { get { return true; } }
-
-        public static bool touchSupported { get { return false; } }
-
-        public static int touchCount { get { return 0; } }
-
-        public static bool multiTouchEnabled { get; set; }
-
-        public static bool simulateMouseWithTouches { get; set; }
-
-        public static string compositionString { get { return ""; } }
-
-        public static Vector2 compositionCursorPos { get; set; }
-
-        public static bool imeIsSelected { get { return false; } }
-
-        public static bool anyKey
-        {
-            get
-            {
-                foreach (ButtonState s in ourMouse) if (s.held) return true;
-                foreach (ButtonState s in ourKeys.Values) if (s.held) return true;
-                return false;
-            }
-        }
-
-        public static bool anyKeyDown
-        {
-            get
-            {
-                foreach (ButtonState s in ourMouse) if (s.down) return true;
-                foreach (ButtonState s in ourKeys.Values) if (s.down) return true;
-                return false;
-            }
-        }
 
         private static ButtonState mouse(int button)
         {
@@ -91,43 +53,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode k) { return key(k).held; }
 
-        public static bool GetKeyDown(KeyCode k) { return key(k).down; }
-
-        public static bool GetKeyUp(KeyCode k) { return key(k).up; }
-
-        public static bool GetKey(string name) { return key(keyFromName(name)).held; }
-
-        public static bool GetKeyDown(string name) { return key(keyFromName(name)).down; }
-
-        public static bool GetKeyUp(string name) { return key(keyFromName(name)).up; }
-
-        /// <summary>Maps Unity's key names ("a", "left shift", "return", "up", "f1", "[1]") to KeyCode.</summary>
-        private static KeyCode keyFromName(string name)
-        {
-            if (string.IsNullOrEmpty(name)) throw new ArgumentException("Input Key named: " + name + " is unknown");
-            string n = name.Trim().ToLowerInvariant();
-            if (n.Length == 1 && n[0] >= '0' && n[0] <= '9') return KeyCode.Alpha0 + (n[0] - '0');
-            if (n.Length == 3 && n[0] == '[' && n[2] == ']' && n[1] >= '0' && n[1] <= '9') return KeyCode.Keypad0 + (n[1] - '0');
-            switch (n)
-            {
-                case "up": return KeyCode.UpArrow;
-                case "down": return KeyCode.DownArrow;
-                case "left": return KeyCode.LeftArrow;
-                case "right": return KeyCode.RightArrow;
-                case "enter": return KeyCode.KeypadEnter;
-                case "left ctrl": return KeyCode.LeftControl;
-                case "right ctrl": return KeyCode.RightControl;
-                case "left cmd": return KeyCode.LeftCommand;
-                case "right cmd": return KeyCode.RightCommand;
-                case "page up": return KeyCode.PageUp;
-                case "page down": return KeyCode.PageDown;
-            }
-            string compact = n.Replace(" ", "");
-            KeyCode k;
-            if (Enum.TryParse(compact, true, out k)) return k;
-            throw new ArgumentException("Input Key named: " + name + " is unknown");
-        }
-
         public static float GetAxis(string axisName)
         {
             switch (axisName)
@@ -147,28 +72,7 @@ namespace UnityEngine
             throw new ArgumentException("Input Axis " + axisName + " is not setup.");
         }
 
-        public static float GetAxisRaw(string axisName)
-        {
-            float v = GetAxis(axisName);
-            return v > 0f ? 1f : v < 0f ? -1f : 0f;
-        }
-
-        public static bool GetButton(string buttonName) { return GetAxis(buttonName) != 0f; }
-
-        public static void ResetInputAxes()
-        {
-            foreach (ButtonState s in ourMouse) { s.held = s.down = s.up = false; }
-            ourKeys.Clear();
-            ourScroll = Vector2.zero;
-        }
-
         // ---------------------------------------------------------------- the player's setters (stand-in API)
-
-        /// <summary>Moves the mouse to a screen point (pixels, origin at the bottom left, as Unity's).</summary>
-        public static void standInSetMouse(Vector3 position)
-        {
-            ourMousePosition = new Vector3(position.x, position.y, 0f);
-        }
 
         /// <summary>Moves the mouse to a screen point (pixels, origin at the bottom left).</summary>
         public static void standInSetMouse(float x, float y)

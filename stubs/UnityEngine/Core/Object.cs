@@ -1,5 +1,4 @@
 // Stand-in for Unity's UnityEngine.Object: names, instance ids, Instantiate, Destroy, and the "destroyed is null" equality.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -43,9 +42,6 @@ namespace UnityEngine
             return name + " (" + GetType().FullName + ")";
         }
 
-        /// <summary>True while the object has not been destroyed.</summary>
-        internal bool isAlive { get { return !myDestroyed; } }
-
         private static bool CompareBaseObjects(Object a, Object b)
         {
             bool aNull = ReferenceEquals(a, null) || a.myDestroyed;
@@ -61,54 +57,9 @@ namespace UnityEngine
 
         // ---- Instantiate ----
 
-        public static Object Instantiate(Object original)
-        {
-            return StandInRuntime.instantiate(original, null, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return StandInRuntime.instantiate(original, parent, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return StandInRuntime.instantiate(original, parent, instantiateInWorldSpace, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return StandInRuntime.instantiate(original, null, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return StandInRuntime.instantiate(original, parent, true, position, rotation);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)StandInRuntime.instantiate(original, null, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)StandInRuntime.instantiate(original, parent, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)StandInRuntime.instantiate(original, parent, worldPositionStays, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)StandInRuntime.instantiate(original, null, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)StandInRuntime.instantiate(original, parent, true, position, rotation);
         }
 
         // ---- Destroy ----
@@ -128,11 +79,6 @@ namespace UnityEngine
             StandInRuntime.destroyImmediate(obj);
         }
 
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            StandInRuntime.destroyImmediate(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject;
@@ -148,50 +94,12 @@ namespace UnityEngine
 
         // ---- Find ----
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return (T)StandInRuntime.findObjectOfType(typeof(T), false);
-        }
-
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object
-        {
-            return (T)StandInRuntime.findObjectOfType(typeof(T), includeInactive);
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            return StandInRuntime.findObjectOfType(type, false);
-        }
-
-        public static Object FindObjectOfType(Type type, bool includeInactive)
-        {
-            return StandInRuntime.findObjectOfType(type, includeInactive);
-        }
-
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             List<Object> all = StandInRuntime.findObjectsOfType(typeof(T), false);
             T[] result = new T[all.Count];
             for (int i = 0; i < all.Count; i++) result[i] = (T)all[i];
             return result;
-        }
-
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
-        {
-            List<Object> all = StandInRuntime.findObjectsOfType(typeof(T), includeInactive);
-            T[] result = new T[all.Count];
-            for (int i = 0; i < all.Count; i++) result[i] = (T)all[i];
-            return result;
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return StandInRuntime.findObjectsOfType(type, false).ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive)
-        {
-            return StandInRuntime.findObjectsOfType(type, includeInactive).ToArray();
         }
     }
 }

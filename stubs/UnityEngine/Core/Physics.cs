@@ -18,57 +18,17 @@ namespace UnityEngine
 
         public Vector2 textureCoord { get; internal set; }
 
-        public Vector2 textureCoord2 { get { return textureCoord; } }
-
-        public Vector2 lightmapCoord { get { return textureCoord; } }
-
-        public Vector3 barycentricCoordinate { get; set; }
-
-        public int triangleIndex { get { return -1; } }
-
         public Transform transform { get { return myCollider != null ? myCollider.transform : null; } }
-
-        public Rigidbody rigidbody { get { return myCollider != null ? myCollider.attachedRigidbody : null; } }
     }
 
     public static class Physics
     {
         public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = -1;
-
-        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
         public static bool queriesHitTriggers { get; set; } = true;
 
-        public static bool queriesHitBackfaces { get; set; }
-
-        public static bool autoSimulation { get; set; } = true;
-
         // ---- Raycast ----
-
-        public static bool Raycast(Vector3 origin, Vector3 direction)
-        {
-            RaycastHit hit;
-            return Raycast(origin, direction, out hit, float.PositiveInfinity, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance)
-        {
-            RaycastHit hit;
-            return Raycast(origin, direction, out hit, maxDistance, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
-        {
-            RaycastHit hit;
-            return Raycast(origin, direction, out hit, maxDistance, layerMask);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
-        {
-            return Raycast(origin, direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
-        }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
@@ -82,87 +42,11 @@ namespace UnityEngine
             return hits.Count > 0;
         }
 
-        public static bool Raycast(Ray ray)
-        {
-            RaycastHit hit;
-            return Raycast(ray.origin, ray.direction, out hit, float.PositiveInfinity, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, float maxDistance)
-        {
-            RaycastHit hit;
-            return Raycast(ray.origin, ray.direction, out hit, maxDistance, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, float maxDistance, int layerMask)
-        {
-            RaycastHit hit;
-            return Raycast(ray.origin, ray.direction, out hit, maxDistance, layerMask);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-        {
-            return Raycast(ray.origin, ray.direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
-        {
-            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
-        }
-
         // ---- RaycastAll ----
-
-        public static RaycastHit[] RaycastAll(Ray ray)
-        {
-            return cast(ray.origin, ray.direction, float.PositiveInfinity, DefaultRaycastLayers).ToArray();
-        }
 
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance)
         {
             return cast(ray.origin, ray.direction, maxDistance, DefaultRaycastLayers).ToArray();
-        }
-
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask)
-        {
-            return cast(ray.origin, ray.direction, maxDistance, layerMask).ToArray();
-        }
-
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction)
-        {
-            return cast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers).ToArray();
-        }
-
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance)
-        {
-            return cast(origin, direction, maxDistance, DefaultRaycastLayers).ToArray();
-        }
-
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
-        {
-            return cast(origin, direction, maxDistance, layerMask).ToArray();
-        }
-
-        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance, int layerMask)
-        {
-            List<RaycastHit> hits = cast(ray.origin, ray.direction, maxDistance, layerMask);
-            int n = Math.Min(hits.Count, results.Length);
-            for (int i = 0; i < n; i++) results[i] = hits[i];
-            return n;
-        }
-
-        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance)
-        {
-            return RaycastNonAlloc(ray, results, maxDistance, DefaultRaycastLayers);
-        }
-
-        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results)
-        {
-            return RaycastNonAlloc(ray, results, float.PositiveInfinity, DefaultRaycastLayers);
         }
 
         // ---- the cast ----

@@ -37,7 +37,7 @@ namespace UnityEngine
 
         /// <summary>
         /// Runs one frame as Unity orders it: time advances, pending Starts, FixedUpdate (with WaitForFixedUpdate
-        /// coroutines), Update, Invokes, coroutines, LateUpdate, OnGUI (once for each key pressed or released, then once more),
+        /// coroutines), Update, coroutines, LateUpdate, OnGUI (once for each key pressed or released, then once more),
         /// WaitForEndOfFrame coroutines, destroys,
         /// then the per-frame input states are cleared.
         /// </summary>
@@ -63,7 +63,6 @@ namespace UnityEngine
 
             StandInRuntime.runPendingStarts();
             StandInRuntime.callOnAll("Update");
-            StandInRuntime.runInvokes();
             StandInRuntime.resumeCoroutines(Coroutine.WaitKind.NextFrame);
             StandInRuntime.callOnAll("LateUpdate");
 
@@ -86,12 +85,6 @@ namespace UnityEngine
             if (endOfFrame != null) endOfFrame();
         }
 
-        /// <summary>Runs n frames.</summary>
-        public static void frames(int n)
-        {
-            for (int i = 0; i < n; i++) frame();
-        }
-
         /// <summary>Ends the run as Unity's player does on quit: OnApplicationQuit, then every object destroyed, PlayerPrefs saved.</summary>
         public static void shutdown()
         {
@@ -100,28 +93,10 @@ namespace UnityEngine
             PlayerPrefs.Save();
         }
 
-        /// <summary>Sends OnApplicationPause(paused) to the active behaviours.</summary>
-        public static void pause(bool paused)
-        {
-            StandInRuntime.callOnAllAwake("OnApplicationPause", paused);
-        }
-
-        /// <summary>Sends OnApplicationFocus(focused) to the active behaviours.</summary>
-        public static void focus(bool focused)
-        {
-            StandInRuntime.callOnAllAwake("OnApplicationFocus", focused);
-        }
-
         /// <summary>The live root GameObjects in creation order (for printing the scene).</summary>
         public static GameObject[] rootObjects()
         {
             return StandInRuntime.rootGameObjects().ToArray();
-        }
-
-        /// <summary>Every live GameObject, active or not, in creation order.</summary>
-        public static GameObject[] allObjects()
-        {
-            return StandInRuntime.liveGameObjects().ToArray();
         }
     }
 }

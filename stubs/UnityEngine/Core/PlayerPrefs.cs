@@ -7,11 +7,6 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public class PlayerPrefsException : Exception
-    {
-        public PlayerPrefsException(string error) : base(error) { }
-    }
-
     public static class PlayerPrefs
     {
         private static Dictionary<string, object> ourValues;
@@ -110,17 +105,11 @@ namespace UnityEngine
 
         public static void SetFloat(string key, float value) { values[key] = value; }
 
-        public static void SetString(string key, string value) { values[key] = value ?? ""; }
-
-        public static int GetInt(string key) { return GetInt(key, 0); }
-
         public static int GetInt(string key, int defaultValue)
         {
             object v;
             return values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
         }
-
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
 
         public static float GetFloat(string key, float defaultValue)
         {
@@ -128,18 +117,6 @@ namespace UnityEngine
             return values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
         }
 
-        public static string GetString(string key) { return GetString(key, ""); }
-
-        public static string GetString(string key, string defaultValue)
-        {
-            object v;
-            return values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
-        }
-
         public static bool HasKey(string key) { return values.ContainsKey(key); }
-
-        public static void DeleteKey(string key) { values.Remove(key); }
-
-        public static void DeleteAll() { values.Clear(); }
     }
 }

@@ -7,8 +7,6 @@ namespace UnityEngine
     {
         public enum Axis { Horizontal = 0, Vertical = 1 }
 
-        public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
-
         private Vector2 myAnchorMin = new Vector2(0.5f, 0.5f);
         private Vector2 myAnchorMax = new Vector2(0.5f, 0.5f);
         private Vector2 myPivot = new Vector2(0.5f, 0.5f);
@@ -48,17 +46,6 @@ namespace UnityEngine
                 Vector2 r = anchorReference;
                 Vector3 lp = localPosition;
                 localPosition = new Vector3(r.x + value.x, r.y + value.y, lp.z);
-            }
-        }
-
-        public Vector3 anchoredPosition3D
-        {
-            get { Vector2 a = anchoredPosition; return new Vector3(a.x, a.y, localPosition.z); }
-            set
-            {
-                anchoredPosition = new Vector2(value.x, value.y);
-                Vector3 lp = localPosition;
-                localPosition = new Vector3(lp.x, lp.y, value.z);
             }
         }
 
@@ -145,37 +132,6 @@ namespace UnityEngine
                 mySizeDelta = new Vector2(size - pr.width * (myAnchorMax.x - myAnchorMin.x), mySizeDelta.y);
             else
                 mySizeDelta = new Vector2(mySizeDelta.x, size - pr.height * (myAnchorMax.y - myAnchorMin.y));
-        }
-
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            int axis = (edge == Edge.Top || edge == Edge.Bottom) ? 1 : 0;
-            bool end = edge == Edge.Top || edge == Edge.Right;
-            float anchor = end ? 1f : 0f;
-            Vector2 amin = myAnchorMin, amax = myAnchorMax, sd = mySizeDelta, ap = anchoredPosition;
-            if (axis == 0) { amin.x = anchor; amax.x = anchor; sd.x = size; ap.x = end ? -inset - size * (1f - myPivot.x) : inset + size * myPivot.x; }
-            else { amin.y = anchor; amax.y = anchor; sd.y = size; ap.y = end ? -inset - size * (1f - myPivot.y) : inset + size * myPivot.y; }
-            myAnchorMin = amin;
-            myAnchorMax = amax;
-            mySizeDelta = sd;
-            anchoredPosition = ap;
-        }
-
-        public void GetLocalCorners(Vector3[] fourCornersArray)
-        {
-            if (fourCornersArray == null || fourCornersArray.Length < 4) { Debug.LogError("Calling GetLocalCorners with an array that is null or has less than 4 elements."); return; }
-            Rect r = rect;
-            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
-            fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
-            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
-            fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
-        }
-
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            if (fourCornersArray == null || fourCornersArray.Length < 4) { Debug.LogError("Calling GetWorldCorners with an array that is null or has less than 4 elements."); return; }
-            GetLocalCorners(fourCornersArray);
-            for (int i = 0; i < 4; i++) fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
         }
 
         internal void copyRectFrom(RectTransform other)

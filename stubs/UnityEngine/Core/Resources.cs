@@ -141,57 +141,12 @@ namespace UnityEngine
             return result;
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            Object[] all = LoadAll(path, typeof(T));
-            T[] result = new T[all.Length];
-            for (int i = 0; i < all.Length; i++) result[i] = (T)all[i];
-            return result;
-        }
-
-        public static Object[] LoadAll(string path)
-        {
-            return LoadAll(path, typeof(Object));
-        }
-
-        /// <summary>The TextAssets in a folder (and its subfolders) under Assets/Resources; other types only through standInLoader.</summary>
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            List<Object> result = new List<Object>();
-            string dir = Path.Combine(standInRoot, (path ?? "").Replace('/', Path.DirectorySeparatorChar));
-            if (!Directory.Exists(dir)) return result.ToArray();
-            List<string> files = new List<string>(Directory.GetFiles(dir, "*", SearchOption.AllDirectories));
-            files.Sort(StringComparer.Ordinal);
-            foreach (string file in files)
-            {
-                string ext = Path.GetExtension(file).ToLowerInvariant();
-                if (Array.IndexOf(TextExtensions, ext) < 0) continue;
-                string rel = file.Substring(standInRoot.Length).TrimStart(Path.DirectorySeparatorChar).Replace(Path.DirectorySeparatorChar, '/');
-                rel = rel.Substring(0, rel.Length - ext.Length);
-                Object o = Load(rel, systemTypeInstance);
-                if (o != null) result.Add(o);
-            }
-            return result.ToArray();
-        }
-
         public static Object GetBuiltinResource(Type type, string path)
         {
             string name = Path.GetFileNameWithoutExtension(path);
             Object o = type == typeof(Font) ? new Font(name) : placeholder(type, path);
             if (o != null) o.name = name;
             return o;
-        }
-
-        public static T GetBuiltinResource<T>(string path) where T : Object
-        {
-            return (T)GetBuiltinResource(typeof(T), path);
-        }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
-            List<string> keys = new List<string>();
-            foreach (KeyValuePair<string, Object> pair in ourCache) if (ReferenceEquals(pair.Value, assetToUnload)) keys.Add(pair.Key);
-            foreach (string k in keys) ourCache.Remove(k);
         }
 
         public static AsyncOperation UnloadUnusedAssets()

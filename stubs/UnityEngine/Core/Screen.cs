@@ -37,14 +37,6 @@ namespace UnityEngine
             }
         }
 
-        public static float dpi { get { return 96f; } }
-
-        public static int sleepTimeout { get; set; }
-
-        public static bool autorotateToPortrait { get; set; }
-
-        public static Rect safeArea { get { return new Rect(0f, 0f, ourWidth, ourHeight); } }
-
         public static Resolution currentResolution
         {
             get
@@ -57,39 +49,11 @@ namespace UnityEngine
             }
         }
 
-        public static Resolution[] resolutions
-        {
-            get
-            {
-                int[,] sizes = { { 800, 600 }, { 1024, 768 }, { 1280, 720 }, { 1366, 768 }, { 1600, 900 }, { 1920, 1080 } };
-                Resolution[] result = new Resolution[sizes.GetLength(0)];
-                for (int i = 0; i < result.Length; i++)
-                {
-                    result[i].width = sizes[i, 0];
-                    result[i].height = sizes[i, 1];
-                    result[i].refreshRate = 60;
-                }
-                return result;
-            }
-        }
-
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             ourWidth = Math.Max(1, width);
             ourHeight = Math.Max(1, height);
             fullScreen = fullscreen;
-        }
-
-        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
-        {
-            SetResolution(width, height, fullscreen);
-        }
-
-        /// <summary>Stand-in API for the player: sets the window size without touching fullScreen.</summary>
-        public static void standInSetSize(int width, int height)
-        {
-            ourWidth = Math.Max(1, width);
-            ourHeight = Math.Max(1, height);
         }
     }
 }

@@ -10,24 +10,6 @@ namespace UnityEngine
         {
         }
 
-        public static ScriptableObject CreateInstance(string className)
-        {
-            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                foreach (Type t in safeTypes(a))
-                    if ((t.Name == className || t.FullName == className) && typeof(ScriptableObject).IsAssignableFrom(t))
-                        return CreateInstance(t);
-            }
-            Debug.LogError("Instance of " + className + " couldn't be created because there is no script with that name.");
-            return null;
-        }
-
-        private static Type[] safeTypes(Assembly a)
-        {
-            try { return a.GetTypes(); }
-            catch (ReflectionTypeLoadException e) { return Array.FindAll(e.Types, t => t != null); }
-        }
-
         public static ScriptableObject CreateInstance(Type type)
         {
             if (type == null || !typeof(ScriptableObject).IsAssignableFrom(type) || type.IsAbstract)
@@ -59,7 +41,5 @@ namespace UnityEngine
                 return;
             }
         }
-
-        public void SetDirty() { }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's native runtime: the registry of live objects, the MonoBehaviour lifecycle, coroutines, Invoke, Instantiate and Destroy.
+// Stand-in for Unity's native runtime: the registry of live objects, the MonoBehaviour lifecycle, coroutines, Instantiate and Destroy.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,20 +15,11 @@ namespace UnityEngine
         private static readonly List<Object> ourPendingDestroys = new List<Object>();
         private static readonly List<KeyValuePair<Object, float>> ourTimedDestroys = new List<KeyValuePair<Object, float>>();
         private static readonly List<Coroutine> ourCoroutines = new List<Coroutine>();
-        private static readonly List<InvokeEntry> ourInvokes = new List<InvokeEntry>();
         private static bool ourSuppressLifecycle;
 
         private const BindingFlags MethodFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         private static readonly Dictionary<Type, Dictionary<string, MethodInfo>> ourMethodCache0 = new Dictionary<Type, Dictionary<string, MethodInfo>>();
         private static readonly Dictionary<Type, Dictionary<string, MethodInfo>> ourMethodCache1 = new Dictionary<Type, Dictionary<string, MethodInfo>>();
-
-        private sealed class InvokeEntry
-        {
-            public MonoBehaviour target;
-            public string methodName;
-            public float time;
-            public float repeatRate;
-        }
 
         // ---------------------------------------------------------------- registry
 
@@ -54,18 +45,6 @@ namespace UnityEngine
             return list;
         }
 
-        internal static int rootSiblingIndex(Transform t)
-        {
-            int i = 0;
-            foreach (GameObject go in ourGameObjects)
-            {
-                if (go.myDestroyed || go.transform.parent != null) continue;
-                if (go.transform == t) return i;
-                i++;
-            }
-            return 0;
-        }
-
         /// <summary>The live root objects of one scene, in creation order.</summary>
         internal static List<GameObject> rootGameObjects(int sceneHandle)
         {
@@ -75,18 +54,7 @@ namespace UnityEngine
             return list;
         }
 
-        internal static Object findObjectOfType(Type type, bool includeInactive)
-        {
-            List<Object> all = findObjectsOfType(type, includeInactive, true);
-            return all.Count > 0 ? all[0] : null;
-        }
-
         internal static List<Object> findObjectsOfType(Type type, bool includeInactive)
-        {
-            return findObjectsOfType(type, includeInactive, false);
-        }
-
-        private static List<Object> findObjectsOfType(Type type, bool includeInactive, bool firstOnly)
         {
             List<Object> result = new List<Object>();
             if (type == null) return result;
@@ -95,12 +63,11 @@ namespace UnityEngine
                 foreach (GameObject go in ourGameObjects.ToArray())
                 {
                     if (go.myDestroyed || (!includeInactive && !go.activeInHierarchy)) continue;
-                    if (type.IsInstanceOfType(go)) { result.Add(go); if (firstOnly) return result; }
+                    if (type.IsInstanceOfType(go)) result.Add(go);
                     foreach (Component c in go.myComponents)
                     {
                         if (c.myDestroyed || !type.IsInstanceOfType(c)) continue;
                         result.Add(c);
-                        if (firstOnly) return result;
                     }
                 }
             }
@@ -109,7 +76,6 @@ namespace UnityEngine
             {
                 if (!type.IsInstanceOfType(o)) continue;
                 result.Add(o);
-                if (firstOnly) return result;
             }
             return result;
         }
@@ -203,17 +169,6 @@ namespace UnityEngine
             }
         }
 
-        internal static bool sendMessage(MonoBehaviour mb, string methodName, object value)
-        {
-            MethodInfo m = null;
-            if (value != null) m = findMethod(mb.GetType(), methodName, 1);
-            if (m == null) m = findMethod(mb.GetType(), methodName, 0);
-            if (m == null && value == null) m = findMethod(mb.GetType(), methodName, 1);
-            if (m == null) return false;
-            invokeLogged(mb, m, m.GetParameters().Length == 0 ? null : new object[] { value });
-            return true;
-        }
-
         // ---------------------------------------------------------------- components
 
         internal static Component addComponent(GameObject go, Type type)
@@ -303,7 +258,6 @@ namespace UnityEngine
         {
             if (mb.stAwoken) return;
             mb.stAwoken = true;
-            if (mb.myGameObject != null) mb.myGameObject.myActivatedOnce = true;
             callMessage(mb, "Awake");
         }
 
@@ -346,7 +300,6 @@ namespace UnityEngine
         private static void activateTree(GameObject go)
         {
             if (go.myDestroyed || !go.activeInHierarchy) return;
-            go.myActivatedOnce = true;
             foreach (Component c in go.myComponents.ToArray())
             {
                 MonoBehaviour mb = c as MonoBehaviour;
@@ -479,7 +432,6 @@ namespace UnityEngine
                     disable(mb);
                     if (mb.stAwoken) callMessage(mb, "OnDestroy");
                     stopAllCoroutines(mb);
-                    cancelInvoke(mb, null);
                     ourBehaviours.Remove(mb);
                 }
                 c.myDestroyed = true;
@@ -542,7 +494,6 @@ namespace UnityEngine
                 disable(mb);
                 if (mb.stAwoken) callMessage(mb, "OnDestroy");
                 stopAllCoroutines(mb);
-                cancelInvoke(mb, null);
             }
             foreach (Transform child in g.myTransform.myChildren.ToArray())
             {
@@ -769,24 +720,6 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void stopCoroutine(MonoBehaviour owner, Coroutine co)
-        {
-            if (co == null || co.owner != owner) return;
-            finish(co);
-        }
-
-        internal static void stopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in ourCoroutines.ToArray())
-                if (co.owner == owner && co.routine == routine) finish(co);
-        }
-
-        internal static void stopCoroutine(MonoBehaviour owner, string methodName)
-        {
-            foreach (Coroutine co in ourCoroutines.ToArray())
-                if (co.owner == owner && co.methodName == methodName) finish(co);
-        }
-
         internal static void stopAllCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in ourCoroutines.ToArray())
@@ -890,44 +823,6 @@ namespace UnityEngine
                 }
                 if (!ready) continue;
                 step(co);
-            }
-        }
-
-        // ---------------------------------------------------------------- invoke
-
-        internal static void invoke(MonoBehaviour target, string methodName, float time, float repeatRate)
-        {
-            InvokeEntry e = new InvokeEntry();
-            e.target = target;
-            e.methodName = methodName;
-            e.time = Time.time + Math.Max(0f, time);
-            e.repeatRate = repeatRate;
-            ourInvokes.Add(e);
-        }
-
-        internal static void cancelInvoke(MonoBehaviour target, string methodName)
-        {
-            ourInvokes.RemoveAll(e => e.target == (object)target && (methodName == null || e.methodName == methodName));
-        }
-
-        internal static bool isInvoking(MonoBehaviour target, string methodName)
-        {
-            foreach (InvokeEntry e in ourInvokes)
-                if (e.target == (object)target && (methodName == null || e.methodName == methodName)) return true;
-            return false;
-        }
-
-        internal static void runInvokes()
-        {
-            foreach (InvokeEntry e in ourInvokes.ToArray())
-            {
-                if (!ourInvokes.Contains(e)) continue;
-                if (e.target.myDestroyed) { ourInvokes.Remove(e); continue; }
-                if (e.time > Time.time) continue;
-                if (e.repeatRate > 0f) e.time += e.repeatRate;
-                else ourInvokes.Remove(e);
-                if (!callMessage(e.target, e.methodName))
-                    Debug.LogError("Trying to Invoke method: " + e.target.GetType().Name + "." + e.methodName + " couldn't be called.");
             }
         }
     }

@@ -39,10 +39,6 @@ namespace UnityEngine
         public static bool graphicsMultiThreaded { get { return false; } }
         public static int graphicsShaderLevel { get { return 50; } }
         public static int maxTextureSize { get { return 8192; } }
-        public static bool supportsRenderTextures { get { return true; } }
-        public static bool supportsImageEffects { get { return true; } }
-        public static bool supportsInstancing { get { return true; } }
-        public static bool supportsComputeShaders { get { return false; } }
     }
 }
 

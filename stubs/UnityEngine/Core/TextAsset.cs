@@ -1,5 +1,4 @@
-// Stand-in for Unity's UnityEngine.TextAsset: the text and bytes of a file under Assets/Resources.
-using System;
+// Stand-in for Unity's UnityEngine.TextAsset: the text of a file under Assets/Resources.
 using System.Text;
 
 namespace UnityEngine
@@ -36,10 +35,6 @@ namespace UnityEngine
                 return myText;
             }
         }
-
-        public byte[] bytes { get { return (byte[])myBytes.Clone(); } }
-
-        public long dataSize { get { return myBytes.Length; } }
 
         public override string ToString() { return text; }
     }

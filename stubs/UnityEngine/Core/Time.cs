@@ -10,39 +10,21 @@ namespace UnityEngine
 
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float fixedTime { get; private set; }
         public static float fixedUnscaledTime { get; private set; }
-        public static float fixedUnscaledDeltaTime { get { return ourFixedDeltaTime; } }
-        public static float timeSinceLevelLoad { get { return time - ourLevelLoadTime; } }
         public static int frameCount { get; private set; }
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static int captureFramerate { get; set; }
         public static bool inFixedTimeStep { get; private set; }
 
         /// <summary>Simulated: the unscaled time of the player's frames (so runs are reproducible).</summary>
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static double realtimeSinceStartupAsDouble { get { return unscaledTime; } }
-        public static double timeAsDouble { get { return time; } }
-
-        private static float ourLevelLoadTime;
 
         public static float fixedDeltaTime
         {
             get { return ourFixedDeltaTime; }
             set { ourFixedDeltaTime = Math.Max(0.0001f, value); }
-        }
-
-        public static float timeScale
-        {
-            get { return ourTimeScale; }
-            set
-            {
-                if (value < 0f || float.IsNaN(value)) throw new ArgumentException("Time.timeScale is out of range. Needs to be between 0 and 100.");
-                ourTimeScale = value;
-            }
         }
 
         /// <summary>The unscaled length of one player frame: fixedDeltaTime at the start, as the stand-in's frames are fixed steps.</summary>
@@ -82,7 +64,5 @@ namespace UnityEngine
         }
 
         private static float savedDeltaTime;
-
-        internal static void levelLoaded() { ourLevelLoadTime = time; }
     }
 }

@@ -1,16 +1,9 @@
 // Stand-in for Unity's UnityEngine.Transform: the hierarchy, and local and world position, rotation and scale through the parent chain.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space
-    {
-        World = 0,
-        Self = 1
-    }
-
     public class Transform : Component, IEnumerable
     {
         internal Transform myParent;
@@ -84,37 +77,6 @@ namespace UnityEngine
 
         private static float div(float a, float b) { return b == 0f ? 0f : a / b; }
 
-        public void DetachChildren()
-        {
-            foreach (Transform child in myChildren.ToArray()) child.SetParent(null, true);
-        }
-
-        public int GetSiblingIndex()
-        {
-            if (myParent != null) return myParent.myChildren.IndexOf(this);
-            return StandInRuntime.rootSiblingIndex(this);
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (myParent == null) return;
-            List<Transform> list = myParent.myChildren;
-            list.Remove(this);
-            if (index < 0) index = 0;
-            if (index > list.Count) index = list.Count;
-            list.Insert(index, this);
-        }
-
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.myParent) if (t == p) return true;
-            return false;
-        }
-
         /// <summary>Finds a direct child by name, or a descendant by a path of names separated by '/'.</summary>
         public Transform Find(string n)
         {
@@ -132,8 +94,6 @@ namespace UnityEngine
             }
             return current;
         }
-
-        public Transform FindChild(string n) { return Find(n); }
 
         public IEnumerator GetEnumerator()
         {
@@ -210,12 +170,6 @@ namespace UnityEngine
             set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
         }
 
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-            set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
-        }
-
         public Vector3 forward
         {
             get { return rotation * Vector3.forward; }
@@ -231,11 +185,6 @@ namespace UnityEngine
             }
         }
 
-        public Matrix4x4 worldToLocalMatrix
-        {
-            get { return localToWorldMatrix.inverse; }
-        }
-
         // ---- conversions ----
 
         private static Vector3 scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
@@ -248,113 +197,13 @@ namespace UnityEngine
             return myParent != null ? myParent.TransformPoint(inParent) : inParent;
         }
 
-        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
-
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 inParent = myParent != null ? myParent.InverseTransformPoint(p) : p;
             return unscale(Quaternion.Inverse(myLocalRotation) * (inParent - myLocalPosition), myLocalScale);
         }
 
-        public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
-
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-
-        public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
-
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-
-        public Vector3 TransformVector(Vector3 v)
-        {
-            Vector3 inParent = myLocalRotation * scale(myLocalScale, v);
-            return myParent != null ? myParent.TransformVector(inParent) : inParent;
-        }
-
-        public Vector3 InverseTransformVector(Vector3 v)
-        {
-            Vector3 inParent = myParent != null ? myParent.InverseTransformVector(v) : v;
-            return unscale(Quaternion.Inverse(myLocalRotation) * inParent, myLocalScale);
-        }
-
         // ---- moves ----
-
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            if (relativeTo == Space.World) position = position + translation;
-            else position = position + TransformDirection(translation);
-        }
-
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-
-        public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-
-        public void Translate(Vector3 translation, Transform relativeTo)
-        {
-            if (relativeTo != null) position = position + relativeTo.TransformDirection(translation);
-            else position = position + translation;
-        }
-
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = localRotation * q;
-            else rotation = q * rotation;
-        }
-
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-
-        public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
-
-        public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.Self) localRotation = localRotation * q;
-            else rotation = q * rotation;
-        }
-
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-
-        public void LookAt(Transform target) { if (target != null) LookAt(target.position, Vector3.up); }
-
-        public void LookAt(Transform target, Vector3 worldUp) { if (target != null) LookAt(target.position, worldUp); }
-
-        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            Vector3 dir = worldPosition - position;
-            if (dir.sqrMagnitude < 1e-12f) return;
-            rotation = Quaternion.LookRotation(dir, worldUp);
-        }
-
-        public void SetPositionAndRotation(Vector3 pos, Quaternion rot)
-        {
-            rotation = rot;
-            position = pos;
-        }
-
-        public void SetLocalPositionAndRotation(Vector3 pos, Quaternion rot)
-        {
-            localPosition = pos;
-            localRotation = rot;
-        }
-
-        public void GetPositionAndRotation(out Vector3 pos, out Quaternion rot)
-        {
-            pos = position;
-            rot = rotation;
-        }
 
         /// <summary>Copies the local values of another transform (used when a Transform is replaced by a RectTransform).</summary>
         internal void copyLocalFrom(Transform other)

@@ -32,20 +32,6 @@ namespace UnityEngine.SceneManagement
 
         public bool IsValid() { return SceneManager.exists(myHandle); }
 
-        public bool isLoaded { get { return IsValid(); } }
-
-        public int buildIndex { get { return myHandle == 1 ? 0 : -1; } }
-
-        public int rootCount { get { return GetRootGameObjects().Length; } }
-
-        public bool isDirty { get { return false; } }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            if (!IsValid()) return new GameObject[0];
-            return StandInRuntime.rootGameObjects(myHandle).ToArray();
-        }
-
         public static bool operator ==(Scene a, Scene b) { return a.myHandle == b.myHandle; }
         public static bool operator !=(Scene a, Scene b) { return a.myHandle != b.myHandle; }
         public override bool Equals(object other) { return other is Scene && ((Scene)other).myHandle == myHandle; }
@@ -80,15 +66,7 @@ namespace UnityEngine.SceneManagement
                 if (ourScenes[i].Key == handle) ourScenes[i] = new KeyValuePair<int, string>(handle, name);
         }
 
-        /// <summary>Stand-in API for the player: names the boot scene (before the game starts).</summary>
-        public static void standInNameBootScene(string name)
-        {
-            rename(1, name);
-        }
-
         public static int sceneCount { get { return ourScenes.Count; } }
-
-        public static int sceneCountInBuildSettings { get { return 1; } }
 
         public static Scene GetActiveScene() { return new Scene(activeHandle); }
 
@@ -111,11 +89,6 @@ namespace UnityEngine.SceneManagement
         {
             foreach (KeyValuePair<int, string> s in ourScenes) if (s.Value == name) return new Scene(s.Key);
             return new Scene(0);
-        }
-
-        public static Scene GetSceneByBuildIndex(int buildIndex)
-        {
-            return buildIndex == 0 && exists(1) ? new Scene(1) : new Scene(0);
         }
 
         public static Scene CreateScene(string sceneName)
@@ -147,29 +120,12 @@ namespace UnityEngine.SceneManagement
                 foreach (KeyValuePair<int, string> s in old)
                     if (sceneUnloaded != null) sceneUnloaded(new Scene(s.Key));
                 if (activeSceneChanged != null) activeSceneChanged(oldActive, scene);
-                Time.levelLoaded();
             }
             else
             {
                 scene = CreateScene(sceneName);
             }
             if (sceneLoaded != null) sceneLoaded(scene, mode);
-        }
-
-        public static void LoadScene(string sceneName)
-        {
-            LoadScene(sceneName, LoadSceneMode.Single);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
-        {
-            LoadScene(sceneName, mode);
-            return new AsyncOperation();
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
         }
 
         /// <summary>Destroys the scene's root objects (at the end of the frame) and removes it; the last loaded scene cannot be unloaded.</summary>
@@ -192,18 +148,6 @@ namespace UnityEngine.SceneManagement
             }
             if (sceneUnloaded != null) sceneUnloaded(scene);
             return new AsyncOperation();
-        }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
-            return UnloadSceneAsync(GetSceneByName(sceneName));
-        }
-
-        public static void MoveGameObjectToScene(GameObject go, Scene scene)
-        {
-            if (go == null || !scene.IsValid()) return;
-            if (go.transform.parent != null) throw new ArgumentException("Gameobject is not a root in a scene");
-            go.mySceneHandle = scene.handle;
         }
     }
 }
