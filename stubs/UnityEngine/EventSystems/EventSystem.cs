@@ -11,15 +11,8 @@ namespace UnityEngine.EventSystems
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
-    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
 
     public class UIBehaviour : MonoBehaviour
     {
@@ -31,30 +24,12 @@ namespace UnityEngine.EventSystems
 
     public abstract class AbstractEventData
     {
-        protected bool m_Used;
-
-        public virtual bool used { get { return m_Used; } }
-
-        public virtual void Use() { m_Used = true; }
-
-        public virtual void Reset() { m_Used = false; }
     }
 
     public class BaseEventData : AbstractEventData
     {
-        private readonly EventSystem myEventSystem;
-
         public BaseEventData(EventSystem eventSystem)
         {
-            myEventSystem = eventSystem;
-        }
-
-        public BaseInputModule currentInputModule { get { return null; } }
-
-        public GameObject selectedObject
-        {
-            get { return myEventSystem != null ? myEventSystem.currentSelectedGameObject : null; }
-            set { if (myEventSystem != null) myEventSystem.SetSelectedGameObject(value, this); }
         }
     }
 
@@ -67,14 +42,6 @@ namespace UnityEngine.EventSystems
             Middle = 2
         }
 
-        public enum FramePressState
-        {
-            Pressed = 0,
-            Released = 1,
-            PressedAndReleased = 2,
-            NotChanged = 3
-        }
-
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
             eligibleForClick = false;
@@ -83,25 +50,14 @@ namespace UnityEngine.EventSystems
             clickCount = 0;
         }
 
-        public GameObject pointerEnter { get; set; }
-        public GameObject lastPress { get; set; }
         public GameObject rawPointerPress { get; set; }
         public GameObject pointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
         public bool eligibleForClick { get; set; }
         public int pointerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
-        public float clickTime { get; set; }
         public int clickCount { get; set; }
-        public Vector2 scrollDelta { get; set; }
-        public bool useDragThreshold { get; set; }
-        public bool dragging { get; set; }
         public InputButton button { get; set; }
-
-        public bool IsPointerMoving() { return delta.sqrMagnitude > 0f; }
-        public bool IsScrolling() { return scrollDelta.sqrMagnitude > 0f; }
     }
 
     public class EventSystem : UIBehaviour
@@ -139,16 +95,6 @@ namespace UnityEngine.EventSystems
         public bool sendNavigationEvents { get; set; }
 
         public int pixelDragThreshold { get; set; }
-
-        public GameObject firstSelectedGameObject { get; set; }
-
-        public GameObject currentSelectedGameObject { get { return mySelected; } }
-
-        public bool alreadySelecting { get { return mySelecting; } }
-
-        public bool isFocused { get { return true; } }
-
-        public BaseInputModule currentInputModule { get { return null; } }
 
         public void SetSelectedGameObject(GameObject selected)
         {
@@ -250,15 +196,8 @@ namespace UnityEngine.EventSystems
         public static readonly EventFunction<IPointerClickHandler> pointerClickHandler = (h, d) => h.OnPointerClick((PointerEventData)d);
         public static readonly EventFunction<IPointerDownHandler> pointerDownHandler = (h, d) => h.OnPointerDown((PointerEventData)d);
         public static readonly EventFunction<IPointerUpHandler> pointerUpHandler = (h, d) => h.OnPointerUp((PointerEventData)d);
-        public static readonly EventFunction<IPointerEnterHandler> pointerEnterHandler = (h, d) => h.OnPointerEnter((PointerEventData)d);
-        public static readonly EventFunction<IPointerExitHandler> pointerExitHandler = (h, d) => h.OnPointerExit((PointerEventData)d);
-        public static readonly EventFunction<IBeginDragHandler> beginDragHandler = (h, d) => h.OnBeginDrag((PointerEventData)d);
-        public static readonly EventFunction<IDragHandler> dragHandler = (h, d) => h.OnDrag((PointerEventData)d);
-        public static readonly EventFunction<IEndDragHandler> endDragHandler = (h, d) => h.OnEndDrag((PointerEventData)d);
-        public static readonly EventFunction<IScrollHandler> scrollHandler = (h, d) => h.OnScroll((PointerEventData)d);
         public static readonly EventFunction<ISelectHandler> selectHandler = (h, d) => h.OnSelect(d);
         public static readonly EventFunction<IDeselectHandler> deselectHandler = (h, d) => h.OnDeselect(d);
-        public static readonly EventFunction<ISubmitHandler> submitHandler = (h, d) => h.OnSubmit(d);
 
         // The components of target that handle T: enabled Behaviours, and any other component.
         private static List<T> Handlers<T>(GameObject target) where T : IEventSystemHandler
@@ -312,7 +251,6 @@ namespace UnityEngine.EventSystems
 
     public abstract class BaseInputModule : UIBehaviour
     {
-        public BaseInput input { get { return GetComponent<BaseInput>(); } }
     }
 
     public abstract class PointerInputModule : BaseInputModule
@@ -325,7 +263,6 @@ namespace UnityEngine.EventSystems
         public string verticalAxis { get; set; }
         public string submitButton { get; set; }
         public string cancelButton { get; set; }
-        public bool forceModuleActive { get; set; }
 
         public StandaloneInputModule()
         {
@@ -339,12 +276,6 @@ namespace UnityEngine.EventSystems
     // Reads Input as Unity's BaseInput does.
     public class BaseInput : UIBehaviour
     {
-        public virtual string compositionString { get { return string.Empty; } }
-        public virtual Vector2 mousePosition { get { return Input.mousePosition; } }
-        public virtual bool mousePresent { get { return true; } }
-        public virtual bool GetMouseButtonDown(int button) { return Input.GetMouseButtonDown(button); }
-        public virtual bool GetMouseButtonUp(int button) { return Input.GetMouseButtonUp(button); }
-        public virtual bool GetMouseButton(int button) { return Input.GetMouseButton(button); }
     }
 
     public abstract class BaseRaycaster : UIBehaviour

@@ -214,7 +214,7 @@ namespace TMPro
         public int sortingOrder { get; set; }
     }
 
-    public class TMP_InputField : Selectable, IPointerClickHandler, ISubmitHandler
+    public class TMP_InputField : Selectable, IPointerClickHandler
     {
         public enum ContentType
         {
