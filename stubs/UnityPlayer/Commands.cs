@@ -175,7 +175,7 @@ namespace UnityPlayer
                 case "guitext":
                 {
                     string key, text;
-                    if (!splitKeyAndText(rest, out key, out text)) return fail("usage: guitext KEY TEXT   (KEY: a control name, the label before the field, or #N; quote it if it has spaces)");
+                    if (!splitKeyAndText(rest, out key, out text)) return fail("usage: guitext KEY TEXT   (KEY: the label before the field, or #N; quote it if it has spaces)");
                     GUI.standInSetText(key, text);
                     Console.Out.WriteLine("[player] text for \"" + key + "\" waits for the next OnGUI pass");
                     return true;

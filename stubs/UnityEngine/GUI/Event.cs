@@ -72,8 +72,6 @@ namespace UnityEngine
 
         public EventType type { get; set; }
 
-        public EventType rawType { get { return type; } }
-
         public KeyCode keyCode { get; set; }
 
         public char character { get; set; }
@@ -108,22 +106,6 @@ namespace UnityEngine
             set { modifiers = value ? modifiers | EventModifiers.Alt : modifiers & ~EventModifiers.Alt; }
         }
 
-        public bool command
-        {
-            get { return (modifiers & EventModifiers.Command) != 0; }
-            set { modifiers = value ? modifiers | EventModifiers.Command : modifiers & ~EventModifiers.Command; }
-        }
-
-        public bool capsLock
-        {
-            get { return (modifiers & EventModifiers.CapsLock) != 0; }
-        }
-
-        public bool functionKey
-        {
-            get { return (modifiers & EventModifiers.FunctionKey) != 0; }
-        }
-
         public bool isKey
         {
             get { return type == EventType.KeyDown || type == EventType.KeyUp; }
@@ -136,16 +118,6 @@ namespace UnityEngine
                 return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseMove
                     || type == EventType.MouseDrag || type == EventType.ContextClick;
             }
-        }
-
-        public bool isScrollWheel
-        {
-            get { return type == EventType.ScrollWheel; }
-        }
-
-        public void Use()
-        {
-            type = EventType.Used;
         }
 
         // Stand-in convenience for the player: a key event.
