@@ -6,16 +6,9 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     public abstract class UnityEventBase
     {
-        public int GetPersistentEventCount()
-        {
-            return 0;
-        }
-
         public abstract void RemoveAllListeners();
 
         public override string ToString()
@@ -35,14 +28,6 @@ namespace UnityEngine.Events
             myListeners.Add(call);
         }
 
-        protected void Remove(TDelegate call)
-        {
-            for (int i = myListeners.Count - 1; i >= 0; i--)
-            {
-                if (Equals(myListeners[i], call)) myListeners.RemoveAt(i);
-            }
-        }
-
         protected TDelegate[] Snapshot()
         {
             return myListeners.ToArray();
@@ -52,15 +37,11 @@ namespace UnityEngine.Events
         {
             myListeners.Clear();
         }
-
-        // How many runtime listeners are added (stand-in; Unity doesn't expose this).
-        public int standInListenerCount { get { return myListeners.Count; } }
     }
 
     public class UnityEvent : StandInEventCore<UnityAction>
     {
         public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
 
         public void Invoke()
         {
@@ -71,22 +52,10 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : StandInEventCore<UnityAction<T0>>
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 
         public void Invoke(T0 arg0)
         {
             foreach (UnityAction<T0> a in Snapshot()) a(arg0);
-        }
-    }
-
-    public class UnityEvent<T0, T1> : StandInEventCore<UnityAction<T0, T1>>
-    {
-        public void AddListener(UnityAction<T0, T1> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { Remove(call); }
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (UnityAction<T0, T1> a in Snapshot()) a(arg0, arg1);
         }
     }
 }
