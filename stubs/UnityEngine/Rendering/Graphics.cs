@@ -1,6 +1,4 @@
 // Stand-in for Unity's Graphics and Gizmos: drawing calls are accepted and do nothing, as nothing is drawn.
-using System;
-
 namespace UnityEngine
 {
     public static class Graphics
@@ -17,39 +15,7 @@ namespace UnityEngine
         {
         }
 
-        public static void Blit(Texture source, Material mat)
-        {
-        }
-
-        public static void Blit(Texture source, Material mat, int pass)
-        {
-        }
-
         public static void ExecuteCommandBuffer(UnityEngine.Rendering.CommandBuffer buffer)
-        {
-        }
-
-        public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer)
-        {
-        }
-
-        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer)
-        {
-        }
-
-        public static void DrawMeshNow(Mesh mesh, Vector3 position, Quaternion rotation)
-        {
-        }
-
-        public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix)
-        {
-        }
-
-        public static void DrawTexture(Rect screenRect, Texture texture)
-        {
-        }
-
-        public static void DrawTexture(Rect screenRect, Texture texture, Material mat)
         {
         }
     }
@@ -57,7 +23,6 @@ namespace UnityEngine
     public static class Gizmos
     {
         private static Color ourColor = Color.white;
-        private static Matrix4x4 ourMatrix = Matrix4x4.identity;
 
         public static Color color
         {
@@ -65,37 +30,7 @@ namespace UnityEngine
             set { ourColor = value; }
         }
 
-        public static Matrix4x4 matrix
-        {
-            get { return ourMatrix; }
-            set { ourMatrix = value; }
-        }
-
         public static void DrawLine(Vector3 from, Vector3 to)
-        {
-        }
-
-        public static void DrawRay(Vector3 from, Vector3 direction)
-        {
-        }
-
-        public static void DrawWireCube(Vector3 center, Vector3 size)
-        {
-        }
-
-        public static void DrawCube(Vector3 center, Vector3 size)
-        {
-        }
-
-        public static void DrawWireSphere(Vector3 center, float radius)
-        {
-        }
-
-        public static void DrawSphere(Vector3 center, float radius)
-        {
-        }
-
-        public static void DrawIcon(Vector3 center, string name)
         {
         }
     }

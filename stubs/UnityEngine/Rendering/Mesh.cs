@@ -15,36 +15,15 @@ namespace UnityEngine
     {
         private Vector3[] myVertices = new Vector3[0];
         private Vector3[] myNormals = new Vector3[0];
-        private Vector4[] myTangents = new Vector4[0];
         private Vector2[] myUv = new Vector2[0];
-        private Vector2[] myUv2 = new Vector2[0];
-        private Vector2[] myUv3 = new Vector2[0];
-        private Vector2[] myUv4 = new Vector2[0];
-        private Color[] myColors = new Color[0];
         private List<int[]> mySubMeshes = new List<int[]> { new int[0] };
         private Bounds myBounds;
-        private bool myDynamic;
 
         public Mesh()
         {
         }
 
-        public bool isReadable { get { return true; } }
-
         public int vertexCount { get { return myVertices.Length; } }
-
-        public int subMeshCount
-        {
-            get { return mySubMeshes.Count; }
-            set
-            {
-                if (value < 0) throw new ArgumentException("subMeshCount can't be negative");
-                while (mySubMeshes.Count < value) mySubMeshes.Add(new int[0]);
-                while (mySubMeshes.Count > value) mySubMeshes.RemoveAt(mySubMeshes.Count - 1);
-            }
-        }
-
-        public bool isDynamic { get { return myDynamic; } }
 
         // Unity hands out copies of its arrays: writing into the returned array doesn't change the mesh.
         public Vector3[] vertices
@@ -57,12 +36,7 @@ namespace UnityEngine
                 {
                     // A new vertex count drops the per-vertex channels that no longer fit.
                     if (myNormals.Length != verts.Length) myNormals = new Vector3[0];
-                    if (myTangents.Length != verts.Length) myTangents = new Vector4[0];
                     if (myUv.Length != verts.Length) myUv = new Vector2[0];
-                    if (myUv2.Length != verts.Length) myUv2 = new Vector2[0];
-                    if (myUv3.Length != verts.Length) myUv3 = new Vector2[0];
-                    if (myUv4.Length != verts.Length) myUv4 = new Vector2[0];
-                    if (myColors.Length != verts.Length) myColors = new Color[0];
                 }
                 myVertices = verts;
                 RecalculateBounds();
@@ -75,57 +49,10 @@ namespace UnityEngine
             set { myNormals = CheckChannel(value, "normals"); }
         }
 
-        public Vector4[] tangents
-        {
-            get { return (Vector4[])myTangents.Clone(); }
-            set { myTangents = CheckChannel(value, "tangents"); }
-        }
-
         public Vector2[] uv
         {
             get { return (Vector2[])myUv.Clone(); }
             set { myUv = CheckChannel(value, "uv"); }
-        }
-
-        public Vector2[] uv2
-        {
-            get { return (Vector2[])myUv2.Clone(); }
-            set { myUv2 = CheckChannel(value, "uv2"); }
-        }
-
-        public Vector2[] uv3
-        {
-            get { return (Vector2[])myUv3.Clone(); }
-            set { myUv3 = CheckChannel(value, "uv3"); }
-        }
-
-        public Vector2[] uv4
-        {
-            get { return (Vector2[])myUv4.Clone(); }
-            set { myUv4 = CheckChannel(value, "uv4"); }
-        }
-
-        public Color[] colors
-        {
-            get { return (Color[])myColors.Clone(); }
-            set { myColors = CheckChannel(value, "colors"); }
-        }
-
-        public Color32[] colors32
-        {
-            get
-            {
-                Color32[] res = new Color32[myColors.Length];
-                for (int i = 0; i < res.Length; i++) res[i] = myColors[i];
-                return res;
-            }
-            set
-            {
-                if (value == null) { myColors = new Color[0]; return; }
-                Color[] cols = new Color[value.Length];
-                for (int i = 0; i < cols.Length; i++) cols[i] = value[i];
-                myColors = CheckChannel(cols, "colors32");
-            }
         }
 
         // All submeshes' triangles, one after another; setting them makes a single submesh.
@@ -191,23 +118,9 @@ namespace UnityEngine
         {
             myVertices = new Vector3[0];
             myNormals = new Vector3[0];
-            myTangents = new Vector4[0];
             myUv = new Vector2[0];
-            myUv2 = new Vector2[0];
-            myUv3 = new Vector2[0];
-            myUv4 = new Vector2[0];
-            myColors = new Color[0];
             mySubMeshes = new List<int[]> { new int[0] };
             myBounds = new Bounds(Vector3.zero, Vector3.zero);
-        }
-
-        public void MarkDynamic()
-        {
-            myDynamic = true;
-        }
-
-        public void UploadMeshData(bool markNoLongerReadable)
-        {
         }
 
         public void RecalculateBounds()
@@ -247,99 +160,9 @@ namespace UnityEngine
             myNormals = res;
         }
 
-        public void RecalculateTangents()
-        {
-            myTangents = new Vector4[myVertices.Length];
-            for (int i = 0; i < myTangents.Length; i++) myTangents[i] = new Vector4(1f, 0f, 0f, 1f);
-        }
-
-        public void SetVertices(List<Vector3> inVertices)
-        {
-            vertices = inVertices == null ? null : inVertices.ToArray();
-        }
-
-        public void GetVertices(List<Vector3> result)
-        {
-            result.Clear();
-            result.AddRange(myVertices);
-        }
-
-        public void SetNormals(List<Vector3> inNormals)
-        {
-            normals = inNormals == null ? null : inNormals.ToArray();
-        }
-
-        public void SetColors(List<Color> inColors)
-        {
-            colors = inColors == null ? null : inColors.ToArray();
-        }
-
-        public void SetColors(List<Color32> inColors)
-        {
-            colors32 = inColors == null ? null : inColors.ToArray();
-        }
-
-        public void SetUVs(int channel, List<Vector2> uvs)
-        {
-            Vector2[] arr = uvs == null ? null : uvs.ToArray();
-            switch (channel)
-            {
-                case 0: uv = arr; break;
-                case 1: uv2 = arr; break;
-                case 2: uv3 = arr; break;
-                case 3: uv4 = arr; break;
-                default: throw new ArgumentOutOfRangeException("channel");
-            }
-        }
-
-        public void GetUVs(int channel, List<Vector2> result)
-        {
-            result.Clear();
-            switch (channel)
-            {
-                case 0: result.AddRange(myUv); break;
-                case 1: result.AddRange(myUv2); break;
-                case 2: result.AddRange(myUv3); break;
-                case 3: result.AddRange(myUv4); break;
-                default: throw new ArgumentOutOfRangeException("channel");
-            }
-        }
-
-        public void SetTriangles(int[] inTriangles, int submesh)
-        {
-            SetTriangles(inTriangles, submesh, true);
-        }
-
-        public void SetTriangles(int[] inTriangles, int submesh, bool calculateBounds)
-        {
-            if (submesh < 0 || submesh >= mySubMeshes.Count)
-                throw new ArgumentOutOfRangeException("submesh", "Failed setting triangles. Submesh index is out of bounds.");
-            int[] tris = inTriangles == null ? new int[0] : (int[])inTriangles.Clone();
-            if (!CheckIndices(tris)) return;
-            mySubMeshes[submesh] = tris;
-            if (calculateBounds) RecalculateBounds();
-        }
-
-        public void SetTriangles(List<int> inTriangles, int submesh)
-        {
-            SetTriangles(inTriangles == null ? null : inTriangles.ToArray(), submesh, true);
-        }
-
-        public int[] GetTriangles(int submesh)
-        {
-            if (submesh < 0 || submesh >= mySubMeshes.Count)
-                throw new ArgumentOutOfRangeException("submesh");
-            return (int[])mySubMeshes[submesh].Clone();
-        }
-
         public void CombineMeshes(CombineInstance[] combine)
         {
             CombineMeshes(combine, true, true);
-        }
-
-        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes)
-        {
-            CombineMeshes(combine, mergeSubMeshes, true);
         }
 
         // Appends each instance's vertices (moved by its matrix when useMatrices) and its submesh's triangles.
@@ -348,9 +171,7 @@ namespace UnityEngine
             List<Vector3> verts = new List<Vector3>();
             List<Vector3> norms = new List<Vector3>();
             List<Vector2> uvs = new List<Vector2>();
-            List<Vector2> uvs2 = new List<Vector2>();
-            List<Color> cols = new List<Color>();
-            bool hasNormals = false, hasUv = false, hasUv2 = false, hasColors = false;
+            bool hasNormals = false, hasUv = false;
             List<int[]> subs = new List<int[]>();
             List<int> merged = new List<int>();
 
@@ -362,8 +183,6 @@ namespace UnityEngine
                     {
                         hasNormals |= ci.mesh.myNormals.Length > 0;
                         hasUv |= ci.mesh.myUv.Length > 0;
-                        hasUv2 |= ci.mesh.myUv2.Length > 0;
-                        hasColors |= ci.mesh.myColors.Length > 0;
                     }
                 }
                 foreach (CombineInstance ci in combine)
@@ -381,8 +200,6 @@ namespace UnityEngine
                             norms.Add(useMatrices ? ci.transform.MultiplyVector(n).normalized : n);
                         }
                         if (hasUv) uvs.Add(i < m.myUv.Length ? m.myUv[i] : Vector2.zero);
-                        if (hasUv2) uvs2.Add(i < m.myUv2.Length ? m.myUv2[i] : Vector2.zero);
-                        if (hasColors) cols.Add(i < m.myColors.Length ? m.myColors[i] : Color.white);
                     }
                     int subIndex = Math.Max(0, Math.Min(ci.subMeshIndex, m.mySubMeshes.Count - 1));
                     int[] src = m.mySubMeshes[subIndex];
@@ -397,8 +214,6 @@ namespace UnityEngine
             myVertices = verts.ToArray();
             myNormals = norms.ToArray();
             myUv = uvs.ToArray();
-            myUv2 = uvs2.ToArray();
-            myColors = cols.ToArray();
             if (mergeSubMeshes || subs.Count == 0)
                 mySubMeshes = new List<int[]> { merged.ToArray() };
             else
@@ -413,16 +228,10 @@ namespace UnityEngine
             m.name = name;
             m.myVertices = (Vector3[])myVertices.Clone();
             m.myNormals = (Vector3[])myNormals.Clone();
-            m.myTangents = (Vector4[])myTangents.Clone();
             m.myUv = (Vector2[])myUv.Clone();
-            m.myUv2 = (Vector2[])myUv2.Clone();
-            m.myUv3 = (Vector2[])myUv3.Clone();
-            m.myUv4 = (Vector2[])myUv4.Clone();
-            m.myColors = (Color[])myColors.Clone();
             m.mySubMeshes = new List<int[]>();
             foreach (int[] sub in mySubMeshes) m.mySubMeshes.Add((int[])sub.Clone());
             m.myBounds = myBounds;
-            m.myDynamic = myDynamic;
             return m;
         }
     }

@@ -9,15 +9,13 @@ namespace UnityEngine
         private Rect myRect;
         private Vector2 myPivot;
         private float myPixelsPerUnit;
-        private Vector4 myBorder;
 
-        private Sprite(Texture2D texture, Rect rect, Vector2 pivotPixels, float pixelsPerUnit, Vector4 border)
+        private Sprite(Texture2D texture, Rect rect, Vector2 pivotPixels, float pixelsPerUnit)
         {
             myTexture = texture;
             myRect = rect;
             myPivot = pivotPixels;
             myPixelsPerUnit = pixelsPerUnit;
-            myBorder = border;
         }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
@@ -25,29 +23,14 @@ namespace UnityEngine
             return Create(texture, rect, pivot, 100f, 0, SpriteMeshType.Tight, Vector4.zero);
         }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-        {
-            return Create(texture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.Tight, Vector4.zero);
-        }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude)
-        {
-            return Create(texture, rect, pivot, pixelsPerUnit, extrude, SpriteMeshType.Tight, Vector4.zero);
-        }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType)
-        {
-            return Create(texture, rect, pivot, pixelsPerUnit, extrude, meshType, Vector4.zero);
-        }
-
-        // pivot is given 0..1 over the rectangle, as in Unity; Sprite.pivot then reads in pixels.
+        // pivot is given 0..1 over the rectangle, as in Unity.
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
         {
             if (texture == null) throw new ArgumentNullException("texture");
             if (rect.x < 0 || rect.y < 0 || rect.xMax > texture.width || rect.yMax > texture.height)
                 throw new ArgumentException("Could not create sprite: the rectangle is outside the texture");
             if (pixelsPerUnit <= 0) throw new ArgumentException("Could not create sprite: pixelsPerUnit must be positive");
-            Sprite s = new Sprite(texture, rect, new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit, border);
+            Sprite s = new Sprite(texture, rect, new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit);
             s.name = texture.name;
             return s;
         }
@@ -56,15 +39,7 @@ namespace UnityEngine
 
         public Rect rect { get { return myRect; } }
 
-        public Rect textureRect { get { return myRect; } }
-
-        public Vector2 pivot { get { return myPivot; } }
-
         public float pixelsPerUnit { get { return myPixelsPerUnit; } }
-
-        public Vector4 border { get { return myBorder; } }
-
-        public bool packed { get { return false; } }
 
         // Local bounds in world units, centred as the pivot sets them.
         public Bounds bounds
@@ -93,34 +68,6 @@ namespace UnityEngine
         public Font(string name)
         {
             this.name = name;
-        }
-
-        public int fontSize { get; set; }
-
-        public int lineHeight { get; set; }
-
-        public bool dynamic { get { return true; } }
-
-        public string[] fontNames { get; set; }
-
-        public Material material { get; set; }
-
-        // A dynamic font draws every character.
-        public bool HasCharacter(char c)
-        {
-            return true;
-        }
-
-        public void RequestCharactersInTexture(string characters)
-        {
-        }
-
-        public void RequestCharactersInTexture(string characters, int size)
-        {
-        }
-
-        public void RequestCharactersInTexture(string characters, int size, FontStyle style)
-        {
         }
     }
 }

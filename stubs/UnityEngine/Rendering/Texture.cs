@@ -33,15 +33,6 @@ namespace UnityEngine
             get { return myWrapMode; }
             set { myWrapMode = value; }
         }
-
-        public int anisoLevel { get; set; }
-
-        public float mipMapBias { get; set; }
-
-        public Vector2 texelSize
-        {
-            get { return new Vector2(width > 0 ? 1f / width : 0f, height > 0 ? 1f / height : 0f); }
-        }
     }
 
     public sealed class Texture2D : Texture
@@ -50,7 +41,6 @@ namespace UnityEngine
         private int myHeight;
         private Color[] myPixels;
         private TextureFormat myFormat;
-        private bool myMipChain;
 
         // Pixels are stored bottom row first, as Unity addresses them (y = 0 is the bottom).
         // A new texture is opaque white, so blank placeholders are solid to alpha hit tests.
@@ -62,35 +52,7 @@ namespace UnityEngine
         {
             if (width < 0 || height < 0) throw new ArgumentException("Texture2D: negative size");
             myFormat = textureFormat;
-            myMipChain = mipChain;
             Allocate(width, height, Color.white);
-        }
-
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
-            : this(width, height, textureFormat, mipChain)
-        {
-        }
-
-        private static Texture2D ourWhite;
-        private static Texture2D ourBlack;
-
-        public static Texture2D whiteTexture
-        {
-            get { if (ourWhite == null) { ourWhite = new Texture2D(4, 4); ourWhite.name = "UnityWhite"; } return ourWhite; }
-        }
-
-        public static Texture2D blackTexture
-        {
-            get
-            {
-                if (ourBlack == null)
-                {
-                    ourBlack = new Texture2D(4, 4);
-                    ourBlack.name = "UnityBlack";
-                    ourBlack.Allocate(4, 4, new Color(0f, 0f, 0f, 0f));
-                }
-                return ourBlack;
-            }
         }
 
         private void Allocate(int w, int h, Color fill)
@@ -112,12 +74,6 @@ namespace UnityEngine
             get { return myHeight; }
             set { throw new Exception("not implemented: Texture2D.height can't be set, use Resize"); }
         }
-
-        public TextureFormat format { get { return myFormat; } }
-
-        public int mipmapCount { get { return myMipChain ? 1 + (int)Math.Floor(Math.Log(Math.Max(1, Math.Max(myWidth, myHeight)), 2)) : 1; } }
-
-        public bool isReadable { get { return true; } }
 
         private int Index(int x, int y)
         {
@@ -147,60 +103,6 @@ namespace UnityEngine
             myPixels[y * myWidth + x] = color;
         }
 
-        public Color GetPixelBilinear(float u, float v)
-        {
-            if (myWidth == 0 || myHeight == 0) return new Color(0f, 0f, 0f, 0f);
-            float fx = u * myWidth - 0.5f;
-            float fy = v * myHeight - 0.5f;
-            int x0 = (int)Math.Floor(fx);
-            int y0 = (int)Math.Floor(fy);
-            float tx = fx - x0;
-            float ty = fy - y0;
-            Color a = Color.Lerp(GetPixel(x0, y0), GetPixel(x0 + 1, y0), tx);
-            Color b = Color.Lerp(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), tx);
-            return Color.Lerp(a, b, ty);
-        }
-
-        public Color[] GetPixels()
-        {
-            return (Color[])myPixels.Clone();
-        }
-
-        public Color[] GetPixels(int miplevel)
-        {
-            return GetPixels();
-        }
-
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            CheckBlock(x, y, blockWidth, blockHeight);
-            Color[] res = new Color[blockWidth * blockHeight];
-            for (int j = 0; j < blockHeight; j++)
-                Array.Copy(myPixels, (y + j) * myWidth + x, res, j * blockWidth, blockWidth);
-            return res;
-        }
-
-        public void SetPixels(Color[] colors)
-        {
-            if (colors == null || colors.Length < myPixels.Length)
-                throw new ArgumentException("Texture2D.SetPixels: array size is smaller than the texture");
-            Array.Copy(colors, myPixels, myPixels.Length);
-        }
-
-        public void SetPixels(Color[] colors, int miplevel)
-        {
-            SetPixels(colors);
-        }
-
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-        {
-            CheckBlock(x, y, blockWidth, blockHeight);
-            if (colors == null || colors.Length < blockWidth * blockHeight)
-                throw new ArgumentException("Texture2D.SetPixels: array size is smaller than the block");
-            for (int j = 0; j < blockHeight; j++)
-                Array.Copy(colors, j * blockWidth, myPixels, (y + j) * myWidth + x, blockWidth);
-        }
-
         public Color32[] GetPixels32()
         {
             Color32[] res = new Color32[myPixels.Length];
@@ -215,35 +117,8 @@ namespace UnityEngine
             for (int i = 0; i < myPixels.Length; i++) myPixels[i] = colors[i];
         }
 
-        private void CheckBlock(int x, int y, int w, int h)
-        {
-            if (x < 0 || y < 0 || w < 0 || h < 0 || x + w > myWidth || y + h > myHeight)
-                throw new ArgumentException("Texture2D: the block (" + x + ", " + y + ", " + w + ", " + h + ") is out of the texture's " + myWidth + "x" + myHeight);
-        }
-
         public void Apply()
         {
-        }
-
-        public void Apply(bool updateMipmaps)
-        {
-        }
-
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
-        {
-        }
-
-        public bool Resize(int width, int height)
-        {
-            Allocate(width, height, Color.white);
-            return true;
-        }
-
-        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
-        {
-            myFormat = format;
-            myMipChain = hasMipMap;
-            return Resize(width, height);
         }
 
         // Reads the active render target. Nothing is rendered in the stand-in, so the region reads as opaque black.
@@ -328,26 +203,6 @@ namespace UnityEngine
                     comps == 4 ? StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha : StbImageWriteSharp.ColorComponents.RedGreenBlue, ms);
                 return ms.ToArray();
             }
-        }
-
-        public byte[] EncodeToJPG()
-        {
-            return EncodeToJPG(75);
-        }
-
-        public byte[] EncodeToJPG(int quality)
-        {
-            using (MemoryStream ms = new MemoryStream())
-            {
-                new StbImageWriteSharp.ImageWriter().WriteJpg(TopDownBytes(3), myWidth, myHeight,
-                    StbImageWriteSharp.ColorComponents.RedGreenBlue, ms, quality);
-                return ms.ToArray();
-            }
-        }
-
-        public Rect[] PackTextures(Texture2D[] textures, int padding)
-        {
-            return PackTextures(textures, padding, 2048, false);
         }
 
         public Rect[] PackTextures(Texture2D[] textures, int padding, int maximumAtlasSize)
@@ -442,7 +297,6 @@ namespace UnityEngine
 
         private int myWidth;
         private int myHeight;
-        private bool myCreated;
 
         public RenderTexture(int width, int height, int depth)
         {
@@ -465,8 +319,6 @@ namespace UnityEngine
 
         public int depth { get; set; }
 
-        public int antiAliasing { get; set; }
-
         public static RenderTexture active
         {
             get { return ourActive; }
@@ -475,18 +327,7 @@ namespace UnityEngine
 
         public bool Create()
         {
-            myCreated = true;
             return true;
-        }
-
-        public void Release()
-        {
-            myCreated = false;
-        }
-
-        public bool IsCreated()
-        {
-            return myCreated;
         }
 
         public static RenderTexture GetTemporary(int width, int height)
