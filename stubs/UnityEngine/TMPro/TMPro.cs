@@ -1,6 +1,5 @@
 // Stand-in for TextMesh Pro (namespace TMPro): text components and the input field hold their values and fire their events as TMP does; nothing is drawn.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -71,25 +70,8 @@ namespace TMPro
             set { myMaterial = value; }
         }
 
-        public List<TMP_FontAsset> fallbackFontAssetTable { get; set; }
-
         // The font's glyphs aren't known in the stand-in: every character is taken as present.
         public bool HasCharacter(char character)
-        {
-            return true;
-        }
-
-        public bool HasCharacter(int character)
-        {
-            return true;
-        }
-
-        public bool HasCharacter(char character, bool searchFallbacks)
-        {
-            return true;
-        }
-
-        public bool HasCharacters(string text)
         {
             return true;
         }
@@ -117,11 +99,6 @@ namespace TMPro
             set { myText = value ?? string.Empty; }
         }
 
-        public void SetText(string sourceText)
-        {
-            text = sourceText;
-        }
-
         public TMP_FontAsset font
         {
             get { return myFont; }
@@ -147,12 +124,6 @@ namespace TMPro
             set { mySharedMaterial = value; }
         }
 
-        public virtual Material fontMaterial
-        {
-            get { return fontSharedMaterial; }
-            set { fontSharedMaterial = value; }
-        }
-
         public float fontSize { get; set; }
         public float fontSizeMin { get; set; }
         public float fontSizeMax { get; set; }
@@ -165,15 +136,6 @@ namespace TMPro
         public bool autoSizeTextContainer { get; set; }
         public bool enableWordWrapping { get; set; }
         public bool richText { get; set; }
-        public bool isOverlay { get; set; }
-        public float characterSpacing { get; set; }
-        public float lineSpacing { get; set; }
-        public float wordSpacing { get; set; }
-        public Vector4 margin { get; set; }
-        public Color32 faceColor { get; set; }
-        public Color32 outlineColor { get; set; }
-        public float outlineWidth { get; set; }
-        public int maxVisibleCharacters { get; set; }
 
         // No glyphs are laid out: an average glyph is 0.55 em wide, a line 1.2 em high.
         public virtual float preferredWidth
@@ -191,16 +153,7 @@ namespace TMPro
             get { return myText.Split('\n').Length * fontSize * 1.2f; }
         }
 
-        public Vector2 GetPreferredValues()
-        {
-            return new Vector2(preferredWidth, preferredHeight);
-        }
-
         public void UpdateMeshPadding()
-        {
-        }
-
-        public void ForceMeshUpdate()
         {
         }
     }
@@ -211,25 +164,10 @@ namespace TMPro
 
     public class TextMeshPro : TMP_Text
     {
-        public int sortingOrder { get; set; }
     }
 
     public class TMP_InputField : Selectable, IPointerClickHandler
     {
-        public enum ContentType
-        {
-            Standard = 0,
-            Autocorrected = 1,
-            IntegerNumber = 2,
-            DecimalNumber = 3,
-            Alphanumeric = 4,
-            Name = 5,
-            EmailAddress = 6,
-            Password = 7,
-            Pin = 8,
-            Custom = 9
-        }
-
         public enum LineType
         {
             SingleLine = 0,
@@ -239,7 +177,6 @@ namespace TMPro
 
         public class SubmitEvent : UnityEvent<string> { }
         public class OnChangeEvent : UnityEvent<string> { }
-        public class SelectionEvent : UnityEvent<string> { }
 
         private string myText = string.Empty;
         private bool myFocused;
@@ -247,19 +184,12 @@ namespace TMPro
         private TMP_FontAsset myFontAsset;
         private float myPointSize;
         private SubmitEvent myOnEndEdit = new SubmitEvent();
-        private SubmitEvent myOnSubmit = new SubmitEvent();
         private OnChangeEvent myOnValueChanged = new OnChangeEvent();
-        private SelectionEvent myOnSelect = new SelectionEvent();
-        private SelectionEvent myOnDeselect = new SelectionEvent();
 
         public RectTransform textViewport { get; set; }
-        public Graphic placeholder { get; set; }
         public int characterLimit { get; set; }
-        public ContentType contentType { get; set; }
         public LineType lineType { get; set; }
         public bool readOnly { get; set; }
-        public bool richText { get; set; }
-        public int caretPosition { get; set; }
 
         public TMP_Text textComponent
         {
@@ -293,10 +223,7 @@ namespace TMPro
         }
 
         public SubmitEvent onEndEdit { get { return myOnEndEdit; } set { myOnEndEdit = value; } }
-        public SubmitEvent onSubmit { get { return myOnSubmit; } set { myOnSubmit = value; } }
         public OnChangeEvent onValueChanged { get { return myOnValueChanged; } set { myOnValueChanged = value; } }
-        public SelectionEvent onSelect { get { return myOnSelect; } set { myOnSelect = value; } }
-        public SelectionEvent onDeselect { get { return myOnDeselect; } set { myOnDeselect = value; } }
 
         public bool isFocused { get { return myFocused; } }
 
@@ -306,32 +233,26 @@ namespace TMPro
         public string text
         {
             get { return myText; }
-            set { Set(value, true); }
+            set { Set(value); }
         }
 
-        public void SetTextWithoutNotify(string input)
-        {
-            Set(input, false);
-        }
-
-        private void Set(string input, bool notify)
+        private void Set(string input)
         {
             string v = input ?? string.Empty;
             if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
             if (v == myText) return;
             myText = v;
             if (myTextComponent != null) myTextComponent.text = v;
-            if (notify) myOnValueChanged.Invoke(v);
+            myOnValueChanged.Invoke(v);
         }
 
         public void ActivateInputField()
         {
             if (!IsActive() || !IsInteractable() || myFocused) return;
             myFocused = true;
-            myOnSelect.Invoke(myText);
         }
 
-        // Ends editing: onEndEdit (and onDeselect) get the text.
+        // Ends editing: onEndEdit gets the text.
         public void DeactivateInputField()
         {
             DeactivateInputField(false);
@@ -342,7 +263,6 @@ namespace TMPro
             if (!myFocused) return;
             myFocused = false;
             myOnEndEdit.Invoke(myText);
-            myOnDeselect.Invoke(myText);
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)
@@ -354,7 +274,6 @@ namespace TMPro
         public virtual void OnSubmit(BaseEventData eventData)
         {
             if (!myFocused) return;
-            myOnSubmit.Invoke(myText);
             DeactivateInputField();
         }
 
