@@ -1,14 +1,11 @@
 // Stand-in for Unity's LayerMask: only the members this game and the other stand-ins call.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
     [Serializable]
     public struct LayerMask
     {
-        private int m_Mask;
-
         // Unity's built-in layers; the project's own layers (Unity keeps them in TagManager.asset, which this
         // repository lacks) take the free user slots 8..31 the first time the game names them.
         private static readonly string[] ourNames = CreateNames();
@@ -22,36 +19,6 @@ namespace UnityEngine
             names[4] = "Water";
             names[5] = "UI";
             return names;
-        }
-
-        public int value
-        {
-            get { return m_Mask; }
-            set { m_Mask = value; }
-        }
-
-        public static implicit operator int(LayerMask mask)
-        {
-            return mask.m_Mask;
-        }
-
-        public static implicit operator LayerMask(int intVal)
-        {
-            LayerMask mask;
-            mask.m_Mask = intVal;
-            return mask;
-        }
-
-        public static string LayerToName(int layer)
-        {
-            if (layer < 0 || layer > 31)
-            {
-                return "";
-            }
-            lock (ourNames)
-            {
-                return ourNames[layer] ?? "";
-            }
         }
 
         // -1 for an empty name or when all 32 layers are taken, as Unity answers for an unknown layer.
@@ -80,24 +47,6 @@ namespace UnityEngine
                 }
             }
             return -1;
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            if (layerNames == null)
-            {
-                throw new ArgumentNullException("layerNames");
-            }
-            int mask = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer != -1)
-                {
-                    mask |= 1 << layer;
-                }
-            }
-            return mask;
         }
     }
 }

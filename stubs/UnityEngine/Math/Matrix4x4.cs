@@ -108,32 +108,9 @@ namespace UnityEngine
             }
         }
 
-        public bool isIdentity { get { return this == identity; } }
-
         public Vector4 GetColumn(int index)
         {
             return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
-        }
-
-        public Vector4 GetRow(int index)
-        {
-            return new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
-        }
-
-        public void SetColumn(int index, Vector4 column)
-        {
-            this[0, index] = column.x;
-            this[1, index] = column.y;
-            this[2, index] = column.z;
-            this[3, index] = column.w;
-        }
-
-        public void SetRow(int index, Vector4 row)
-        {
-            this[index, 0] = row.x;
-            this[index, 1] = row.y;
-            this[index, 2] = row.z;
-            this[index, 3] = row.w;
         }
 
         public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)
@@ -146,43 +123,6 @@ namespace UnityEngine
                     res[r, c] = lhs[r, 0] * rhs[0, c] + lhs[r, 1] * rhs[1, c] + lhs[r, 2] * rhs[2, c] + lhs[r, 3] * rhs[3, c];
                 }
             }
-            return res;
-        }
-
-        public static Vector4 operator *(Matrix4x4 lhs, Vector4 vector)
-        {
-            Vector4 res;
-            res.x = lhs.m00 * vector.x + lhs.m01 * vector.y + lhs.m02 * vector.z + lhs.m03 * vector.w;
-            res.y = lhs.m10 * vector.x + lhs.m11 * vector.y + lhs.m12 * vector.z + lhs.m13 * vector.w;
-            res.z = lhs.m20 * vector.x + lhs.m21 * vector.y + lhs.m22 * vector.z + lhs.m23 * vector.w;
-            res.w = lhs.m30 * vector.x + lhs.m31 * vector.y + lhs.m32 * vector.z + lhs.m33 * vector.w;
-            return res;
-        }
-
-        public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs)
-        {
-            return lhs.GetColumn(0) == rhs.GetColumn(0)
-                && lhs.GetColumn(1) == rhs.GetColumn(1)
-                && lhs.GetColumn(2) == rhs.GetColumn(2)
-                && lhs.GetColumn(3) == rhs.GetColumn(3);
-        }
-
-        public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs)
-        {
-            return !(lhs == rhs);
-        }
-
-        public Vector3 MultiplyPoint(Vector3 point)
-        {
-            Vector3 res;
-            res.x = m00 * point.x + m01 * point.y + m02 * point.z + m03;
-            res.y = m10 * point.x + m11 * point.y + m12 * point.z + m13;
-            res.z = m20 * point.x + m21 * point.y + m22 * point.z + m23;
-            float w = m30 * point.x + m31 * point.y + m32 * point.z + m33;
-            w = 1F / w;
-            res.x *= w;
-            res.y *= w;
-            res.z *= w;
             return res;
         }
 
@@ -202,163 +142,6 @@ namespace UnityEngine
             res.y = m10 * vector.x + m11 * vector.y + m12 * vector.z;
             res.z = m20 * vector.x + m21 * vector.y + m22 * vector.z;
             return res;
-        }
-
-        public Matrix4x4 transpose { get { return Transpose(this); } }
-
-        public static Matrix4x4 Transpose(Matrix4x4 m)
-        {
-            Matrix4x4 res = zero;
-            for (int r = 0; r < 4; r++)
-            {
-                for (int c = 0; c < 4; c++)
-                {
-                    res[r, c] = m[c, r];
-                }
-            }
-            return res;
-        }
-
-        public Matrix4x4 inverse { get { return Inverse(this); } }
-
-        // Gauss-Jordan elimination with partial pivoting; a singular matrix gives the zero matrix, as in Unity.
-        public static Matrix4x4 Inverse(Matrix4x4 m)
-        {
-            double[,] a = new double[4, 8];
-            for (int r = 0; r < 4; r++)
-            {
-                for (int c = 0; c < 4; c++)
-                {
-                    a[r, c] = m[r, c];
-                    a[r, c + 4] = r == c ? 1.0 : 0.0;
-                }
-            }
-            for (int col = 0; col < 4; col++)
-            {
-                int pivot = col;
-                double best = Math.Abs(a[col, col]);
-                for (int r = col + 1; r < 4; r++)
-                {
-                    double v = Math.Abs(a[r, col]);
-                    if (v > best)
-                    {
-                        best = v;
-                        pivot = r;
-                    }
-                }
-                if (best < 1e-20)
-                {
-                    return zero;
-                }
-                if (pivot != col)
-                {
-                    for (int c = 0; c < 8; c++)
-                    {
-                        double tmp = a[col, c];
-                        a[col, c] = a[pivot, c];
-                        a[pivot, c] = tmp;
-                    }
-                }
-                double inv = 1.0 / a[col, col];
-                for (int c = 0; c < 8; c++)
-                {
-                    a[col, c] *= inv;
-                }
-                for (int r = 0; r < 4; r++)
-                {
-                    if (r == col)
-                    {
-                        continue;
-                    }
-                    double f = a[r, col];
-                    if (f == 0.0)
-                    {
-                        continue;
-                    }
-                    for (int c = 0; c < 8; c++)
-                    {
-                        a[r, c] -= f * a[col, c];
-                    }
-                }
-            }
-            Matrix4x4 res = zero;
-            for (int r = 0; r < 4; r++)
-            {
-                for (int c = 0; c < 4; c++)
-                {
-                    res[r, c] = (float)a[r, c + 4];
-                }
-            }
-            return res;
-        }
-
-        public float determinant { get { return Determinant(this); } }
-
-        public static float Determinant(Matrix4x4 m)
-        {
-            double[,] a = new double[4, 4];
-            for (int r = 0; r < 4; r++)
-            {
-                for (int c = 0; c < 4; c++)
-                {
-                    a[r, c] = m[r, c];
-                }
-            }
-            double det = 1.0;
-            for (int col = 0; col < 4; col++)
-            {
-                int pivot = col;
-                for (int r = col + 1; r < 4; r++)
-                {
-                    if (Math.Abs(a[r, col]) > Math.Abs(a[pivot, col]))
-                    {
-                        pivot = r;
-                    }
-                }
-                if (a[pivot, col] == 0.0)
-                {
-                    return 0F;
-                }
-                if (pivot != col)
-                {
-                    for (int c = 0; c < 4; c++)
-                    {
-                        double tmp = a[col, c];
-                        a[col, c] = a[pivot, c];
-                        a[pivot, c] = tmp;
-                    }
-                    det = -det;
-                }
-                det *= a[col, col];
-                for (int r = col + 1; r < 4; r++)
-                {
-                    double f = a[r, col] / a[col, col];
-                    for (int c = col; c < 4; c++)
-                    {
-                        a[r, c] -= f * a[col, c];
-                    }
-                }
-            }
-            return (float)det;
-        }
-
-        public static Matrix4x4 Translate(Vector3 vector)
-        {
-            Matrix4x4 m = identity;
-            m.m03 = vector.x;
-            m.m13 = vector.y;
-            m.m23 = vector.z;
-            return m;
-        }
-
-        public static Matrix4x4 Scale(Vector3 vector)
-        {
-            Matrix4x4 m = zero;
-            m.m00 = vector.x;
-            m.m11 = vector.y;
-            m.m22 = vector.z;
-            m.m33 = 1F;
-            return m;
         }
 
         public static Matrix4x4 Rotate(Quaternion q)
@@ -394,11 +177,6 @@ namespace UnityEngine
             m.m13 = pos.y;
             m.m23 = pos.z;
             return m;
-        }
-
-        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s)
-        {
-            this = TRS(pos, q, s);
         }
 
         public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)

@@ -28,19 +28,9 @@ namespace UnityEngine
             set { m_Direction = value.normalized; }
         }
 
-        public Vector3 GetPoint(float distance)
-        {
-            return m_Origin + m_Direction * distance;
-        }
-
         public override string ToString()
         {
             return "Origin: " + m_Origin.ToString() + ", Dir: " + m_Direction.ToString();
-        }
-
-        public string ToString(string format)
-        {
-            return "Origin: " + m_Origin.ToString(format) + ", Dir: " + m_Direction.ToString(format);
         }
     }
 }
