@@ -77,7 +77,7 @@ namespace UnityEngine
         public Vector2 sizeDelta
         {
             get { return mySizeDelta; }
-            set { mySizeDelta = value; hasChanged = true; }
+            set { mySizeDelta = value; }
         }
 
         public Rect rect

@@ -6,17 +6,13 @@ namespace UnityEngine
     public static class Time
     {
         private static float ourFixedDeltaTime = 0.02f;
-        private static float ourTimeScale = 1f;
 
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float fixedTime { get; private set; }
-        public static float fixedUnscaledTime { get; private set; }
         public static int frameCount { get; private set; }
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static bool inFixedTimeStep { get; private set; }
 
         /// <summary>Simulated: the unscaled time of the player's frames (so runs are reproducible).</summary>
         public static float realtimeSinceStartup { get { return unscaledTime; } }
@@ -34,9 +30,7 @@ namespace UnityEngine
         internal static void beginFrame()
         {
             frameCount++;
-            unscaledDeltaTime = frameStep;
-            float dt = Math.Min(frameStep, maximumDeltaTime);
-            deltaTime = dt * ourTimeScale;
+            deltaTime = Math.Min(frameStep, maximumDeltaTime);
             unscaledTime += frameStep;
             time += deltaTime;
         }
@@ -45,16 +39,13 @@ namespace UnityEngine
         internal static bool nextFixedStep()
         {
             float step = ourFixedDeltaTime;
-            if (ourTimeScale <= 0f) return false;
             if (fixedTime + step > time + 1e-5f) return false;
             fixedTime += step;
-            fixedUnscaledTime += step / ourTimeScale;
             return true;
         }
 
         internal static void enterFixed(bool value)
         {
-            inFixedTimeStep = value;
             if (value)
             {
                 savedDeltaTime = deltaTime;

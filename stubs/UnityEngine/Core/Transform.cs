@@ -12,8 +12,6 @@ namespace UnityEngine
         private Quaternion myLocalRotation = Quaternion.identity;
         private Vector3 myLocalScale = Vector3.one;
 
-        public bool hasChanged { get; set; }
-
         // ---- hierarchy ----
 
         public Transform parent
@@ -69,7 +67,6 @@ namespace UnityEngine
                 Vector3 ps = p != null ? p.lossyScale : Vector3.one;
                 myLocalScale = new Vector3(div(worldScale.x, ps.x), div(worldScale.y, ps.y), div(worldScale.z, ps.z));
             }
-            hasChanged = true;
 
             bool isActive = myGameObject != null && myGameObject.activeInHierarchy;
             if (myGameObject != null && wasActive != isActive) StandInRuntime.onHierarchyActiveChanged(myGameObject, isActive);
@@ -105,25 +102,25 @@ namespace UnityEngine
         public Vector3 localPosition
         {
             get { return myLocalPosition; }
-            set { myLocalPosition = value; hasChanged = true; }
+            set { myLocalPosition = value; }
         }
 
         public Quaternion localRotation
         {
             get { return myLocalRotation; }
-            set { myLocalRotation = value; hasChanged = true; }
+            set { myLocalRotation = value; }
         }
 
         public Vector3 localScale
         {
             get { return myLocalScale; }
-            set { myLocalScale = value; hasChanged = true; }
+            set { myLocalScale = value; }
         }
 
         public Vector3 localEulerAngles
         {
             get { return myLocalRotation.eulerAngles; }
-            set { myLocalRotation = Quaternion.Euler(value); hasChanged = true; }
+            set { myLocalRotation = Quaternion.Euler(value); }
         }
 
         // ---- world values ----
@@ -134,7 +131,6 @@ namespace UnityEngine
             set
             {
                 myLocalPosition = myParent != null ? myParent.InverseTransformPoint(value) : value;
-                hasChanged = true;
             }
         }
 
@@ -144,7 +140,6 @@ namespace UnityEngine
             set
             {
                 myLocalRotation = myParent != null ? Quaternion.Inverse(myParent.rotation) * value : value;
-                hasChanged = true;
             }
         }
 

@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine.EventSystems: the pointer is over a UI object when a canvas's GraphicRaycaster finds a raycast-target
 // graphic under Input.mousePosition; the player clicks a UI object with EventSystem.standInClick(gameObject), which runs its
 // IPointerClickHandler components as Unity would.
-using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
@@ -44,19 +43,9 @@ namespace UnityEngine.EventSystems
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
-            eligibleForClick = false;
-            pointerId = -1;
             button = InputButton.Left;
-            clickCount = 0;
         }
 
-        public GameObject rawPointerPress { get; set; }
-        public GameObject pointerPress { get; set; }
-        public bool eligibleForClick { get; set; }
-        public int pointerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public int clickCount { get; set; }
         public InputButton button { get; set; }
     }
 
@@ -69,8 +58,6 @@ namespace UnityEngine.EventSystems
         public EventSystem()
         {
             ourSystems.Add(this);
-            sendNavigationEvents = true;
-            pixelDragThreshold = 10;
         }
 
         // The first EventSystem made (Unity: the first enabled one), until it is destroyed.
@@ -91,10 +78,6 @@ namespace UnityEngine.EventSystems
                 ourSystems.Insert(0, value);
             }
         }
-
-        public bool sendNavigationEvents { get; set; }
-
-        public int pixelDragThreshold { get; set; }
 
         public void SetSelectedGameObject(GameObject selected)
         {
@@ -174,14 +157,8 @@ namespace UnityEngine.EventSystems
             EventSystem es = current;
             PointerEventData data = new PointerEventData(es);
             data.button = PointerEventData.InputButton.Left;
-            data.clickCount = 1;
-            data.eligibleForClick = true;
-            data.position = Input.mousePosition;
-            data.pressPosition = data.position;
             ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(target, data, ExecuteEvents.pointerDownHandler);
             GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
-            data.pointerPress = clickHandler;
-            data.rawPointerPress = target;
             ExecuteEvents.ExecuteHierarchy<IPointerUpHandler>(target, data, ExecuteEvents.pointerUpHandler);
             if (clickHandler == null) return false;
             ExecuteEvents.Execute<IPointerClickHandler>(clickHandler, data, ExecuteEvents.pointerClickHandler);
@@ -259,18 +236,6 @@ namespace UnityEngine.EventSystems
 
     public class StandaloneInputModule : PointerInputModule
     {
-        public string horizontalAxis { get; set; }
-        public string verticalAxis { get; set; }
-        public string submitButton { get; set; }
-        public string cancelButton { get; set; }
-
-        public StandaloneInputModule()
-        {
-            horizontalAxis = "Horizontal";
-            verticalAxis = "Vertical";
-            submitButton = "Submit";
-            cancelButton = "Cancel";
-        }
     }
 
     // Reads Input as Unity's BaseInput does.

@@ -49,20 +49,6 @@ namespace UnityEngine
             keyCode = KeyCode.None;
         }
 
-        public Event(Event other)
-        {
-            if (other == null) throw new ArgumentNullException("other");
-            type = other.type;
-            keyCode = other.keyCode;
-            character = other.character;
-            mousePosition = other.mousePosition;
-            delta = other.delta;
-            button = other.button;
-            clickCount = other.clickCount;
-            modifiers = other.modifiers;
-            commandName = other.commandName;
-        }
-
         // The event the current OnGUI call handles. Starts as a Layout event; the player sets it.
         public static Event current
         {
@@ -78,15 +64,7 @@ namespace UnityEngine
 
         public Vector2 mousePosition { get; set; }
 
-        public Vector2 delta { get; set; }
-
-        public int button { get; set; }
-
-        public int clickCount { get; set; }
-
         public EventModifiers modifiers { get; set; }
-
-        public string commandName { get; set; }
 
         public bool shift
         {

@@ -91,7 +91,6 @@ namespace UnityEngine
             }
             if (found < 0) return false;
             ourPendingClicks.RemoveAt(found);
-            changed = true;
             return true;
         }
 
@@ -120,7 +119,6 @@ namespace UnityEngine
                 {
                     string text = ourPendingTexts[i].Value;
                     ourPendingTexts.RemoveAt(i);
-                    changed = true;
                     return text;
                 }
             }
@@ -150,8 +148,6 @@ namespace UnityEngine
 
         // ---- Unity's GUI ----------------------------------------------------------------------------------------------
         public static Color color { get { return ourColor; } set { ourColor = value; } }
-
-        public static bool changed { get; set; }
 
         public static void Label(Rect position, string text) { Label(position, new GUIContent(text), GUIStyle.none); }
 

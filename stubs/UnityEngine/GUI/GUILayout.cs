@@ -1,23 +1,12 @@
 // Stand-in for Unity's GUILayout: the same controls as GUI (see GUI's stand-in API: clicks by label, texts by field), with layout groups only counted.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public sealed class GUILayoutOption
     {
-        internal enum Type
+        internal GUILayoutOption()
         {
-            fixedWidth, fixedHeight, minWidth, maxWidth, minHeight, maxHeight, stretchWidth, stretchHeight, alignStart, alignMiddle, alignEnd, alignJustify, equalSize, spacing
-        }
-
-        internal readonly Type type;
-        internal readonly object value;
-
-        internal GUILayoutOption(Type type, object value)
-        {
-            this.type = type;
-            this.value = value;
         }
     }
 
@@ -46,7 +35,7 @@ namespace UnityEngine
             else ourDepth--;
         }
 
-        public static GUILayoutOption MaxWidth(float maxWidth) { return new GUILayoutOption(GUILayoutOption.Type.maxWidth, maxWidth); }
+        public static GUILayoutOption MaxWidth(float maxWidth) { return new GUILayoutOption(); }
 
         public static void Label(string text, params GUILayoutOption[] options) { GUI.Label(new Rect(), new GUIContent(text), GUIStyle.none); }
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Label(new Rect(), new GUIContent(text), style); }
@@ -65,44 +54,19 @@ namespace UnityEngine
 
     public class GUIContent
     {
-        public GUIContent() : this(string.Empty, null, string.Empty) { }
-        public GUIContent(string text) : this(text, null, string.Empty) { }
-        public GUIContent(Texture image) : this(string.Empty, image, string.Empty) { }
-        public GUIContent(string text, Texture image) : this(text, image, string.Empty) { }
-        public GUIContent(string text, string tooltip) : this(text, null, tooltip) { }
-        public GUIContent(Texture image, string tooltip) : this(string.Empty, image, tooltip) { }
-
-        public GUIContent(string text, Texture image, string tooltip)
+        public GUIContent(string text)
         {
             this.text = text;
-            this.image = image;
-            this.tooltip = tooltip;
-        }
-
-        public GUIContent(GUIContent src)
-        {
-            text = src.text;
-            image = src.image;
-            tooltip = src.tooltip;
         }
 
         public string text { get; set; }
 
         public Texture image { get; set; }
 
-        public string tooltip { get; set; }
-
         public override string ToString()
         {
             return text;
         }
-    }
-
-    public class GUIStyleState
-    {
-        public Texture2D background { get; set; }
-
-        public Color textColor { get; set; }
     }
 
     public sealed class GUIStyle
@@ -112,37 +76,6 @@ namespace UnityEngine
         public GUIStyle()
         {
             name = string.Empty;
-            normal = new GUIStyleState();
-            hover = new GUIStyleState();
-            active = new GUIStyleState();
-            focused = new GUIStyleState();
-            onNormal = new GUIStyleState();
-            onHover = new GUIStyleState();
-            onActive = new GUIStyleState();
-            onFocused = new GUIStyleState();
-            normal.textColor = Color.black;
-            alignment = TextAnchor.UpperLeft;
-            fontStyle = FontStyle.Normal;
-            stretchWidth = true;
-        }
-
-        public GUIStyle(GUIStyle other) : this()
-        {
-            if (other == null) return;
-            name = other.name;
-            font = other.font;
-            fontSize = other.fontSize;
-            fontStyle = other.fontStyle;
-            alignment = other.alignment;
-            wordWrap = other.wordWrap;
-            richText = other.richText;
-            clipping = other.clipping;
-            fixedWidth = other.fixedWidth;
-            fixedHeight = other.fixedHeight;
-            stretchWidth = other.stretchWidth;
-            stretchHeight = other.stretchHeight;
-            normal.textColor = other.normal.textColor;
-            normal.background = other.normal.background;
         }
 
         public static GUIStyle none
@@ -151,25 +84,9 @@ namespace UnityEngine
         }
 
         public string name { get; set; }
-        public Font font { get; set; }
         public int fontSize { get; set; }
-        public FontStyle fontStyle { get; set; }
-        public TextAnchor alignment { get; set; }
-        public bool wordWrap { get; set; }
-        public bool richText { get; set; }
-        public TextClipping clipping { get; set; }
         public float fixedWidth { get; set; }
         public float fixedHeight { get; set; }
-        public bool stretchWidth { get; set; }
-        public bool stretchHeight { get; set; }
-        public GUIStyleState normal { get; set; }
-        public GUIStyleState hover { get; set; }
-        public GUIStyleState active { get; set; }
-        public GUIStyleState focused { get; set; }
-        public GUIStyleState onNormal { get; set; }
-        public GUIStyleState onHover { get; set; }
-        public GUIStyleState onActive { get; set; }
-        public GUIStyleState onFocused { get; set; }
 
         private const float Padding = 4f;
 
@@ -198,12 +115,6 @@ namespace UnityEngine
         {
             return "GUIStyle '" + name + "'";
         }
-    }
-
-    public enum TextClipping
-    {
-        Overflow = 0,
-        Clip = 1
     }
 
     public class GUIUtility

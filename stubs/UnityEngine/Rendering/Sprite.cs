@@ -1,18 +1,16 @@
-// Stand-in for Unity's Sprite and Font: they hold their texture, rectangle and pivot, and sprites compute their bounds; nothing is drawn.
+// Stand-in for Unity's Sprite and Font: sprites hold their rectangle and pivot and compute their bounds; nothing is drawn.
 using System;
 
 namespace UnityEngine
 {
     public sealed class Sprite : Object
     {
-        private Texture2D myTexture;
         private Rect myRect;
         private Vector2 myPivot;
         private float myPixelsPerUnit;
 
-        private Sprite(Texture2D texture, Rect rect, Vector2 pivotPixels, float pixelsPerUnit)
+        private Sprite(Rect rect, Vector2 pivotPixels, float pixelsPerUnit)
         {
-            myTexture = texture;
             myRect = rect;
             myPivot = pivotPixels;
             myPixelsPerUnit = pixelsPerUnit;
@@ -30,12 +28,10 @@ namespace UnityEngine
             if (rect.x < 0 || rect.y < 0 || rect.xMax > texture.width || rect.yMax > texture.height)
                 throw new ArgumentException("Could not create sprite: the rectangle is outside the texture");
             if (pixelsPerUnit <= 0) throw new ArgumentException("Could not create sprite: pixelsPerUnit must be positive");
-            Sprite s = new Sprite(texture, rect, new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit);
+            Sprite s = new Sprite(rect, new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit);
             s.name = texture.name;
             return s;
         }
-
-        public Texture2D texture { get { return myTexture; } }
 
         public Rect rect { get { return myRect; } }
 

@@ -89,8 +89,6 @@ namespace TMPro
             alignment = TextAlignmentOptions.TopLeft;
             enableWordWrapping = true;
             richText = true;
-            fontSizeMin = 18f;
-            fontSizeMax = 72f;
         }
 
         public virtual string text
@@ -125,8 +123,6 @@ namespace TMPro
         }
 
         public float fontSize { get; set; }
-        public float fontSizeMin { get; set; }
-        public float fontSizeMax { get; set; }
 
         // TMP's own property is of its FontStyles flags; the game sets it from UnityEngine.FontStyle, so that's the type here.
         public FontStyle fontStyle { get; set; }

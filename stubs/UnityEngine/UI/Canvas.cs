@@ -29,18 +29,6 @@ namespace UnityEngine
         }
 
         public Camera worldCamera { get; set; }
-        public float planeDistance { get; set; }
-        public string sortingLayerName { get; set; }
-        public float scaleFactor { get; set; }
-        public float referencePixelsPerUnit { get; set; }
-
-        public Canvas()
-        {
-            planeDistance = 100f;
-            scaleFactor = 1f;
-            referencePixelsPerUnit = 100f;
-            sortingLayerName = "Default";
-        }
     }
 
     public sealed class CanvasRenderer : Component

@@ -16,8 +16,6 @@ namespace UnityEngine.UI
             set { myColor = value; }
         }
 
-        public virtual Texture mainTexture { get { return null; } }
-
         public virtual bool raycastTarget { get; set; }
 
         public RectTransform rectTransform { get { return transform as RectTransform; } }
@@ -39,12 +37,6 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic
     {
-        protected MaskableGraphic()
-        {
-            maskable = true;
-        }
-
-        public bool maskable { get; set; }
     }
 
     public class Image : MaskableGraphic
@@ -53,21 +45,6 @@ namespace UnityEngine.UI
 
         public Sprite overrideSprite { get { return myOverride != null ? myOverride : sprite; } set { myOverride = value; } }
         private Sprite myOverride;
-
-        public bool fillCenter { get; set; }
-
-        public bool fillClockwise { get; set; }
-
-        public override Texture mainTexture
-        {
-            get { Sprite s = overrideSprite; return s != null ? s.texture : null; }
-        }
-
-        public Image()
-        {
-            fillCenter = true;
-            fillClockwise = true;
-        }
 
         // As Unity: the RectTransform takes the sprite's pixel size.
         public override void SetNativeSize()
@@ -82,17 +59,6 @@ namespace UnityEngine.UI
     {
         private string myText = string.Empty;
 
-        public Text()
-        {
-            fontSize = 14;
-            lineSpacing = 1f;
-            supportRichText = true;
-            alignment = TextAnchor.UpperLeft;
-            fontStyle = FontStyle.Normal;
-            resizeTextMinSize = 10;
-            resizeTextMaxSize = 40;
-        }
-
         public virtual string text
         {
             get { return myText; }
@@ -100,47 +66,11 @@ namespace UnityEngine.UI
         }
 
         public Font font { get; set; }
-        public int fontSize { get; set; }
-        public FontStyle fontStyle { get; set; }
-        public TextAnchor alignment { get; set; }
-        public float lineSpacing { get; set; }
-        public bool supportRichText { get; set; }
-        public int resizeTextMinSize { get; set; }
-        public int resizeTextMaxSize { get; set; }
-
-        public override Texture mainTexture { get { return null; } }
-    }
-
-    public struct Navigation
-    {
-        public enum Mode
-        {
-            None = 0,
-            Horizontal = 1,
-            Vertical = 2,
-            Automatic = 3,
-            Explicit = 4
-        }
-
-        public Mode mode { get; set; }
-
-        public static Navigation defaultNavigation
-        {
-            get { Navigation n = new Navigation(); n.mode = Mode.Automatic; return n; }
-        }
     }
 
     [RequireComponent(typeof(RectTransform))]
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, ISelectHandler, IDeselectHandler
     {
-        public enum Transition
-        {
-            None = 0,
-            ColorTint = 1,
-            SpriteSwap = 2,
-            Animation = 3
-        }
-
         private bool myInteractable = true;
 
         public bool interactable
@@ -151,21 +81,11 @@ namespace UnityEngine.UI
 
         public Graphic targetGraphic { get; set; }
 
-        public Transition transition { get; set; }
-
-        public Navigation navigation { get; set; }
-
         // As Unity: the target graphic, seen as an Image.
         public Image image
         {
             get { return targetGraphic as Image; }
             set { targetGraphic = value; }
-        }
-
-        public Selectable()
-        {
-            transition = Transition.ColorTint;
-            navigation = Navigation.defaultNavigation;
         }
 
         public virtual bool IsInteractable()
@@ -270,22 +190,14 @@ namespace UnityEngine.UI
         public ScrollRect()
         {
             horizontal = true;
-            vertical = true;
             movementType = MovementType.Elastic;
-            elasticity = 0.1f;
-            inertia = true;
-            decelerationRate = 0.135f;
             scrollSensitivity = 1f;
         }
 
         public RectTransform content { get; set; }
         public RectTransform viewport { get; set; }
         public bool horizontal { get; set; }
-        public bool vertical { get; set; }
         public MovementType movementType { get; set; }
-        public float elasticity { get; set; }
-        public bool inertia { get; set; }
-        public float decelerationRate { get; set; }
         public float scrollSensitivity { get; set; }
         public Scrollbar verticalScrollbar { get; set; }
         public ScrollbarVisibility verticalScrollbarVisibility { get; set; }
@@ -376,12 +288,6 @@ namespace UnityEngine.UI
 
     public class Mask : UIBehaviour
     {
-        public Mask()
-        {
-            showMaskGraphic = true;
-        }
-
-        public bool showMaskGraphic { get; set; }
     }
 
     public class RectMask2D : UIBehaviour
@@ -390,16 +296,6 @@ namespace UnityEngine.UI
 
     public class CanvasScaler : UIBehaviour
     {
-        public CanvasScaler()
-        {
-            scaleFactor = 1f;
-            referenceResolution = new Vector2(800f, 600f);
-            referencePixelsPerUnit = 100f;
-        }
-
-        public float scaleFactor { get; set; }
-        public Vector2 referenceResolution { get; set; }
-        public float referencePixelsPerUnit { get; set; }
     }
 
     [RequireComponent(typeof(Canvas))]
