@@ -15,12 +15,7 @@ namespace HsvColorPicker
 
         public ColorChangedEvent onValueChanged = new ColorChangedEvent();
 
-        public float H { get { return myH; } }
-        public float S { get { return myS; } }
-        public float V { get { return myV; } }
-        public float A { get { return myA; } }
-
-        // The colour made of H, S, V and A; setting it keeps its HSV and fires onValueChanged when it changes.
+        // The colour made of its hue, saturation, value and alpha; setting it keeps its HSV and fires onValueChanged when it changes.
         public Color CurrentColor
         {
             get
