@@ -19,7 +19,7 @@ namespace UnityPlayer
             myInput = input;
         }
 
-        /// <summary>Reads and runs the commands until the input ends, `quit`, or Application.Quit(); then shuts down. Returns the exit code (0).</summary>
+        /// <summary>Reads and runs the commands until the input ends or `quit`; then shuts down. Returns the exit code (0).</summary>
         public int run()
         {
             string line;
@@ -33,10 +33,6 @@ namespace UnityPlayer
                 try
                 {
                     goOn = execute(trimmed);
-                }
-                catch (QuitException)
-                {
-                    goOn = false;
                 }
                 catch (Exception e)
                 {
@@ -63,8 +59,6 @@ namespace UnityPlayer
             Console.Out.Flush();
             return 0;
         }
-
-        private sealed class QuitException : Exception { }
 
         private static string arg(string line, out string command)
         {
@@ -203,7 +197,7 @@ namespace UnityPlayer
             return true;
         }
 
-        /// <summary>Runs n frames, stopping the player if the game called Application.Quit().</summary>
+        /// <summary>Runs n frames.</summary>
         private static void runFrames(int n)
         {
             for (int i = 0; i < n; i++)
@@ -217,11 +211,6 @@ namespace UnityPlayer
                     Console.Out.WriteLine("[player] exception escaped frame " + PlayerLoop.framesRun + ": " + e);
                 }
                 Console.Out.Flush();
-                if (PlayerLoop.quitRequested)
-                {
-                    Console.Out.WriteLine("[player] the game called Application.Quit() during frame " + PlayerLoop.framesRun);
-                    throw new QuitException();
-                }
             }
         }
 

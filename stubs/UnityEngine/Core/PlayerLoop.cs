@@ -22,9 +22,6 @@ namespace UnityEngine
         /// </summary>
         public static List<string> lastGUIUnmatched { get; private set; } = new List<string>();
 
-        /// <summary>Set by Application.Quit(); the player stops when it sees it.</summary>
-        public static bool quitRequested { get; internal set; }
-
         /// <summary>The number of frames run so far (equals Time.frameCount).</summary>
         public static int framesRun { get { return Time.frameCount; } }
 
