@@ -145,8 +145,6 @@ namespace UnityEngine
             foreach (Component c in list) results.Add((T)(object)c);
         }
 
-        // ---- messages ----
-
         // ---- find ----
 
         public static GameObject Find(string name)

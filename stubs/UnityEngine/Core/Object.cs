@@ -59,7 +59,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)StandInRuntime.instantiate(original, null, false, null, null);
+            return (T)StandInRuntime.instantiate(original);
         }
 
         // ---- Destroy ----

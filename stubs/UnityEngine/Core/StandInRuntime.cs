@@ -510,7 +510,7 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- instantiate
 
-        internal static Object instantiate(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+        internal static Object instantiate(Object original)
         {
             if (ReferenceEquals(original, null) || original.myDestroyed)
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -535,32 +535,9 @@ namespace UnityEngine
                 cloneRoot.name = sourceRoot.name + "(Clone)";
                 cloneRoot.mySceneHandle = SceneManagement.SceneManager.activeHandle;
                 Transform t = cloneRoot.myTransform;
-                if (parent != null)
-                {
-                    t.myParent = parent;
-                    parent.myChildren.Add(t);
-                    if (position.HasValue)
-                    {
-                        t.position = position.Value;
-                        t.rotation = rotation.Value;
-                    }
-                    else if (worldPositionStays)
-                    {
-                        t.position = sourceRoot.myTransform.position;
-                        t.rotation = sourceRoot.myTransform.rotation;
-                    }
-                }
-                else if (position.HasValue)
-                {
-                    t.position = position.Value;
-                    t.rotation = rotation.Value;
-                }
-                else
-                {
-                    t.position = sourceRoot.myTransform.position;
-                    t.rotation = sourceRoot.myTransform.rotation;
-                    t.localScale = sourceRoot.myTransform.lossyScale;
-                }
+                t.position = sourceRoot.myTransform.position;
+                t.rotation = sourceRoot.myTransform.rotation;
+                t.localScale = sourceRoot.myTransform.lossyScale;
             }
             finally
             {

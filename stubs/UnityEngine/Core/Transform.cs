@@ -198,8 +198,6 @@ namespace UnityEngine
             return unscale(Quaternion.Inverse(myLocalRotation) * (inParent - myLocalPosition), myLocalScale);
         }
 
-        // ---- moves ----
-
         /// <summary>Copies the local values of another transform (used when a Transform is replaced by a RectTransform).</summary>
         internal void copyLocalFrom(Transform other)
         {
