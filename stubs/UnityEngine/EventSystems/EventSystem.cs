@@ -1,7 +1,8 @@
-// Stand-in for Unity's UnityEngine.EventSystems: nothing raycasts the UI, so the pointer is over no UI object unless the player says so;
-// the player clicks a UI object with EventSystem.standInClick(gameObject), which runs its IPointerClickHandler components as Unity would.
-using System;
+// Stand-in for Unity's UnityEngine.EventSystems: the pointer is over a UI object when a canvas's GraphicRaycaster finds a raycast-target
+// graphic under Input.mousePosition; the player clicks a UI object with EventSystem.standInClick(gameObject), which runs its
+// IPointerClickHandler components as Unity would.
 using System.Collections.Generic;
+using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
 {
@@ -9,15 +10,8 @@ namespace UnityEngine.EventSystems
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
-    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
 
     public class UIBehaviour : MonoBehaviour
     {
@@ -29,30 +23,12 @@ namespace UnityEngine.EventSystems
 
     public abstract class AbstractEventData
     {
-        protected bool m_Used;
-
-        public virtual bool used { get { return m_Used; } }
-
-        public virtual void Use() { m_Used = true; }
-
-        public virtual void Reset() { m_Used = false; }
     }
 
     public class BaseEventData : AbstractEventData
     {
-        private readonly EventSystem myEventSystem;
-
         public BaseEventData(EventSystem eventSystem)
         {
-            myEventSystem = eventSystem;
-        }
-
-        public BaseInputModule currentInputModule { get { return null; } }
-
-        public GameObject selectedObject
-        {
-            get { return myEventSystem != null ? myEventSystem.currentSelectedGameObject : null; }
-            set { if (myEventSystem != null) myEventSystem.SetSelectedGameObject(value, this); }
         }
     }
 
@@ -65,41 +41,12 @@ namespace UnityEngine.EventSystems
             Middle = 2
         }
 
-        public enum FramePressState
-        {
-            Pressed = 0,
-            Released = 1,
-            PressedAndReleased = 2,
-            NotChanged = 3
-        }
-
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
-            eligibleForClick = false;
-            pointerId = -1;
             button = InputButton.Left;
-            clickCount = 0;
         }
 
-        public GameObject pointerEnter { get; set; }
-        public GameObject lastPress { get; set; }
-        public GameObject rawPointerPress { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
-        public bool eligibleForClick { get; set; }
-        public int pointerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public float clickTime { get; set; }
-        public int clickCount { get; set; }
-        public Vector2 scrollDelta { get; set; }
-        public bool useDragThreshold { get; set; }
-        public bool dragging { get; set; }
         public InputButton button { get; set; }
-
-        public bool IsPointerMoving() { return delta.sqrMagnitude > 0f; }
-        public bool IsScrolling() { return scrollDelta.sqrMagnitude > 0f; }
     }
 
     public class EventSystem : UIBehaviour
@@ -108,14 +55,9 @@ namespace UnityEngine.EventSystems
         private GameObject mySelected;
         private bool mySelecting;
 
-        // PUBLIC stand-in API: whether IsPointerOverGameObject answers true (nothing raycasts the UI in the stand-in).
-        public static bool standInPointerOverGameObject { get; set; }
-
         public EventSystem()
         {
             ourSystems.Add(this);
-            sendNavigationEvents = true;
-            pixelDragThreshold = 10;
         }
 
         // The first EventSystem made (Unity: the first enabled one), until it is destroyed.
@@ -136,20 +78,6 @@ namespace UnityEngine.EventSystems
                 ourSystems.Insert(0, value);
             }
         }
-
-        public bool sendNavigationEvents { get; set; }
-
-        public int pixelDragThreshold { get; set; }
-
-        public GameObject firstSelectedGameObject { get; set; }
-
-        public GameObject currentSelectedGameObject { get { return mySelected; } }
-
-        public bool alreadySelecting { get { return mySelecting; } }
-
-        public bool isFocused { get { return true; } }
-
-        public BaseInputModule currentInputModule { get { return null; } }
 
         public void SetSelectedGameObject(GameObject selected)
         {
@@ -180,12 +108,45 @@ namespace UnityEngine.EventSystems
 
         public bool IsPointerOverGameObject()
         {
-            return standInPointerOverGameObject;
+            return raycast(Input.mousePosition);
         }
 
-        public bool IsPointerOverGameObject(int pointerId)
+        // Whether a UI object lies under a screen point, as the canvases' GraphicRaycasters find one: an active raycast-target graphic
+        // of a canvas that has an enabled GraphicRaycaster, whose rect holds the point.
+        private static bool raycast(Vector2 screenPoint)
         {
-            return standInPointerOverGameObject;
+            foreach (GraphicRaycaster raycaster in Object.FindObjectsOfType<GraphicRaycaster>())
+            {
+                Canvas canvas = raycaster.GetComponent<Canvas>();
+                if (!raycaster.isActiveAndEnabled || canvas == null || !canvas.isActiveAndEnabled) continue;
+                Ray ray = screenRay(canvas, screenPoint);
+                foreach (Graphic graphic in canvas.GetComponentsInChildren<Graphic>())
+                {
+                    if (graphic.isActiveAndEnabled && graphic.raycastTarget && contains(graphic.rectTransform, ray)) return true;
+                }
+            }
+            return false;
+        }
+
+        // As Unity's GraphicRaycaster.eventCamera and RectTransformUtility: a screen-space overlay canvas (or a camera one with no camera)
+        // has no camera and its world units are screen pixels; any other canvas sees the point through its camera.
+        private static Ray screenRay(Canvas canvas, Vector2 screenPoint)
+        {
+            Camera camera = null;
+            if (canvas.renderMode != RenderMode.ScreenSpaceOverlay) camera = canvas.worldCamera;
+            if (camera == null && canvas.renderMode == RenderMode.WorldSpace) camera = Camera.main;
+            return camera != null ? camera.ScreenPointToRay(screenPoint) : new Ray(new Vector3(screenPoint.x, screenPoint.y, -100f), Vector3.forward);
+        }
+
+        // Whether the ray meets the rect's plane inside the rect.
+        private static bool contains(RectTransform rect, Ray ray)
+        {
+            Vector3 normal = rect.forward;
+            float along = Vector3.Dot(normal, ray.direction);
+            if (Mathf.Abs(along) < 1e-6f) return false;
+            Vector3 point = ray.origin + ray.direction * (Vector3.Dot(normal, rect.position - ray.origin) / along);
+            Vector3 local = rect.InverseTransformPoint(point);
+            return rect.rect.Contains(new Vector2(local.x, local.y));
         }
 
         // PUBLIC stand-in API: the player clicks a UI object: pointer down, up and click go to its handlers
@@ -196,14 +157,8 @@ namespace UnityEngine.EventSystems
             EventSystem es = current;
             PointerEventData data = new PointerEventData(es);
             data.button = PointerEventData.InputButton.Left;
-            data.clickCount = 1;
-            data.eligibleForClick = true;
-            data.position = Input.mousePosition;
-            data.pressPosition = data.position;
             ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(target, data, ExecuteEvents.pointerDownHandler);
             GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
-            data.pointerPress = clickHandler;
-            data.rawPointerPress = target;
             ExecuteEvents.ExecuteHierarchy<IPointerUpHandler>(target, data, ExecuteEvents.pointerUpHandler);
             if (clickHandler == null) return false;
             ExecuteEvents.Execute<IPointerClickHandler>(clickHandler, data, ExecuteEvents.pointerClickHandler);
@@ -218,15 +173,8 @@ namespace UnityEngine.EventSystems
         public static readonly EventFunction<IPointerClickHandler> pointerClickHandler = (h, d) => h.OnPointerClick((PointerEventData)d);
         public static readonly EventFunction<IPointerDownHandler> pointerDownHandler = (h, d) => h.OnPointerDown((PointerEventData)d);
         public static readonly EventFunction<IPointerUpHandler> pointerUpHandler = (h, d) => h.OnPointerUp((PointerEventData)d);
-        public static readonly EventFunction<IPointerEnterHandler> pointerEnterHandler = (h, d) => h.OnPointerEnter((PointerEventData)d);
-        public static readonly EventFunction<IPointerExitHandler> pointerExitHandler = (h, d) => h.OnPointerExit((PointerEventData)d);
-        public static readonly EventFunction<IBeginDragHandler> beginDragHandler = (h, d) => h.OnBeginDrag((PointerEventData)d);
-        public static readonly EventFunction<IDragHandler> dragHandler = (h, d) => h.OnDrag((PointerEventData)d);
-        public static readonly EventFunction<IEndDragHandler> endDragHandler = (h, d) => h.OnEndDrag((PointerEventData)d);
-        public static readonly EventFunction<IScrollHandler> scrollHandler = (h, d) => h.OnScroll((PointerEventData)d);
         public static readonly EventFunction<ISelectHandler> selectHandler = (h, d) => h.OnSelect(d);
         public static readonly EventFunction<IDeselectHandler> deselectHandler = (h, d) => h.OnDeselect(d);
-        public static readonly EventFunction<ISubmitHandler> submitHandler = (h, d) => h.OnSubmit(d);
 
         // The components of target that handle T: enabled Behaviours, and any other component.
         private static List<T> Handlers<T>(GameObject target) where T : IEventSystemHandler
@@ -280,7 +228,6 @@ namespace UnityEngine.EventSystems
 
     public abstract class BaseInputModule : UIBehaviour
     {
-        public BaseInput input { get { return GetComponent<BaseInput>(); } }
     }
 
     public abstract class PointerInputModule : BaseInputModule
@@ -289,30 +236,11 @@ namespace UnityEngine.EventSystems
 
     public class StandaloneInputModule : PointerInputModule
     {
-        public string horizontalAxis { get; set; }
-        public string verticalAxis { get; set; }
-        public string submitButton { get; set; }
-        public string cancelButton { get; set; }
-        public bool forceModuleActive { get; set; }
-
-        public StandaloneInputModule()
-        {
-            horizontalAxis = "Horizontal";
-            verticalAxis = "Vertical";
-            submitButton = "Submit";
-            cancelButton = "Cancel";
-        }
     }
 
     // Reads Input as Unity's BaseInput does.
     public class BaseInput : UIBehaviour
     {
-        public virtual string compositionString { get { return string.Empty; } }
-        public virtual Vector2 mousePosition { get { return Input.mousePosition; } }
-        public virtual bool mousePresent { get { return true; } }
-        public virtual bool GetMouseButtonDown(int button) { return Input.GetMouseButtonDown(button); }
-        public virtual bool GetMouseButtonUp(int button) { return Input.GetMouseButtonUp(button); }
-        public virtual bool GetMouseButton(int button) { return Input.GetMouseButton(button); }
     }
 
     public abstract class BaseRaycaster : UIBehaviour

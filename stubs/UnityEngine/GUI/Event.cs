@@ -49,20 +49,6 @@ namespace UnityEngine
             keyCode = KeyCode.None;
         }
 
-        public Event(Event other)
-        {
-            if (other == null) throw new ArgumentNullException("other");
-            type = other.type;
-            keyCode = other.keyCode;
-            character = other.character;
-            mousePosition = other.mousePosition;
-            delta = other.delta;
-            button = other.button;
-            clickCount = other.clickCount;
-            modifiers = other.modifiers;
-            commandName = other.commandName;
-        }
-
         // The event the current OnGUI call handles. Starts as a Layout event; the player sets it.
         public static Event current
         {
@@ -72,23 +58,13 @@ namespace UnityEngine
 
         public EventType type { get; set; }
 
-        public EventType rawType { get { return type; } }
-
         public KeyCode keyCode { get; set; }
 
         public char character { get; set; }
 
         public Vector2 mousePosition { get; set; }
 
-        public Vector2 delta { get; set; }
-
-        public int button { get; set; }
-
-        public int clickCount { get; set; }
-
         public EventModifiers modifiers { get; set; }
-
-        public string commandName { get; set; }
 
         public bool shift
         {
@@ -108,22 +84,6 @@ namespace UnityEngine
             set { modifiers = value ? modifiers | EventModifiers.Alt : modifiers & ~EventModifiers.Alt; }
         }
 
-        public bool command
-        {
-            get { return (modifiers & EventModifiers.Command) != 0; }
-            set { modifiers = value ? modifiers | EventModifiers.Command : modifiers & ~EventModifiers.Command; }
-        }
-
-        public bool capsLock
-        {
-            get { return (modifiers & EventModifiers.CapsLock) != 0; }
-        }
-
-        public bool functionKey
-        {
-            get { return (modifiers & EventModifiers.FunctionKey) != 0; }
-        }
-
         public bool isKey
         {
             get { return type == EventType.KeyDown || type == EventType.KeyUp; }
@@ -136,16 +96,6 @@ namespace UnityEngine
                 return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseMove
                     || type == EventType.MouseDrag || type == EventType.ContextClick;
             }
-        }
-
-        public bool isScrollWheel
-        {
-            get { return type == EventType.ScrollWheel; }
-        }
-
-        public void Use()
-        {
-            type = EventType.Used;
         }
 
         // Stand-in convenience for the player: a key event.
