@@ -70,13 +70,6 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { myFloats[name] = value; }
 
-        public float GetFloat(string name)
-        {
-            float f;
-            if (myFloats.TryGetValue(name, out f)) return f;
-            return 0f;
-        }
-
         public void SetColor(string name, Color value) { myColors[name] = value; myVectors.Remove(name); }
 
         public Color GetColor(string name)
