@@ -25,11 +25,16 @@ namespace Game.Tests.Jobs
                 Assert.Contains("\"walk1/0\"", File.ReadAllText(Path.Combine(animation, "custom", "newobjectMA.txt")));
                 Assert.Contains("\"Animation/custom/newobject\"", File.ReadAllText(registry));
 
-                // an existing animator: a key frame set at frame 3 and the last frame marked at 7 on the timeline
-                new PlayerSession().run("frames 30", "key ctrl+M", "frames 150", "click CategoriesDropDownList/List/ListButton1", "frames 5",
+                // an existing animator: a key frame set at frame 3 and the last frame marked at 7 on the timeline; saved, then opened
+                // again by New / open, leaving the editing unsaved: its base part is saved as a part, so it opens with that part
+                string reopened = new PlayerSession().run("frames 30", "key ctrl+M", "frames 150", "click CategoriesDropDownList/List/ListButton1", "frames 5",
                     "click ObjectsDropDownList/dropdownList/foreground/DropdownButton", "frames 5", "click DropdownListButton7", "frames 20",
                     "click ctrl+Canvas/TimelinePanel/TimelineGrid/Frame3", "frames 5", "click shift+Canvas/TimelinePanel/TimelineGrid/Frame7",
-                    "frames 5", "click SaveButton", "frames 10", "quit");
+                    "frames 5", "click SaveButton", "frames 10", "click NewObjectButton", "frames 30", "click Action_button", "frames 30",
+                    "click Cancel_button", "frames 30", "screen", "quit");
+                Assert.Contains("open composite object with name: bgtasckline", reopened);
+                Assert.DoesNotContain("Exception", reopened);
+                Assert.Matches(@"MA: bgtasckline \([^)]*\)\r?\n +MA: bgtasckline ", reopened);
                 string edited = File.ReadAllText(Path.Combine(animation, "custom", "bgtascklineMA.txt"));
                 Assert.Matches("\"frame\": *3", edited);
                 Assert.Matches("\"compositeFrameCount\": *8", edited);

@@ -205,7 +205,7 @@ namespace ni.leveleditor {
 					clear = new Vector3(mp.x, mp.y, getZForNewObject());
 				}
 				tdc.setPosition(clear);
-				mainMeshAnimator.addPart(partName, animator, Vector3.zero);
+				mainMeshAnimator.addPart(partName, animator, Vector3.zero, true);
 				setEditMode(vEntity);
 
 				myEntities.Add(vEntity);
