@@ -98,7 +98,7 @@ namespace ni.manuscript.expressions.functions
 
 
             Vector2 dir = (pointDotPos - fromPos);
-            dir /= dir.magnitude * myDistance;
+            dir = dir / dir.magnitude * myDistance;
 
             SteeringVelocityUtils.lookAtDirection(dir, arrow.transform, 1f);
 
