@@ -277,7 +277,7 @@ namespace ni.game.based
             JsonSerializer foreground = serializer.addObject("foreground");
             myForeground.serialize(foreground);
 
-            if (myBriefing != null || myAfterword != null || myDialogs.Count > 0 || myScripts.Count > 0)
+            if (myBriefing != null || myAfterword != null || myForewordComics != null || myAfterwordComics != null || myDialogs.Count > 0 || myScripts.Count > 0)
             {
                 JsonSerializer.Array scenarios = serializer.addArray("scenarios");
                 if (myBriefing != null)
