@@ -190,7 +190,7 @@ namespace ni.game.based
 	    public Vector2 getSizeInPixels()
 		{
             Sprite s = getRenderer().sprite;
-			return s.rect.size / s.pixelsPerUnit;
+			return s.rect.size;
 		}
 
         protected override void setMaterialSettings(MaterialSettings settings)
