@@ -109,10 +109,10 @@ namespace ni.game.based {
         }
 
         public void applyMesh() {
-            myResName = Str.create(getAnimationObjectNameDropDownList().value);
+            Str resName = Str.create(getAnimationObjectNameDropDownList().value);
 
-            if (!Str.isNullOrEmpty(myResName)) {
-                setMesh(myResName);
+            if (!Str.isNullOrEmpty(resName)) {
+                setMesh(resName);
 
                 setSequence(sequence);
                 setFrame(frameIndex);
@@ -386,7 +386,7 @@ namespace ni.game.based {
                         },
                         () => { // Activation condition
                             if (this != null) {
-                                return isActiveAndEnabled;
+                                return isActiveAndEnabled && myEnabled;
                             } else {
                                 return false;
                             }
