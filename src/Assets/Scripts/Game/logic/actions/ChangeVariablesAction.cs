@@ -89,7 +89,7 @@ namespace ni.game.logic.actions
             {
                 process(expression, '+', createAddOperation);
             }
-            else if (expression.Contains("-"))
+            else if (expression.Contains("-") && !expression.Contains("="))
             {
                 process(expression, '-', createMinusOperation);
             }
