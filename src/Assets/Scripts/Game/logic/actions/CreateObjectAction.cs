@@ -169,6 +169,7 @@ namespace ni.game.logic.actions
 				{
 					tween.setTweenCompletedDelegate (()=> {
 						finishProcess(entity, newEntity);
+						complete();
 					});
 					tween.rewind ();
 					TweenEngine.addTween (tween);
@@ -177,15 +178,14 @@ namespace ni.game.logic.actions
 				else
 				{
 					finishProcess(entity, newEntity);
+					complete();
 				}
 			}
 			else
 			{
 				finishProcess(entity, newEntity);
+				complete();
 			}
-
-
-            complete();
         }
 
         private void finishProcess(VersionedEntity entity, VersionedEntity newEntity)
