@@ -70,8 +70,11 @@ namespace ni.game.logic.actions
 
 
 			NameComponent name = entity.getComponent<NameComponent>(NameComponent.index);
-			name.MarkedAsDestroyed = true;
-			NameComponent.removeEntity (name.Name, entity);
+			if (name != null)
+			{
+				name.MarkedAsDestroyed = true;
+				NameComponent.removeEntity (name.Name, entity);
+			}
 
 
 			if (myAnimation == "destroyTween")
