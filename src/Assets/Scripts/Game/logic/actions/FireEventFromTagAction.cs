@@ -59,6 +59,7 @@ namespace ni.game.logic.actions
                             value = parameters[1];
                         }
                         Core.eventRouter.fireEvent(new TagEvent(tag, value));
+                        complete();
                         return;
                     }
                 }
