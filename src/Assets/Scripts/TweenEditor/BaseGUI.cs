@@ -19,6 +19,10 @@ namespace TweenEditor
         protected float startValue = -10f;
         protected float finishValue = 10f;
 
+        private string durationText;
+        private string startValueText;
+        private string finishValueText;
+
         private TweenEaseFunc myTweenFunction = EaseLinear.easeNone;
         private TweenSetter myTweenSetter;
         private Type chosenGroup;
@@ -156,13 +160,21 @@ namespace TweenEditor
             tweenName = GUILayout.TextField(tweenName, 25);
 
             GUILayout.Label("duration: ");
-            duration = NIMathUtils.ParseToFloat(GUILayout.TextField(duration.ToString(), 25));
+            durationText = GUILayout.TextField(fieldText(durationText, duration), 25);
+            duration = NIMathUtils.ParseToFloat(durationText);
 
             GUILayout.Label("startValue: ");
-            startValue = NIMathUtils.ParseToFloat(GUILayout.TextField(startValue.ToString(), 25));
+            startValueText = GUILayout.TextField(fieldText(startValueText, startValue), 25);
+            startValue = NIMathUtils.ParseToFloat(startValueText);
 
             GUILayout.Label("endValue: ");
-            finishValue = NIMathUtils.ParseToFloat(GUILayout.TextField(finishValue.ToString(), 25));
+            finishValueText = GUILayout.TextField(fieldText(finishValueText, finishValue), 25);
+            finishValue = NIMathUtils.ParseToFloat(finishValueText);
+        }
+
+        private string fieldText(string text, float value)
+        {
+            return text != null && NIMathUtils.ParseToFloat(text) == value ? text : value.ToString();
         }
 
         private void easeTypesGUI()
