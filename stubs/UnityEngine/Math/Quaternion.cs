@@ -53,6 +53,17 @@ namespace UnityEngine
             return res;
         }
 
+        // Unity's equality: the two rotations are the same to within a small tolerance.
+        public static bool operator ==(Quaternion lhs, Quaternion rhs)
+        {
+            return Dot(lhs, rhs) > 1F - 0.000001F;
+        }
+
+        public static bool operator !=(Quaternion lhs, Quaternion rhs)
+        {
+            return !(lhs == rhs);
+        }
+
         public static float Dot(Quaternion a, Quaternion b)
         {
             return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;

@@ -4,6 +4,9 @@ namespace TweenEditor.setter
 {
     public class SetterRotationX : TweenSetterContainer
     {
+        private Vector3 myLastEuler;
+        private Quaternion myLastRotation;
+
         /**
          * constructor without initializer
          */
@@ -27,8 +30,12 @@ namespace TweenEditor.setter
          */
         override public void setterImpl(object value)
         {
-            Vector3 euler = (myTarget as Transform).localRotation.eulerAngles;
-            (myTarget as Transform).localRotation = Quaternion.Euler((float)value, euler.y, euler.z);
+            Quaternion current = (myTarget as Transform).localRotation;
+            Vector3 euler = (current == myLastRotation) ? myLastEuler : current.eulerAngles;
+            euler.x = (float)value;
+            myLastEuler = euler;
+            myLastRotation = Quaternion.Euler(euler);
+            (myTarget as Transform).localRotation = myLastRotation;
         }
     }
 }
