@@ -947,6 +947,10 @@ public class MeshAnimator : ISerializable
                 item.add("atlas", resPath);
                 item.add("format", json.getString("format", string.Empty));
                 item.add("category", "splineAnimator");
+                if (myObjects.ContainsKey(name))
+                {
+                    continue;
+                }
                 myObjects.Add(name, item);
                 myDuplicateCheckMap.Add(name);
             }
