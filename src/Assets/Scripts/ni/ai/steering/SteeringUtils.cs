@@ -9,7 +9,9 @@ namespace ni.ai.steering {
 		public static void lookAtDirection(Vector2 direction, Rigidbody rb, float angle) {
 			direction.Normalize();
 			if (direction.sqrMagnitude > 0.001f) {
-				rb.AddTorque(new Vector3(0, 0, 10 * Time.deltaTime));
+				float zAngle = rb.transform.eulerAngles.z;
+				float delta = Mathf.LerpAngle(zAngle, vectorToOrientation(direction) * Mathf.Rad2Deg, angle) - zAngle;
+				rb.AddTorque(new Vector3(0, 0, 10 * delta * Mathf.Deg2Rad * Time.deltaTime));
 			}
 
 		}
