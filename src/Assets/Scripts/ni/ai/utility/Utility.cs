@@ -130,11 +130,15 @@ namespace ni.ai.utility {
 
 		public static bool operator ==(Utility a, Utility b)
 		{
+			if (object.ReferenceEquals(a, null) || object.ReferenceEquals(b, null))
+				return object.ReferenceEquals(a, b);
 			return a.Value.equal(b.Value) && a.Weight.equal(b.Weight);
 		}
 
 		public static bool operator !=(Utility a, Utility b)
 		{
+			if (object.ReferenceEquals(a, null) || object.ReferenceEquals(b, null))
+				return !object.ReferenceEquals(a, b);
 			return NIMathUtils.notEqual(a.Value, b.Value) || NIMathUtils.notEqual(a.Weight, b.Weight);
 		}
 
