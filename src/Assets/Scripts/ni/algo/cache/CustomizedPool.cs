@@ -23,7 +23,9 @@ namespace ni.algo.cache {
 		//---------------------------------------------------------------------------------------
 		public void registerType<TObject>(Type type, int initialSize, bool preCreateObjects = false, ICreator creator = null, IAllocator allocator = null, IDisposer disposer = null) {
 			ObjectsPool pool = new ObjectsPool(initialSize, creator, allocator, disposer);
-			for (int i = 0; preCreateObjects &&  i < initialSize; i++) pool.dispose(pool.allocPooledObject());
+			List<object> preCreated = new List<object>();
+			for (int i = 0; preCreateObjects &&  i < initialSize; i++) preCreated.Add(pool.allocPooledObject());
+			for (int i = 0; i < preCreated.Count; i++) pool.dispose(preCreated[i]);
 
 			myPools.Add(type, pool);
 
@@ -33,7 +35,9 @@ namespace ni.algo.cache {
         public void registerLandingBaseObject(Type type, int initialSize, bool preCreateObjects = false) {
 			BaseObjectLandingController landingController = new BaseObjectLandingController(type);
 			ObjectsPool                      pool         = new ObjectsPool(initialSize, landingController, landingController, landingController);
-			for (int i = 0; preCreateObjects &&  i < initialSize; i++) pool.dispose(pool.allocPooledObject());
+			List<object>                     preCreated   = new List<object>();
+			for (int i = 0; preCreateObjects &&  i < initialSize; i++) preCreated.Add(pool.allocPooledObject());
+			for (int i = 0; i < preCreated.Count; i++) pool.dispose(preCreated[i]);
 
 			myPools.Add(type, pool);
 
