@@ -82,6 +82,10 @@ namespace ni.game.logic
 		public void serialize ( JsonSerializer serializer )
 		{
 			serializer.add ( "action", myAction );
+			if ( myParameter != null )
+			{
+				serializer.add ( "parameter", myParameter.ToString () );
+			}
 			myCondition.serialize ( serializer );
 			if ( myUnlistenAfterCompleted )
 			{
