@@ -94,7 +94,7 @@ namespace ni.leveleditor {
 				var part = myParts[myPartNames[i]].getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.index);
 				var animator = part.meshAnimator;
 				var localPosition = new Vector3(animator.transform.localPosition.x,
-					animator.transform.localPosition.y, -zOffset *((mainIndex - i)));
+					animator.transform.localPosition.y, zOffset *((mainIndex - i)));
 				animator.transform.localPosition = localPosition;
 			}
 
@@ -102,7 +102,7 @@ namespace ni.leveleditor {
 				var part = myParts[myPartNames[i]].getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.index);
 				var animator = part.meshAnimator;
 				var localPosition = new Vector3(animator.transform.localPosition.x,
-					animator.transform.localPosition.y, zOffset *(i - mainIndex));
+					animator.transform.localPosition.y, -zOffset *(i - mainIndex));
 				animator.transform.localPosition = localPosition;
 			}
 		}
@@ -219,11 +219,14 @@ namespace ni.leveleditor {
 
 		public void addKeyFrameToSequence(KeyFrame keyFrame, Sequence sequence) {
 			if (sequence.myCameras != null) {
+				var first = true;
 				for (var j = 0; j < sequence.myCameras.size(); j++) {
 					var camera = sequence.myCameras[j];
 					if (camera == null)
 						continue;
-					addKeyFrameToSequence(keyFrame, camera);
+					addKeyFrameToSequence(first ? keyFrame : setupKeyFrame(new KeyFrame(), keyFrame.myPartName,
+						(MeshAnimator)keyFrame.myPart, keyFrame.myFrame), camera);
+					first = false;
 				}
 			} else {
 				if (sequence.myKeyFrames == null) {
