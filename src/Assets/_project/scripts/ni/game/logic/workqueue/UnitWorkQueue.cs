@@ -199,6 +199,8 @@ namespace ni.game.logic.workqueue {
             Str role = component6.myGameObjectDescriptor.getRole();
             int workersToRemove = getWorkersToRemove(role);
             if (workersToRemove > 0) {
+                getWorkersOutOfBaseSet(role).Remove(worker);
+                getFreeWorkersOutOfBaseSet(role).Remove(worker);
                 removeWorker(worker);
                 setWorkersToRemove(role, workersToRemove - 1);
             } else {
@@ -266,15 +268,18 @@ namespace ni.game.logic.workqueue {
 
         public static void unRegisterWorkersAmount(Str role, int count) {
             HashSet<VersionedEntity> workersAtBaseSet = getWorkersAtBaseSet(role);
-            if (workersAtBaseSet.Count > 0) {
-                foreach (VersionedEntity current in workersAtBaseSet) {
-                    workersAtBaseSet.Remove(current);
-                    removeWorker(current);
-                    break;
+            for (int i = 0; i < count; i++) {
+                if (workersAtBaseSet.Count > 0) {
+                    foreach (VersionedEntity current in workersAtBaseSet) {
+                        workersAtBaseSet.Remove(current);
+                        getFreeWorkersAtBaseSet(role).Remove(current);
+                        removeWorker(current);
+                        break;
+                    }
                 }
-            }
-            else {
-                myWorkersRemove[role]++;
+                else {
+                    myWorkersRemove[role]++;
+                }
             }
         }
 
