@@ -96,6 +96,12 @@ namespace ni.game.logic.features
 				Core.gameplayProcessor.removeFramesListener(lAr);
 			}
 
+			FunctionJob jPrev = bbc.myBlackboard[str_idleJobPatrol] as FunctionJob;
+			if (jPrev != null)
+			{
+				Core.gameplayProcessor.cancelJob(jPrev);
+			}
+
 			FunctionJob idleJob = null;
 			FrameListener listenerA = null;
 			FrameListener listenerB = null;
