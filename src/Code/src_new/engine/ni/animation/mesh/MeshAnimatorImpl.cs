@@ -273,16 +273,16 @@ namespace ni.animation.mesh
         {
             VoidDelegate ret = delegate()
             {
+                base.stop(null);
+                isStopping = false;
                 if (endOfAnimation != null)
                 {
-                    base.stop(null);
-                    isStopping = false;
                     endOfAnimation();
                 }
             };
 
             _setSequence(sequence.myOutSequence.myIndex, false, true);
-            sequence.myOutSequence.myEndOfAnimation = () =>
+            myCurrentSequence.myEndOfAnimation = () =>
             {
                 ret();
                 return true;
@@ -302,7 +302,7 @@ namespace ni.animation.mesh
             };
 
             _setSequence(sequence.myInSequence.myIndex, false, true);
-            sequence.myInSequence.myEndOfAnimation = () =>
+            myCurrentSequence.myEndOfAnimation = () =>
             {
                 ret();
                 return false;
@@ -1039,7 +1039,7 @@ namespace ni.animation.mesh
             }
 
             CurFrameTime -= dt;
-            if (CurFrameTime < 0)
+            if (CurFrameTime <= 0)
             {
                 float framesTime = -CurFrameTime % mySequenceFrameTime;
                 int framesCount = (int) (-CurFrameTime / mySequenceFrameTime) + 1;
@@ -1068,7 +1068,7 @@ namespace ni.animation.mesh
                     }
                 }
 
-                if (!isComposite() && myCurrentSequence.myFrames.Length > 0)
+                if (!isComposite() && myCurrentSequence.myFrames != null && myCurrentSequence.myFrames.Length > 0)
                 {
                     Frame frame = myCurrentSequence.myFrames[CurFrameIndex];
                     myMesh.vertices = frame.vertices;
@@ -1221,7 +1221,7 @@ namespace ni.animation.mesh
                         {
                             Sequence sequenceByCamera = sequence.myCameras[c];
 
-                            if (sequenceByCamera.myKeyFrames != null)
+                            if (sequenceByCamera != null && sequenceByCamera.myKeyFrames != null)
                             {
                                 for (int a = sequenceByCamera.myKeyFrames.size() - 1; a >= 0; a--)
                                 {
@@ -1274,6 +1274,11 @@ namespace ni.animation.mesh
             {
                 for (int i = 0; i < sequence.myCameras.size(); i++)
                 {
+                    if (sequence.myCameras[i] == null)
+                    {
+                        continue;
+                    }
+
                     if (sequence.myCameras[i].mySequenceParts == null)
                     {
                         sequence.myCameras[i].mySequenceParts = new List<SequencePart>();
@@ -1728,7 +1733,7 @@ namespace ni.animation.mesh
                         animator = createFromResource(partName, myGameplayTime);
                     }
                     
-                    myCommands = KeyFrameCommand.loadCommandsFromJson(serializer, "commands");
+                    myCommands = KeyFrameCommand.loadCommandsFromJson(part, "commands");
                     KeyFrameCommand.doCommands(this, animator, myCommands);
                     addPart(part.getStr("partName", Str.create("part")),
                             animator,
