@@ -185,7 +185,7 @@ namespace ni.game.based.ui
         private void setFontStyle(string fontStyle)
         {
             FontStyle.value = fontStyle;
-            if (fontStyle != myOldFontStyle)
+            if (fontStyle != myOldFontStyle || myFontStyle == null)
             {
                 myOldFontStyle = fontStyle;
                 myFontStyle = Core.fontStyles.getFontStyle(Str.create(fontStyle));
