@@ -148,7 +148,7 @@ namespace ni.animation.mesh {
                     }
                 }
 
-                KeyPoint a = myKeyPoints[nextIndex - 1];
+                KeyPoint a = myKeyPoints[Mathf.Max(nextIndex - 1, 0)];
                 KeyPoint b = myKeyPoints[nextIndex];
 
                 float aToBTime = splineTime - a.time;
