@@ -62,9 +62,8 @@ namespace ni.game.logic.features {
 
         // --------------------------------------------------------------------
         private FrameListener createLambda(ni.ee.VersionedEntity from) {
-            bool bMore = true;
+            Dictionary<VersionedEntity, bool> bMoreByEntity = new Dictionary<VersionedEntity, bool>();
             TransformDataComponent tdcFrom = from.getComponent<TransformDataComponent>(TransformDataComponent.index);
-            Vector2 fromPivot = DotsComponent.getDotAbsolutePositionForEntity((Entity)from, SystemStrings.str_pivot) - tdcFrom.pivot;
 
             switch (myComparePoints) {
             case "pivots":
@@ -75,19 +74,25 @@ namespace ni.game.logic.features {
                         return;
                     }
 
+                    Vector2 fromPivot = DotsComponent.getDotAbsolutePositionForEntity((Entity)from, SystemStrings.str_pivot) - tdcFrom.pivot;
+
                     for (int i = 0; i < entities.Count; i++) {
                         VersionedEntity entity = entities[i];
                         TransformDataComponent tdc = entity.getComponent<TransformDataComponent>(TransformDataComponent.index);
                         Vector2 pivot = DotsComponent.getDotAbsolutePositionForEntity((Entity)entity, SystemStrings.str_pivot) - tdc.pivot;
                         Vector2 vDist = fromPivot - pivot;
+                        bool bMore;
+                        if (!bMoreByEntity.TryGetValue(entity, out bMore)) {
+                            bMore = true;
+                        }
 
                         if (vDist.magnitude < myDistance && bMore) {
-                            bMore = false;
+                            bMoreByEntity[entity] = false;
                             ActionBase.processAllActions(
                                 this, myActionsLess, myActWithTo ? entity : from, () => { }
                             );
                         } else if (vDist.magnitude > myDistance && !bMore) {
-                            bMore = true;
+                            bMoreByEntity[entity] = true;
                             ActionBase.processAllActions(
                                 this, myActionsMore, myActWithTo ? entity : from, () => { }
                             );
@@ -103,18 +108,24 @@ namespace ni.game.logic.features {
                         return;
                     }
 
+                    Vector2 fromPivot = DotsComponent.getDotAbsolutePositionForEntity((Entity)from, SystemStrings.str_pivot) - tdcFrom.pivot;
+
                     for (int i = 0; i < entities.Count; i++) {
                         VersionedEntity entity = entities[i];
                         TransformDataComponent tdc = entity.getComponent<TransformDataComponent>(TransformDataComponent.index);
                         Vector2 vDist = fromPivot - tdc.positionAsVector2();
+                        bool bMore;
+                        if (!bMoreByEntity.TryGetValue(entity, out bMore)) {
+                            bMore = true;
+                        }
 
                         if (vDist.magnitude < myDistance && bMore) {
-                            bMore = false;
+                            bMoreByEntity[entity] = false;
                             ActionBase.processAllActions(
                                 this, myActionsLess, myActWithTo ? entity : from, () => { }
                             );
                         } else if (vDist.magnitude > myDistance && !bMore) {
-                            bMore = true;
+                            bMoreByEntity[entity] = true;
                             ActionBase.processAllActions(
                                 this, myActionsMore, myActWithTo ? entity : from, () => { }
                             );
@@ -135,14 +146,18 @@ namespace ni.game.logic.features {
                         TransformDataComponent tdc = entity.getComponent<TransformDataComponent>(TransformDataComponent.index);
                         Vector2 pivot = DotsComponent.getDotAbsolutePositionForEntity((Entity)entity, SystemStrings.str_pivot) - tdc.pivot;
                         Vector2 vDist = tdcFrom.positionAsVector2() - pivot;
+                        bool bMore;
+                        if (!bMoreByEntity.TryGetValue(entity, out bMore)) {
+                            bMore = true;
+                        }
 
                         if (vDist.magnitude < myDistance && bMore) {
-                            bMore = false;
+                            bMoreByEntity[entity] = false;
                             ActionBase.processAllActions(
                                 this, myActionsLess, myActWithTo ? entity : from, () => { }
                             );
                         } else if (vDist.magnitude > myDistance && !bMore) {
-                            bMore = true;
+                            bMoreByEntity[entity] = true;
                             ActionBase.processAllActions(
                                 this, myActionsMore, myActWithTo ? entity : from, () => { }
                             );
@@ -163,14 +178,18 @@ namespace ni.game.logic.features {
                         VersionedEntity entity = entities[i];
                         TransformDataComponent tdc = entity.getComponent<TransformDataComponent>(TransformDataComponent.index);
                         Vector2 vDist = tdcFrom.positionAsVector2() - tdc.positionAsVector2();
+                        bool bMore;
+                        if (!bMoreByEntity.TryGetValue(entity, out bMore)) {
+                            bMore = true;
+                        }
 
                         if (vDist.magnitude < myDistance && bMore) {
-                            bMore = false;
+                            bMoreByEntity[entity] = false;
                             ActionBase.processAllActions(
                                 this, myActionsLess, myActWithTo ? entity : from, () => { }
                             );
                         } else if(vDist.magnitude > myDistance && !bMore) {
-                            bMore = true;
+                            bMoreByEntity[entity] = true;
                             ActionBase.processAllActions(
                                 this, myActionsMore, myActWithTo ? entity : from, () => { }
                             );
