@@ -56,6 +56,7 @@ namespace ni.leveleditor
 			if (myLockDotMovingCheckbox != null)
 			{
 				myLockDotMovingCheckbox.setChecked(LevelEditor.isDotMovingLocked(dot));
+				myLockDotMovingCheckbox.removeAllListeners();
 				myLockDotMovingCheckbox.addListener(
 					(NIButtonBase btn) =>
 					{
