@@ -64,7 +64,7 @@ namespace ni.animation
 					int fps = framesAmountString.ParseToInt ();
 					sequence.add ("fps", fps);
 
-					return i + 1;
+					return i;
 				}
 
 				if (line.Contains ("u=")) 
@@ -334,6 +334,7 @@ namespace ni.animation
 					if (pivot == null) 
 					{
 						Debug.LogError ("Pivot is missing: " + currentObjectName);
+						continue;
 					}
 
 					float fWidth = spriteSourceSize.getFloat ("w", 0);	
