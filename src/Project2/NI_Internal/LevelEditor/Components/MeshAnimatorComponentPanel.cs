@@ -228,7 +228,8 @@ namespace ni.leveleditor
                 
                 myColorPicker = ColorPickerWindow.create(initColor, (color)=>
                 {
-                    myCurrentMeshAnimator.setRGBT(new Vector4(color.r, color.g, color.b, color.a));
+                    if (myCurrentMeshAnimator != null)
+                        myCurrentMeshAnimator.setRGBT(new Vector4(color.r, color.g, color.b, color.a));
                     myRedSpinControl.setValue(color.r * 255.0f, false);
                     myGreenSpinControl.setValue(color.g * 255.0f, false);
                     myBlueSpinControl.setValue(color.b * 255.0f, false);
