@@ -249,6 +249,10 @@ namespace ni.leveleditor.meshanimator
 
         public void clear()
         {
+            for (var i = 0; i < myItems.Count; i++)
+            {
+                myItems[i].setActive(false);
+            }
             myItems.Clear();
             myItemSize.Clear();
             myFirstVisibleItemIndex = 0;
