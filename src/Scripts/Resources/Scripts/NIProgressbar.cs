@@ -90,13 +90,15 @@ namespace ni.game.based.ui {
             mySpritesPath = pathToImage;
 
             Resource<Sprite> background = Core.resourceManager.getResource<Sprite>(Str.create(pathToImage + "_0"));
-            if (background.resObject == null) {
+            if (background == null || background.resObject == null) {
                 log.e("red", "NIProgressbar", "Sprite \"" + pathToImage + "_0\" not found in progressbar \"" + name + "\"");
             }
             gameObject.GetOrCreate<SpriteRenderer>();
             setCollider(gameObject.GetOrCreate<BoxCollider>());
-            setSprite(background.resObject);
-            setColliderSize(background.resObject.bounds.size.x, background.resObject.bounds.size.y);
+            if (background != null && background.resObject != null) {
+                setSprite(background.resObject);
+                setColliderSize(background.resObject.bounds.size.x, background.resObject.bounds.size.y);
+            }
 
             if (getMyBar() != null) {
                 getMyBar().setTexture(Str.create(pathToImage + "_bar"));
