@@ -225,7 +225,7 @@ namespace ni.game.logic
 			}
 			NameComponent nc = entity.getComponent<NameComponent>(NameComponent.index);
 
-			return getGameObjectDescriptor(component.meshAnimator.getName(), component.meshAnimator.getCurrentSequenceName(), nc.Name);
+			return getGameObjectDescriptor(component.meshAnimator.getName(), component.meshAnimator.getCurrentSequenceName(), nc != null ? nc.Name : null);
 		}
 
 		public GameObjectDescriptor getGameObjectDescriptor(Str name, Str sequence, Str ObjName)
