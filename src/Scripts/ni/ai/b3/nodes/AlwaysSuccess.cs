@@ -13,7 +13,7 @@ namespace ni.ai.b3.nodes {
 		}
 		
 		public override NodeResult doJob(VersionedEntity entity, Blackboard blackboard, NodeResult childResult = NodeResult.Running) {
-			if (myContent != null) {
+			if (myContent != null && childResult == NodeResult.Running) {
 				blackboard.pushStackEntry(myContent);
 				childResult = myContent.doJob(entity, blackboard, NodeResult.Running);
 				if (childResult == NodeResult.Running) {
