@@ -43,6 +43,7 @@ namespace ni.ai.b3
 			if (stackEntry.myNode != null) {
 				if (childResult == NodeResult.Success) {
 					blackboard.pushStackEntry(myThen);
+					stackEntry.myNode = myThen;
 					childResult = myThen.doJob(entity, blackboard, NodeResult.Running);
 					
 					if (childResult == NodeResult.Running) {
@@ -52,6 +53,7 @@ namespace ni.ai.b3
 					blackboard.popStackEntry(myThen);
 				} else {
 					blackboard.pushStackEntry(myElse);
+					stackEntry.myNode = myElse;
 					childResult = myElse.doJob(entity, blackboard, NodeResult.Running);
 					
 					if (childResult == NodeResult.Running) {
