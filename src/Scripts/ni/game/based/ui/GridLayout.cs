@@ -107,7 +107,7 @@ namespace ni.game.based.ui
                 myRows.Add((int) i, new GridRow((int) i, myColumnCount, myColumnGap, myRowGap, myOnProvideView, this));
             }
 
-            if (myVisibleColumns < myColumnCount)
+            if (myVisibleColumns != myColumnCount)
             {
                 myVisibleColumns = myColumnCount;
             }
