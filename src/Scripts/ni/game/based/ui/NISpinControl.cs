@@ -40,6 +40,8 @@ namespace ni.game.based.ui
 
         private int myRoundValue = 1;
 
+        private bool myIsHoverWheel = false;
+
         protected override void onCreated()
         {
             mySpinControl = Core.windowManager.createAsControl<UIWindowBaseObject>("spinControl");
@@ -96,6 +98,7 @@ namespace ni.game.based.ui
             if (IsWheelEnabled)
             {
                 IsWheelEnabled = false;
+                myIsHoverWheel = true;
                 addOnRaycastEnterDelegate(() =>
                         {
                             IsWheelEnabled = true;
@@ -115,7 +118,8 @@ namespace ni.game.based.ui
             }
 
 
-            registerHoverCollider(mySpinBack.gameObject.GetOrCreate<BoxCollider>());
+            if (mySpinBack != null)
+                registerHoverCollider(mySpinBack.gameObject.GetOrCreate<BoxCollider>());
 
             registerForUpdates();
         }
@@ -130,8 +134,8 @@ namespace ni.game.based.ui
                     myClickEventListener = null;
                 }
 
-                myDropdownButtonDown.setActive(false);
-                myDropdownButtonUp.setActive(false);
+                if (myDropdownButtonDown != null) myDropdownButtonDown.setActive(false);
+                if (myDropdownButtonUp != null) myDropdownButtonUp.setActive(false);
             }
             else
             {
@@ -147,8 +151,8 @@ namespace ni.game.based.ui
                         });
                 }
 
-                myDropdownButtonDown.setActive(true);
-                myDropdownButtonUp.setActive(true);
+                if (myDropdownButtonDown != null) myDropdownButtonDown.setActive(true);
+                if (myDropdownButtonUp != null) myDropdownButtonUp.setActive(true);
             }
         }
 
@@ -298,7 +302,8 @@ namespace ni.game.based.ui
             serializer.add("step", myStep);
             serializer.add("maxValue", myMaxValue);
             serializer.add("minValue", myMinValue);
-            serializer.add("wheelEnabled", IsWheelEnabled);
+            serializer.add("wheelEnabled", myIsHoverWheel || IsWheelEnabled);
+            serializer.add("isCycle", myIsCycle);
             serializer.add("roundDigits", myRoundValue);
         }
 
