@@ -158,7 +158,7 @@ namespace ni.utils.color
 				blue = (int)(color[2] * 255);  
 			}  
 		  
-			return new Color(red, green, blue);  
+			return new Color(red / 255f, green / 255f, blue / 255f);  
 		}
 	}
 }
