@@ -450,6 +450,8 @@ namespace dracula.ui
 
     public class UIWindowPauseObject : UIWindowBase
     {
+        private bool myIsClosed;
+
         protected override void onCreated()
         {
             base.onCreated();
@@ -459,7 +461,10 @@ namespace dracula.ui
 
             Core.jobProcessor.queueJob(100, delegate ()
             {
-                TimeManager.setPause(true);
+                if (!myIsClosed)
+                {
+                    TimeManager.setPause(true);
+                }
             }, "pause");
 
             NIButtonMesh guideButton = getChildByName<NIButtonMesh>("Guide");
@@ -487,6 +492,7 @@ namespace dracula.ui
         
         private void closeWindow()
         {
+            myIsClosed = true;
             TimeManager.setPause(false);
             
             destroy();
