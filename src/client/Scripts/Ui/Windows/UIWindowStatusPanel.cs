@@ -45,9 +45,9 @@ namespace dracula.ui
 			{
 				if (myTextObject != null)
 				{
-					myTextObject.setTextAsIs(SystemConstants.UseDigitGrouping ? 
+					myTextObject.setTextAsIs((SystemConstants.UseDigitGrouping ? 
 						StringUtils.formatNumber(TypeConvert.asInt(newValue), Core.locale.get(DraculaStrings.str_digitGroupingSymbolKey)) : 
-						newValue.ToString());
+						newValue.ToString()) + (varName == Str.create("workers") ? myPanel.globalWorkers : string.Empty));
 				}
 			}
 		}
@@ -69,9 +69,10 @@ namespace dracula.ui
 		public void globalWorkersListenerHolder(CalcVarBase calcVar, System.IComparable oldValue, System.IComparable newValue)
 		{
 			globalWorkers = "/" + newValue;
+			CalcVarBase workersVar = myVariables.Find(v => v.getName() == Str.create("workers"));
 			myWorkersTextObject.setTextAsIs((SystemConstants.UseDigitGrouping ? 
-				 StringUtils.formatNumber(TypeConvert.asInt(calcVar.getValue()), Core.locale.get(DraculaStrings.str_digitGroupingSymbolKey)) : 
-				 calcVar.getValue().ToString()) + globalWorkers);
+				 StringUtils.formatNumber(TypeConvert.asInt(workersVar.getValue()), Core.locale.get(DraculaStrings.str_digitGroupingSymbolKey)) : 
+				 workersVar.getValue().ToString()) + globalWorkers);
 		}
 		
 		public void init()   
