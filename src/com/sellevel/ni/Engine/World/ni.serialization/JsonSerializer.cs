@@ -77,10 +77,10 @@ namespace ni.serialization {
 		public void add(string key, System.IComparable value) {
 			long temp = 0;
 			if (value.GetType() != typeof(float) && NIMathUtils.TryParse(value.ToString(), out temp)) {
-				add(key, (long) value);
+				add(key, temp);
 				return;
 			}
-			add(key, (float) value);
+			add(key, Convert.ToSingle(value));
 		}
 		
 		public JsonSerializer addObject(string key) {
