@@ -401,7 +401,7 @@ public abstract class BaseBootManager : MonoBehaviour {
 
     void initSplash1() {
         if (SystemConstants.ShowSplash1 && StringUtils.isValidString(SystemConstants.splashLevel)) {
-            if (File.Exists("Assets/Resources/Common/splash1.png") || File.Exists("Assets/Resources/Common/splash1.jpg")) {
+            if (Resources.Load("Common/splash1") != null) {
                 Core.levelManager.loadLevelOrWindow(Str.create(SystemConstants.splashLevel));
                 splashTimer = SystemConstants.SplashTimeout;
                 splashTimerMin = splashTimer * 0.9f;
@@ -414,7 +414,7 @@ public abstract class BaseBootManager : MonoBehaviour {
     void initSplash2() {
         splashTimer = 0;
         if (SystemConstants.ShowSplash2 && StringUtils.isValidString(SystemConstants.splashLevel2)) {
-            if (File.Exists("Assets/Resources/Common/splash2.png") || File.Exists("Assets/Resources/Common/splash2.jpg")) {
+            if (Resources.Load("Common/splash2") != null) {
                 Core.levelManager.loadLevelOrWindow(Str.create(SystemConstants.splashLevel2));
                 splashTimer2 = SystemConstants.SplashTimeout;
                 splashTimerMin = splashTimer2 * 0.9f;
@@ -427,7 +427,7 @@ public abstract class BaseBootManager : MonoBehaviour {
     void initSplash3() {
         splashTimer2 = 0;
         if (SystemConstants.ShowSplash3 && StringUtils.isValidString(SystemConstants.splashLevel3)) {
-            if (File.Exists("Assets/Resources/Common/splash3.png") || File.Exists("Assets/Resources/Common/splash3.jpg")) {
+            if (Resources.Load("Common/splash3") != null) {
                 Core.levelManager.loadLevelOrWindow(Str.create(SystemConstants.splashLevel3));
                 splashTimer3 = SystemConstants.SplashTimeout;
                 splashTimerMin = splashTimer3 * 0.9f;
@@ -440,7 +440,7 @@ public abstract class BaseBootManager : MonoBehaviour {
     void initSplash4() {
         splashTimer3 = 0;
         if (SystemConstants.ShowSplash4 && StringUtils.isValidString(SystemConstants.splashLevel4)) {
-            if (File.Exists("Assets/Resources/Common/splash4.png") || File.Exists("Assets/Resources/Common/splash4.jpg")) {
+            if (Resources.Load("Common/splash4") != null) {
                 Core.levelManager.loadLevelOrWindow(Str.create(SystemConstants.splashLevel4));
                 splashTimer4 = SystemConstants.SplashTimeout;
                 splashTimerMin = splashTimer4 * 0.9f;
