@@ -120,6 +120,10 @@ namespace ni.game.briefings {
 					myBalloonStartPosition = myBalloon.transform.localPosition;
 				}
 				
+				TextObject shownText = framePopup.getChildByName<TextObject>("Text");
+				if(shownText != null) { shownText.gameObject.SetActive(true); }
+				if(myBalloon != null) { myBalloon.gameObject.SetActive(true); }
+				
 				bool isMessageOnLeftSide = StringUtils.isValidString(frame.myLeftText) == true;
 				if(isMessageOnLeftSide) {
 					if(myBalloon != null) { myBalloon.setTexture(str_Textures_briefing_txtbar_1);}
@@ -204,6 +208,7 @@ namespace ni.game.briefings {
 				myBriefingJob = Core.jobProcessor.queueJob(
 					frame.myTime, 
 					delegate {
+						myBriefingJob = null;
 						startNextFrame();
 					},
 					"BriefingJob"
@@ -238,6 +243,7 @@ namespace ni.game.briefings {
 	    private static Material myOpaque      = MaterialUtils.allocMaterialComplexTint("Briefing: opaque");
 	    
 		public void startNextFrame() {
+			cancelJob();
 			++myCurrentFrame;
 			start();
 		}
@@ -245,6 +251,7 @@ namespace ni.game.briefings {
 		public void cancelJob() {
 			if(myBriefingJob != null) {
 				Core.jobProcessor.cancelJob(myBriefingJob);
+				myBriefingJob = null;
 			}
 		}
 	}
