@@ -322,12 +322,21 @@ namespace ni {
         #region create unique id
 
         static DateTime epochStart = new DateTime(1970, 1, 1, 8, 0, 0, DateTimeKind.Utc);
+        static long myLastUniqueId = 0;
+        static readonly object myUniqueIdLock = new object();
 
         public static long createUniqueId() {
             double timestamp = (DateTime.UtcNow - epochStart).TotalSeconds;
             double nanoseconds = timestamp * 1000000000;
 
-            return Convert.ToInt64(nanoseconds);
+            long id = Convert.ToInt64(nanoseconds);
+            lock (myUniqueIdLock) {
+                if (id <= myLastUniqueId) {
+                    id = myLastUniqueId + 1;
+                }
+                myLastUniqueId = id;
+            }
+            return id;
         }
         #endregion
 
