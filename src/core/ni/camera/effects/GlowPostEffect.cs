@@ -37,12 +37,14 @@ namespace ni.camera.effects {
             Graphics.Blit(m_highlightRT, temporaryRt, material);
 
             m_highlightMaterial.SetTexture("_OccludeMap", m_highlightRT);
-            Graphics.Blit(temporaryRt, temporaryRt, m_highlightMaterial, 0);
+            RenderTexture temporaryRt2 = RenderTexture.GetTemporary(Screen.width, Screen.height);
+            Graphics.Blit(temporaryRt, temporaryRt2, m_highlightMaterial, 0);
 
-            m_highlightMaterial.SetTexture("_OccludeMap", temporaryRt);
+            m_highlightMaterial.SetTexture("_OccludeMap", temporaryRt2);
             Graphics.Blit(src, dst, m_highlightMaterial, 1);
 
             RenderTexture.ReleaseTemporary(temporaryRt);
+            RenderTexture.ReleaseTemporary(temporaryRt2);
         }
 
         private void CreateBuffers() {
