@@ -203,7 +203,7 @@ namespace dracula.ui
 						newValue.ToString() : 
 						StringUtils.formatNumber(newValue.asInt(), Core.locale.get(DraculaStrings.str_digitGroupingSymbolKey));
 					
-					myTextObject.setTextAsIs(calcValue);
+					myTextObject.setTextAsIs(this.varName == Str.create("workers") ? calcValue + myPanel.globalWorkers : calcValue);
 				}
 				if (myIcon != null)
 				{
