@@ -86,8 +86,10 @@ namespace ni.animation.mesh
 		{
 			var cmdName = commandJson.getStr("command");
 			var fabric = myCommandsMap[cmdName];
-			if (fabric == null)
+			if (fabric == null) {
 				log.e("red", "MeshAnimator", "Cannot find command: " + cmdName);
+				return new KeyFrameCommand(cmdName.String);
+			}
 			var cmd = fabric();
 			cmd.unSerialize(commandJson);
 			return cmd;
@@ -234,6 +236,7 @@ namespace ni.animation.mesh
 			var mac = entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.index);
 			mac.meshAnimator.setHSBA(ma.getHSBA());
 			mac.meshAnimator.play();
+			doCommands(composite, mac.meshAnimator, myCommands);
 			mac.meshAnimator.setEndAnimationHook(() => {
 				mac.meshAnimator.Pause = true;
 				mac.meshAnimator.Visible = false;
