@@ -57,9 +57,9 @@ namespace ni.game.based.ui {
 			myPath = Str.create(pathTo2StateImage + "_0");
 			for (int i = 0; i < mySprites.Length; i++) {
 				var res = Core.resourceManager.getResource<Sprite>(Str.create(pathTo2StateImage + "_" + i));
-				this.mySprites[i] = res.resObject;
+				this.mySprites[i] = res != null ? res.resObject : null;
 
-				if (res.resObject == null) {
+				if (this.mySprites[i] == null) {
 					log.e("red", "HoverableSpriteObject", "Sprite '" + pathTo2StateImage + "_" + i + "' not found in hoverableSpriteObject '" + this.name + "'");
 				}
             }
@@ -67,8 +67,10 @@ namespace ni.game.based.ui {
             gameObject.GetOrCreate<SpriteRenderer>();
 			setCollider(gameObject.GetOrCreate<BoxCollider>());
             myIsHovered = false;
-            setSprite(this.mySprites[0]);
-            setColliderSize(this.mySprites[0].bounds.size.x, this.mySprites[0].bounds.size.y);
+            if (this.mySprites[0] != null) {
+                setSprite(this.mySprites[0]);
+                setColliderSize(this.mySprites[0].bounds.size.x, this.mySprites[0].bounds.size.y);
+            }
             registerHoverCollider(this.getCollider());
         }
 
