@@ -92,7 +92,7 @@ namespace ni.async
 
         private void _performCompleted(object result)
         {
-            if (result.GetType() == typeof(Job))
+            if (result != null && result.GetType() == typeof(Job))
             {
                 this.pushJob((Job)result);
             }
@@ -153,7 +153,8 @@ namespace ni.async
         {
             if (this.myJobStack.Count > 0)
             {
-                this.myCurrentJob = this.myJobStack.Pop();
+                this.myJobStack.Pop();
+                this.myCurrentJob = this.myJobStack.Count > 0 ? this.myJobStack.Peek() : null;
             }
             else
             {
