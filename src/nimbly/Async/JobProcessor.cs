@@ -228,6 +228,7 @@ namespace ni.async
 					myExceptionHandler(exc);
 				}
 			}
+			myObjectsUpdateQueue.RemoveAll(myObjectsRemoveFromUpdater.Contains);
 			myObjectsRemoveFromUpdater.Clear();
 		}
         		
@@ -272,6 +273,7 @@ namespace ni.async
 					myExceptionHandler(exc);
 				}
 			}
+			myFixedObjectsUpdateQueue.RemoveAll(myFixedObjectsRemoveFromUpdater.Contains);
 			myFixedObjectsRemoveFromUpdater.Clear();
 		}
         		
