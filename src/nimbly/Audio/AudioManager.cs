@@ -379,7 +379,7 @@ namespace ni.audio
 		
 		public bool isMusicPlayingFinished()
 		{
-			return isPlayingFinished(_musicSource);
+			return _musicSource == null || isPlayingFinished(_musicSource);
 		}
 		
 		public float getSoundVolume()
