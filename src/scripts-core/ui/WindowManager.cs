@@ -130,10 +130,13 @@ namespace ni.ui
 			{
 				WindowsLayer layer = myLayers[i];
 				BaseObject window = layer.getWindowOnTop();
-				if (window != null && window != myOnTopWindow)
+				if (window != null)
 				{
-					myOnTopWindow = window;
-					myOnTopWindow.onWindowOnTopEvent();
+					if (window != myOnTopWindow)
+					{
+						myOnTopWindow = window;
+						myOnTopWindow.onWindowOnTopEvent();
+					}
 					break;
 				}
 			}
@@ -562,6 +565,12 @@ namespace ni.ui
 				{
 					myMouseLockedByUI = true;
 				}
+				myLBPressed = false;
+				myRBPressed = false;
+				myLBClicked = false;
+				myRBClicked = false;
+				myHoveredColliders.Clear();
+				myTopRaycastHit = new RaycastHit();
 				return;
 			}
 			else
