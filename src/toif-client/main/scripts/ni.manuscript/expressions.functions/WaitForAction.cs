@@ -109,6 +109,7 @@ namespace ni.manuscript.expressions.functions
                 }
                 myCaught = false;
                 myHasListener = false;
+                myCurrentTimeout = 0.0f;
                 myScript = null;
         }
     }
