@@ -89,7 +89,7 @@ namespace ni.tween
         public TweenChain chain(float duration, object finishValue, TweenEaseFunc tweenFunction = null,
             TweenSetter tweenSetter = null)
         {
-            myTweens.Add(nextTween(duration, finishValue, tweenFunction, tweenSetter));
+            nextTween(duration, finishValue, tweenFunction, tweenSetter);
             return this;
         }
 
