@@ -140,6 +140,8 @@ namespace ni
 		public static void loadConfig()
 		{
 			TextAsset ta = Resources.Load<TextAsset>("Common/Config/loggerConfig");
+			if (ta == null)
+				throw new System.IO.FileNotFoundException();
 			JsonSerializer serializer = new JsonSerializer();
 			serializer.unSerialize(ta.text);
 			LoggerParameters item = new LoggerParameters();
