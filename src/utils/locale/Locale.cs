@@ -135,6 +135,8 @@ namespace ni.locale
 				for (int j = 0; j < currentLocalesDatas.Count; j++)
 				{
 					Dictionary<Str, string> currentLocaleData = currentLocalesDatas[j];
+					if (j + 1 >= items.Length)
+						break;
 					Str objectId = Str.create(items[0]);
 					if (!currentLocaleData.ContainsKey(objectId.toLower()))
 						currentLocaleData.Add(objectId.toLower(), items[j + 1]);
