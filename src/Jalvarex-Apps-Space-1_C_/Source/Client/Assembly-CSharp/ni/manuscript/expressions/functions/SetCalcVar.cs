@@ -45,6 +45,7 @@ namespace ni.manuscript.expressions.functions
 			if (variable == null)
 			{
 				Debug.LogError("Cannot find CalcVar:" + var.getValue());
+				return true;
 			}
 			VarExpression var2 = script.getVar(myResultVarName);
 			var2.setValue(TypeConvert.asFloat(variable.getValue()));
