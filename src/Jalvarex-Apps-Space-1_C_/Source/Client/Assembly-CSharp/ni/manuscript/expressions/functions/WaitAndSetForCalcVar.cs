@@ -139,6 +139,7 @@ namespace ni.manuscript.expressions.functions
 			if (variable == null)
 			{
 				Debug.LogError("Cannot find CalcVar:" + var.getValue());
+				return true;
 			}
 			if (setIfOperationSuccess(script, variable))
 			{
