@@ -87,6 +87,7 @@ namespace ni.manuscript.expressions.functions
             if (calcVar == null)
             {
                 Debug.LogError ("Cannot find CalcVar:" + scalcvar.getValue());
+                return true;
             }
 
             VarExpression op = script.getVar (myValue);
