@@ -59,7 +59,7 @@ namespace ni.tween
                 tweenSetter = myTweenSetter;
             }
 
-            return new Tween(duration, myFinishValue, (float) finishValue, tweenFunction, tweenSetter, false);
+            return new Tween(duration, myFinishValue, System.Convert.ToSingle(finishValue), tweenFunction, tweenSetter, false);
         }
 
         public bool isCompleted()
