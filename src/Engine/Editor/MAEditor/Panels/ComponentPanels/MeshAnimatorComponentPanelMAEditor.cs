@@ -208,7 +208,8 @@ namespace ni.leveleditor
                         myRGBTintSpinControl.getValue() / 100.0f),
                     delegate (Color color) 
                     {
-                        myCurrentMeshAnimator.setRGBT(new Vector4(color.r, color.g, color.b, color.a)); 
+                        if (myCurrentMeshAnimator != null)
+                            myCurrentMeshAnimator.setRGBT(new Vector4(color.r, color.g, color.b, color.a)); 
                         myRedSpinControl.setValue(color.r * 255.0f);
                         myGreenSpinControl.setValue(color.g * 255.0f);
                         myBlueSpinControl.setValue(color.b * 255.0f);
