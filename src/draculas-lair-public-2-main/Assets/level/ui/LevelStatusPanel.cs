@@ -97,7 +97,8 @@ namespace dracula.ui
 		public void globalWorkersListenerHolder(CalcVarBase calcVar, System.IComparable oldValue, System.IComparable newValue)
 		{
 			globalWorkers = "/" + newValue;
-			myWorkersTextObject.setTextAsIs(calcVar.getValue() + globalWorkers);
+			CalcVarBase workersVar = myVariables.Find(v => v.getName() == Str.create("workers"));
+			myWorkersTextObject.setTextAsIs(workersVar.getValue() + globalWorkers);
 		}
 
 		public void cancelTimeProgressbarUpdateJob()
