@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using TweenEditor.setter;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Jobs
@@ -29,6 +31,29 @@ namespace Game.Tests.Jobs
             finally
             {
                 File.Delete(saved);
+            }
+        }
+
+        [Fact]
+        public void APartlyTypedNegativeOrDecimalValueStaysInItsField()
+        {
+            string output = new PlayerSession().runWith("--tween-editor",
+                "frames 2", "guitext startValue: -", "frames 2", "guilabels", "guitext startValue: 2.", "frames 2", "guilabels", "quit");
+
+            int second = output.LastIndexOf("> guilabels");
+            Assert.Matches("TextField: -\\r?\\n", output.Substring(0, second));
+            Assert.Matches("TextField: 2\\.\\r?\\n", output.Substring(second));
+        }
+
+        [Fact]
+        public void TheXRotationSetterTurnsOnPastNinetyDegrees()
+        {
+            Transform cube = new GameObject("cube").transform;
+            SetterRotationX setter = new SetterRotationX(cube);
+            for (int angle = 0; angle <= 180; angle += 10)
+            {
+                setter.setterImpl((float)angle);
+                Assert.True(Math.Abs(Quaternion.Dot(cube.localRotation, Quaternion.Euler(angle, 0, 0))) > 0.9999f, "at " + angle + " degrees");
             }
         }
     }
