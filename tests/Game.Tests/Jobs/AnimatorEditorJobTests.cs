@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests.Jobs
 {
-    // PLAN job 12: the mesh-animator editor, opened by its cheat shortcut.
+    // The mesh-animator editor, opened by its cheat shortcut.
     public class AnimatorEditorJobTests
     {
         [Fact]

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests.Jobs
 {
-    // PLAN jobs 1 to 4, from the player's start.
+    // Start, players, options, authors and achievements, from the player's start.
     public class FrontEndJobsTests
     {
         private const string ClearName = "type \\b\\b\\b\\b\\b\\b\\b\\b\\b\\b\\b\\b";

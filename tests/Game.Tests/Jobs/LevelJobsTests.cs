@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests.Jobs
 {
-    // PLAN jobs 5 to 9, from the player's start: map, briefings, tutorial, play, win.
+    // The levels, from the player's start: map, briefings, tutorial, play, win.
     public class LevelJobsTests
     {
         internal static readonly string[] ToLevelOne =

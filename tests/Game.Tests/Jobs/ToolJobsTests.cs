@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests.Jobs
 {
-    // PLAN jobs 10 and 11: the cheat manager's shortcuts and the level editor, in debug and cheat mode (sysConfig).
+    // The cheat manager's shortcuts and the level editor, in debug and cheat mode (sysConfig).
     public class ToolJobsTests
     {
         private static string[] then(params string[] commands)

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests.Jobs
 {
-    // PLAN job 13: the tween editor, an OnGUI tool the player puts in a scene of its own.
+    // The tween editor, an OnGUI tool the player puts in a scene of its own.
     public class TweenEditorJobTests
     {
         [Fact]
