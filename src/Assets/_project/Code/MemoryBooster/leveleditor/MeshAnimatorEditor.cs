@@ -224,8 +224,8 @@ namespace ni.leveleditor {
 					var camera = sequence.myCameras[j];
 					if (camera == null)
 						continue;
-					addKeyFrameToSequence(first ? keyFrame : setupKeyFrame(new KeyFrame(), keyFrame.myPartName,
-						(MeshAnimator)keyFrame.myPart, keyFrame.myFrame), camera);
+					addKeyFrameToSequence(first ? keyFrame : createKeyFrameForAnimator(keyFrame.myPartName, keyFrame.myPart, keyFrame.myFrame),
+						camera);
 					first = false;
 				}
 			} else {
