@@ -37,14 +37,14 @@ namespace ni.camera.effects {
             Graphics.Blit(m_highlightRT, temporaryRt, material);
 
             m_highlightMaterial.SetTexture("_OccludeMap", m_highlightRT);
-            RenderTexture temporaryRt2 = RenderTexture.GetTemporary(Screen.width, Screen.height);
-            Graphics.Blit(temporaryRt, temporaryRt2, m_highlightMaterial, 0);
+            RenderTexture occludeRt = RenderTexture.GetTemporary(Screen.width, Screen.height);
+            Graphics.Blit(temporaryRt, occludeRt, m_highlightMaterial, 0);
 
-            m_highlightMaterial.SetTexture("_OccludeMap", temporaryRt2);
+            m_highlightMaterial.SetTexture("_OccludeMap", occludeRt);
             Graphics.Blit(src, dst, m_highlightMaterial, 1);
 
             RenderTexture.ReleaseTemporary(temporaryRt);
-            RenderTexture.ReleaseTemporary(temporaryRt2);
+            RenderTexture.ReleaseTemporary(occludeRt);
         }
 
         private void CreateBuffers() {
