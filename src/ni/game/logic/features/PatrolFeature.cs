@@ -96,10 +96,10 @@ namespace ni.game.logic.features
 				Core.gameplayProcessor.removeFramesListener(lAr);
 			}
 
-			FunctionJob jPrev = bbc.myBlackboard[str_idleJobPatrol] as FunctionJob;
-			if (jPrev != null)
+			FunctionJob jAr = bbc.myBlackboard[str_idleJobPatrol] as FunctionJob;
+			if (jAr != null)
 			{
-				Core.gameplayProcessor.cancelJob(jPrev);
+				Core.gameplayProcessor.cancelJob(jAr);
 			}
 
 			FunctionJob idleJob = null;
