@@ -23,9 +23,7 @@ namespace ni.algo.cache {
 		//---------------------------------------------------------------------------------------
 		public void registerType<TObject>(Type type, int initialSize, bool preCreateObjects = false, ICreator creator = null, IAllocator allocator = null, IDisposer disposer = null) {
 			ObjectsPool pool = new ObjectsPool(initialSize, creator, allocator, disposer);
-			List<object> preCreated = new List<object>();
-			for (int i = 0; preCreateObjects &&  i < initialSize; i++) preCreated.Add(pool.allocPooledObject());
-			for (int i = 0; i < preCreated.Count; i++) pool.dispose(preCreated[i]);
+			if (preCreateObjects) preCreate(pool, initialSize);
 
 			myPools.Add(type, pool);
 
@@ -35,9 +33,7 @@ namespace ni.algo.cache {
         public void registerLandingBaseObject(Type type, int initialSize, bool preCreateObjects = false) {
 			BaseObjectLandingController landingController = new BaseObjectLandingController(type);
 			ObjectsPool                      pool         = new ObjectsPool(initialSize, landingController, landingController, landingController);
-			List<object>                     preCreated   = new List<object>();
-			for (int i = 0; preCreateObjects &&  i < initialSize; i++) preCreated.Add(pool.allocPooledObject());
-			for (int i = 0; i < preCreated.Count; i++) pool.dispose(preCreated[i]);
+			if (preCreateObjects) preCreate(pool, initialSize);
 
 			myPools.Add(type, pool);
 
@@ -48,6 +44,15 @@ namespace ni.algo.cache {
 			registerLandingBaseObject(typeof(TObject), initialSize, preCreateObjects);
 
 		} // registerLandingBaseObject()
+
+		//---------------------------------------------------------------------------------------
+		// all objects are allocated before any is disposed: a disposed slot is the next one allocated
+		private static void preCreate(ObjectsPool pool, int count) {
+			List<object> preCreated = new List<object>();
+			for (int i = 0; i < count; i++) preCreated.Add(pool.allocPooledObject());
+			for (int i = 0; i < preCreated.Count; i++) pool.dispose(preCreated[i]);
+
+		} // preCreate()
 
 		//---------------------------------------------------------------------------------------
 		public TObject alloc<TObject>() {
