@@ -64,6 +64,11 @@ namespace ni.game.logic.features {
         private FrameListener createLambda(ni.ee.VersionedEntity from) {
             Dictionary<VersionedEntity, bool> bMoreByEntity = new Dictionary<VersionedEntity, bool>();
             TransformDataComponent tdcFrom = from.getComponent<TransformDataComponent>(TransformDataComponent.index);
+            // an entity not seen yet counts as farther than the distance
+            bool wasMore(VersionedEntity entity) {
+                bool more;
+                return !bMoreByEntity.TryGetValue(entity, out more) || more;
+            }
 
             switch (myComparePoints) {
             case "pivots":
@@ -81,10 +86,7 @@ namespace ni.game.logic.features {
                         TransformDataComponent tdc = entity.getComponent<TransformDataComponent>(TransformDataComponent.index);
                         Vector2 pivot = DotsComponent.getDotAbsolutePositionForEntity((Entity)entity, SystemStrings.str_pivot) - tdc.pivot;
                         Vector2 vDist = fromPivot - pivot;
-                        bool bMore;
-                        if (!bMoreByEntity.TryGetValue(entity, out bMore)) {
-                            bMore = true;
-                        }
+                        bool bMore = wasMore(entity);
 
                         if (vDist.magnitude < myDistance && bMore) {
                             bMoreByEntity[entity] = false;
@@ -114,10 +116,7 @@ namespace ni.game.logic.features {
                         VersionedEntity entity = entities[i];
                         TransformDataComponent tdc = entity.getComponent<TransformDataComponent>(TransformDataComponent.index);
                         Vector2 vDist = fromPivot - tdc.positionAsVector2();
-                        bool bMore;
-                        if (!bMoreByEntity.TryGetValue(entity, out bMore)) {
-                            bMore = true;
-                        }
+                        bool bMore = wasMore(entity);
 
                         if (vDist.magnitude < myDistance && bMore) {
                             bMoreByEntity[entity] = false;
@@ -146,10 +145,7 @@ namespace ni.game.logic.features {
                         TransformDataComponent tdc = entity.getComponent<TransformDataComponent>(TransformDataComponent.index);
                         Vector2 pivot = DotsComponent.getDotAbsolutePositionForEntity((Entity)entity, SystemStrings.str_pivot) - tdc.pivot;
                         Vector2 vDist = tdcFrom.positionAsVector2() - pivot;
-                        bool bMore;
-                        if (!bMoreByEntity.TryGetValue(entity, out bMore)) {
-                            bMore = true;
-                        }
+                        bool bMore = wasMore(entity);
 
                         if (vDist.magnitude < myDistance && bMore) {
                             bMoreByEntity[entity] = false;
@@ -178,10 +174,7 @@ namespace ni.game.logic.features {
                         VersionedEntity entity = entities[i];
                         TransformDataComponent tdc = entity.getComponent<TransformDataComponent>(TransformDataComponent.index);
                         Vector2 vDist = tdcFrom.positionAsVector2() - tdc.positionAsVector2();
-                        bool bMore;
-                        if (!bMoreByEntity.TryGetValue(entity, out bMore)) {
-                            bMore = true;
-                        }
+                        bool bMore = wasMore(entity);
 
                         if (vDist.magnitude < myDistance && bMore) {
                             bMoreByEntity[entity] = false;
