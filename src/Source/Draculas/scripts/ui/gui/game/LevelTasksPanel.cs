@@ -989,7 +989,7 @@ namespace dracula.ui
                         }
                     case "booster.worker.runspeed.amulet":
                         {
-                            return str_icobonusworkerplus;
+                            return str_icobonusfastrun;
                         }
                     case "booster.worker.jobspeed.amulet":
                         {
@@ -997,7 +997,7 @@ namespace dracula.ui
                         }
                     case "booster.worker.add.amulet":
                         {
-                            return str_icobonusfastrun;
+                            return str_icobonusworkerplus;
                         }
                 }
 
