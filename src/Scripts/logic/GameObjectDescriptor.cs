@@ -9,6 +9,7 @@ using ni.animation.mesh;
 using ni.serialization;
 using ni.utils.str;
 using ni.events;
+using ni.async;
 
 using ni.game.based;
 using ni.game.logic.features;
@@ -34,6 +35,7 @@ namespace ni.game.logic
 		private bool mySpotBlocker;
 		private List<FeatureBase> myFeatures = new List<FeatureBase>();
 		private HashMap<Str, FeatureBase> myFeaturesByName = new HashMap<Str, FeatureBase>();
+		private Dictionary<VersionedEntity, VoidDelegate> myClickListeners = new Dictionary<VersionedEntity, VoidDelegate>();
 
 		public GameObjectDescriptor()
 		{
@@ -212,7 +214,7 @@ namespace ni.game.logic
 
 				if (comp != null)
 				{
-					comp.meshAnimator.addLBClickListener(
+					VoidDelegate clickListener =
 						delegate()
 						{
 							EventRouter er = Core.eventRouter;
@@ -229,8 +231,9 @@ namespace ni.game.logic
 							{
 								er.fireEvent(new ActionEvent("buttonClick:EntityWithName_" + nc.Name));
 							}
-						}
-					);
+						};
+					myClickListeners[entity] = clickListener;
+					comp.meshAnimator.addLBClickListener(clickListener);
 				}
 			}
 		} // bind()
@@ -251,6 +254,12 @@ namespace ni.game.logic
 				log.info("Called GameObjectDescriptor.unbind() for entity " + str + ", myFeatures.Count = " + myFeatures.Count + ", myRole = " + myRole + ", myBindingKey = " + myBindingKey);
 			}
 			GameObjectDescriptorManager.unbindHook?.Invoke(entity, this);
+			VoidDelegate clickListener;
+			if (myClickListeners.TryGetValue(entity, out clickListener))
+			{
+				myClickListeners.Remove(entity);
+				entity.getComponent<MeshAnimatorComponent>(MeshAnimatorComponent.index).meshAnimator.removeLBClickListener(clickListener);
+			}
 			for (int i = 0; i < myFeatures.Count; i++)
 			{
 				myFeatures[i].unbind(entity);

@@ -109,6 +109,8 @@ namespace Game.Tests.Jobs
             int popup = output.IndexOf("addWindow: dracula.ui.LevelWinPopup");
             Assert.True(afterword > 0 && briefing > afterword && completed > briefing && popup > completed,
                 "the afterword dialog and briefing, the completion, then the win popup");
+            // the sawmill is rebound when repaired; its upgrade click is still heard once
+            Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(output, "Action: buttonClick:EntityWithName_house2").Count);
             Assert.Matches("BestTimeValue \\(1.00, -0.40, 99.80\\) \"00:[0-5][0-9]\"", output);
             Assert.Contains("Level loaded: Data/Levels/level002", output);
             Assert.Contains("CollectedText (0.00, 2.80, 99.80) \"Collected: 1/3\"", output);
