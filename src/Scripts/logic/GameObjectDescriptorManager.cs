@@ -240,7 +240,7 @@ namespace ni.game.logic
 				god = myBindings[Str.create(str1)];
 				if (god == null)
 				{
-					god = myBindings[name];
+					god = myBindings[Str.create(name.String + "$" + ObjName)] ?? myBindings[name];
 					if (god == null)
 					{
 						return null;

@@ -58,6 +58,17 @@ namespace Game.Tests.Logic
         }
 
         [Fact]
+        public void ADescriptorForANamedObjectWithoutASequenceBindsThatObjectOnly()
+        {
+            GameObjectDescriptor named = new GameObjectDescriptor();
+            named.unSerialize(JsonSerializer.createFromText(@"{ ""role"": ""test.lamp.named"", ""name"": ""test.lamp"", ""objName"": ""lamp2"" }"));
+            Core.gameObjectDescriptorManager.registerDescriptor(named);
+
+            Assert.Same(named, Core.gameObjectDescriptorManager.getGameObjectDescriptor(Str.create("test.lamp"), Str.create("idle0"), Str.create("lamp2")));
+            Assert.Null(Core.gameObjectDescriptorManager.getGameObjectDescriptor(Str.create("test.lamp"), Str.create("idle0"), Str.create("lamp3")));
+        }
+
+        [Fact]
         public void AchievementIsFoundOnceWhenItsCounterReachesTheGoal()
         {
             CalcVarBase clicks = coreVar("mouseclick", 0);

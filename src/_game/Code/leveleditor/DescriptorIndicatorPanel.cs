@@ -49,7 +49,7 @@ namespace ni.leveleditor
             string sequenceName = animatorName.String + "#" + meshAnimatorComp.meshAnimator.getCurrentSequenceName();
             string objName = sequenceName + "$" + objNameComp.Name;
 
-            GameObjectDescriptor descriptor = Core.gameObjectDescriptorManager.getGameObjectDescriptor(Str.create(objName));
+            GameObjectDescriptor descriptor = Core.gameObjectDescriptorManager.getGameObjectDescriptor(Str.create(objName)) ?? Core.gameObjectDescriptorManager.getGameObjectDescriptor(Str.create(animatorName.String + "$" + objNameComp.Name));
             if (descriptor != null)
             {
                 myDescriptorIndicatorObjName.myMeshAnimator.setHSBA(new Vector4(99.7f, 0, 0, 1));
